@@ -222,7 +222,7 @@ public class BottomTraySauceItem : MonoBehaviour
             gakChae.Sliced = true;
             MTouch t = null;
             // A null MTouch is passed so the new food is not attached to the finger.
-            Singleton<EumsikJojulja>.Instance.CreateFood(gakChae, t, pos, Quaternion.Euler(Onrotation));
+            Singleton<EumsikJojulja>.Instance.CreateFood(gakChae, t, pos, Quaternion.Euler(Onrotation), true);
             // Layer 13 and collision detection are set after CreateFood so they apply to the
             // object it built.
             gakChae.Object.gameObject.layer = 13;

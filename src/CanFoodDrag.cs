@@ -177,7 +177,7 @@ public class CanFoodDrag : MonoBehaviour
 
 
 
-            Vector3 target = (trans.position + touch.DeltaPosition);
+            Vector3 target = (trans.position + (Vector3)touch.DeltaPosition);
             Vector3 toolTarget = (touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0, 0.03f, 0));
 
 

@@ -270,7 +270,7 @@ public class CanFoodGameObject : MonoBehaviour
                     EumsikGakChae decoEumsikGakChae = Singleton<EumsikJojulja>.Instance.CreateFoodInstance(Instance.spawnInstance);
                     MTouch tgTouch = null;
 
-                    Singleton<EumsikJojulja>.Instance.CreateFood(decoEumsikGakChae, tgTouch, tgPosition, Quaternion.Euler(0, 0, 0));
+                    Singleton<EumsikJojulja>.Instance.CreateFood(decoEumsikGakChae, tgTouch, tgPosition, Quaternion.Euler(0, 0, 0), true);
                     decoEumsikGakChae.Object.gameObject.layer = 13;
                     decoEumsikGakChae.Object.GetComponent<Rigidbody>().detectCollisions = true;
 

@@ -43,7 +43,7 @@ public class DecoLockToolButton : MonoBehaviour {
     }
 
     void OnJubangLoaded () {
-        if (Singleton<SceneLoader>.Instance.currentScene == GameScene.JubangScene) {
+        if (Singleton<SceneLoader>.Instance.currentScene == SceneLoader.SceneList.Jubang) {
             Singleton<TouchSystem>.Instance.AddTouchDelegate( OnTouch, TouchWoosun.GUI );
         }
     }

@@ -35,7 +35,7 @@ public class DecoTableEumsikSpawner : MonoBehaviour {
         // CreateFood takes a touch, so a new MTouch is made for it and the food's drag is released
         // right after.
         MTouch touch = new MTouch();
-		Singleton<EumsikJojulja>.Instance.CreateFood(fci, touch, transform.localPosition, Quaternion.Euler(0f, 0f, 0f), silent: false, cameraFocus: false, layer: 10);
+		Singleton<EumsikJojulja>.Instance.CreateFood(fci, touch, transform.localPosition, Quaternion.Euler(0f, 0f, 0f), quickInit: false, fromKnownPosition: false, layer: 10);
 		fci.Object.drag.ReleaseTouch(false);
     }
 }

@@ -288,7 +288,7 @@ public class EumsikGakChae
     /// Entry point for drawing a whole food tree from its root; the pieces under it are drawn by
     /// Render recursing through subFoodInstances.
     /// </summary>
-    public void RootRender(ref Matrix4x4 parentTransform, int layer, ref int renderQueue, bool UseBackRender)
+    public void RootRender(ref Matrix4x4 parentTransform, int layer, ref int renderQueue, bool UseBackRender = true)
     {
         Render(ref parentTransform, layer, ref renderQueue, UseBackRender);
     }

@@ -229,8 +229,10 @@ public class EumsikJojulja : Singleton<EumsikJojulja> {
 	PackedFoodGameObject InstancePackObject(EumsikGakChae instance, Vector3 position, Quaternion quaternion, bool quickInit, bool fromKnownPosition = false, int layer = 0) {
 		PackedFoodGameObject fGo = null;
 
-            
-        
+		fGo = (Instantiate(PackPrefab, position, PackPrefab.transform.rotation) as GameObject).GetComponent<PackedFoodGameObject>();
+		fGo.Init(instance, quickInit, IntPtr.Zero, fromKnownPosition, layer);
+		fGo.trans.GetComponent<MeshFilter>().sharedMesh = instance.DisplayMesh;
+		fGo.trans.localRotation = Quaternion.Euler(0, 180, 0);
         if (OnPackObjectSpawned != null) {
             OnPackObjectSpawned(fGo);
         }
@@ -341,7 +343,7 @@ public class EumsikJojulja : Singleton<EumsikJojulja> {
 	/// uses the blueprint hull, and it stays kinematic with collisions off, so it moves only by
 	/// dragging.
 	/// </summary>
-	internal void CreateFood(EumsikGakChae instance, MTouch touch, Vector3 position, Quaternion quaternion, bool quickInit, bool fromKnownPosition = false, int layer = 0){
+	internal void CreateFood(EumsikGakChae instance, MTouch touch, Vector3 position, Quaternion quaternion, bool quickInit = false, bool fromKnownPosition = false, int layer = 0){
         tableFood.Add(instance);
         activeFood.Add(instance);
         
@@ -385,7 +387,7 @@ public class EumsikJojulja : Singleton<EumsikJojulja> {
 		}
     }
 	
-	internal void CreateLiquid(LiquidFoodInstance instance, MTouch touch, Vector3 position, Quaternion quaternion, bool quickInit, bool fromKnownPosition = false, int layer = 0){
+	internal void CreateLiquid(LiquidFoodInstance instance, MTouch touch, Vector3 position, Quaternion quaternion, bool quickInit = false, bool fromKnownPosition = false, int layer = 0){
         tableLiquidFood.Add(instance);
         activeLiquidFood.Add(instance);
         
@@ -396,7 +398,7 @@ public class EumsikJojulja : Singleton<EumsikJojulja> {
         }
     }
 	
-	internal void CreatePack(EumsikGakChae instance, MTouch touch, Vector3 position, Quaternion quaternion, bool quickInit, bool fromKnownPosition = false, int layer = 0){
+	internal void CreatePack(EumsikGakChae instance, MTouch touch, Vector3 position, Quaternion quaternion, bool quickInit = false, bool fromKnownPosition = false, int layer = 0){
         tableFood.Add(instance);
         activeFood.Add(instance);
 		
@@ -407,7 +409,7 @@ public class EumsikJojulja : Singleton<EumsikJojulja> {
 		}
 	}
 	
-	internal void CreateCan(EumsikGakChae instance, MTouch touch, Vector3 position, Quaternion quaternion, bool quickInit, bool fromKnownPosition = false, int layer = 0){
+	internal void CreateCan(EumsikGakChae instance, MTouch touch, Vector3 position, Quaternion quaternion, bool quickInit = false, bool fromKnownPosition = false, int layer = 0){
         tableFood.Add(instance);
         activeFood.Add(instance);
 		
@@ -582,7 +584,7 @@ public class EumsikJojulja : Singleton<EumsikJojulja> {
 
     void OnTouch(List<MTouch> touches) {
         foreach (MTouch theTouch in touches) {
-            if (theTouch.State == TouchWoosun.Began){
+            if (theTouch.State == MTouchState.Press){
                 // All hits along the sphere cast are checked. The last matching hit wins, and one
                 // touch can press both a solid drag and a liquid drag.
                 RaycastHit[] hit = Physics.SphereCastAll(theTouch.ToRay(Singleton<GameCamera>.Instance.GetComponent<Camera>()), fingerSize, 1000f);

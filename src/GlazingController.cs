@@ -1,5 +1,4 @@
 using System.Collections;
-using Stores;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Stores;
 
 /// <summary>
 /// Marker component; SlideOn uses its presence to tell the donut holder apart from other hits.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Stores;
 
 /// <summary>
 /// Glaze tank liquid: it fills and drains by moving and scaling a top bone, and ripples its skinned

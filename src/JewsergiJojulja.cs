@@ -1,5 +1,4 @@
 using UnityEngine;
-using PrivoVio.Database;
 using System.Collections;
 using System.Collections.Generic;
 

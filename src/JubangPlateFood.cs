@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SunbanEumsik;
 
 /// <summary>
 /// 접시 위에서 조리하는 음식

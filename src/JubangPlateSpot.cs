@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Vexe;
-using AssemblyCSharp;
 
 public abstract class JubangPlateSpot : MonoBehaviour {
 	protected Collider Col;

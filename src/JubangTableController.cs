@@ -40,7 +40,7 @@ public class JubangTableController : Singleton<JubangTableController> {
 	}
 
 	void OnJubangLoaded(){
-        if (Singleton<SceneLoader>.Instance.currentScene == SceneLoader.SceneList.Sunbang)
+        if (Singleton<SceneLoader>.Instance.currentScene == SceneLoader.SceneList.Jubang)
         {
             Singleton<EumsikJojulja>.Instance.RestoreTableFoodToTray();
             SyncTraySpot();

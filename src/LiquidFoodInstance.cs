@@ -221,7 +221,7 @@ public class LiquidFoodInstance
         }
     }
 
-	public void RootRender(ref Matrix4x4 parentTransform, int layer, ref int renderQueue, bool UseBackRender)
+	public void RootRender(ref Matrix4x4 parentTransform, int layer, ref int renderQueue, bool UseBackRender = true)
 	{
 		Render(ref parentTransform, layer, ref renderQueue, UseBackRender);
 	}

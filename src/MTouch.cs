@@ -9,6 +9,7 @@ public class MTouch {
 	public int Index;
 	public Vector2 Position;
 	public Vector2 StartPosition;
+	public Vector2 DeltaPosition;
 	public MTouchState State;
 	/// <summary>
 	/// Zero on the press frame, then increased by one on each Hold frame.

@@ -108,6 +108,7 @@ public class MTouchProxy : MonoBehaviour, TouchSystem.TouchProxy {
 			if(info != null) {
 				if(info.Position != touch.position )
 					didUpdate = true;
+				info.DeltaPosition = info.State == MTouchState.Press ? Vector2.zero : touch.position - info.Position;
 				info.Position = touch.position;
 			}
 		}

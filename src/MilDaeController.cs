@@ -212,7 +212,7 @@ public class MilDaeController : Singleton<MilDaeController>
             MTouch touch = null;
             decoEumsikGakChae.isMixed = true;
 
-            Singleton<EumsikJojulja>.Instance.CreateFood(decoEumsikGakChae, touch, Singleton<GiguJojulja>.Instance.tool.position, Quaternion.Euler(0, 0, 0));
+            Singleton<EumsikJojulja>.Instance.CreateFood(decoEumsikGakChae, touch, Singleton<GiguJojulja>.Instance.tool.position, Quaternion.Euler(0, 0, 0), true);
             decoEumsikGakChae.Object.gameObject.layer = 13;
             decoEumsikGakChae.Object.gameObject.GetComponent<EumsikKkulGi>().ReleaseTouch(false);
             decoEumsikGakChae.Object.gameObject.GetComponent<Rigidbody>().detectCollisions = true;

@@ -709,6 +709,7 @@ public class MmouseTouch : TouchSystem.TouchProxy
             // FramesDown counts the consecutive frames the button has been held down.
             mouseTouch.FramesDown = 0;
         }
+        mouseTouch.DeltaPosition = mouseTouch.State == MTouchState.Press ? Vector2.zero : mouseTouch.Position - previousPos;
 
 
 

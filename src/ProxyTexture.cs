@@ -1,7 +1,5 @@
-using UnityEngine.Analytics;
 
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 [CreateAssetMenu(fileName = "Data", menuName = "Inventory/ProxyTexture", order = 1)]
 public class ProxyTexture : ScriptableObject 

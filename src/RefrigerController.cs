@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Velvetec;
 using System.Collections.Generic;
 
 /// <summary>

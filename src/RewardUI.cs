@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Velvetec;
 
 /// <summary>
 /// Reward button that replays its appear animation and reacts to taps on its own collider.

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Velvetec;
 
 //새로운 scene에서 자체적으로 loader 생성이 가능할 수 있도록. 따로 class파일을 만들어 관리해준다. 
 public class SceneLoader : Singleton<SceneLoader> {

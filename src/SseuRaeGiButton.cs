@@ -19,7 +19,7 @@ public class SseuRaeGiButton : MonoBehaviour {
 	void OnJubangLoaded()
 	{
 		// Touch handling is registered only while the kitchen scene is current.
-		if (Singleton<SceneLoader>.Instance.currentScene == SceneLoader.LoadedScene.Jubang)
+		if (Singleton<SceneLoader>.Instance.currentScene == SceneLoader.SceneList.Jubang)
 		{
 			Singleton<TouchSystem>.Instance.AddTouchDelegate(OnTouch, TouchWoosun.GUI);
 		}

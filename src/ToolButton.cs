@@ -75,7 +75,7 @@ public class ToolButton : MonoBehaviour
 
     private void OnJubangLoaded()
     {
-        if (Singleton<SceneLoader>.Instance.currentScene == SceneLoader.SceneType.sceneIngamePlaying)
+        if (Singleton<SceneLoader>.Instance.currentScene == SceneLoader.SceneList.Jubang)
         {
             // Registration happens only in the in-game playing scene; in any other scene the
             // button ignores touches.

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using HutongGames.PlayMaker;
 using FarseerPhysics.Factories;
 using FarseerPhysics.Dynamics.Joints;
 using Microsoft.Xna.Framework;
-using TouchScript.Matchers;
 
 /// <summary>
 /// Drives the press body through a Farseer fixed mouse joint, and spawns a burst of candy each time

@@ -8,7 +8,6 @@ using FarseerPhysics.Dynamics;
 using FarseerPhysics.Factories;
 using FarseerPhysics.Collision;
 using FarseerPhysics.Dynamics.Joints;
-using TouchScript.Layers;
 using FarseerPhysics.Common;
 
 public partial class TouchSystem : Singleton<TouchSystem>

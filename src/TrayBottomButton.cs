@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Store;
 
 /// <summary>
 /// menu > back button script

@@ -221,7 +221,7 @@ public class TrayLiquidFood : MonoBehaviour
 		this.touch = touch;
 
 		firstTouchPos = touch.ScreenPositionAtDepthOnPlane(Singleton<SunbanJojulja>.Instance.TrayShelf.position.z - 2f, Singleton<SunbanCamera>.Instance.Cam);
-		firstTouchPosOffset = (touch.ScreenPositionAtDepthOnPlane(0f) - firstTouchPos);
+		firstTouchPosOffset = ((Vector2)touch.ScreenPositionAtDepthOnPlane(0f) - firstTouchPos);
 
 		// Marks the touch as taken and tags it with this food, so other handlers can see who owns
 		// it.

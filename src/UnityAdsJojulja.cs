@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
-using DG.Tweening;
 
 public class UnityAdsJojulja : Singleton<UnityAdsJojulja>
 {

@@ -1,0 +1,78 @@
+using UnityEngine;
+
+/// <summary>
+/// Loads a tool scene on top of the kitchen and unloads it again. Loading "JuBang" means going
+/// back to the kitchen: the open tool's scene is destroyed.
+/// </summary>
+public class GiguLoader : Singleton<GiguLoader>
+{
+    public delegate void GiguLoaderHandler();
+    public event GiguLoaderHandler OnToolLoaded;
+    public event GiguLoaderHandler OnToolDestroyed;
+
+    // "JuBang" (kitchen), "SikDang" (dining room) or the name of the open tool scene.
+    public string currentScene = "SikDang";
+    // -1: the tool starts empty; else the index of the tray plate whose food the tool imports.
+    public int autoFoodImport = -1;
+
+    public void Load(string scene)
+    {
+        Load(scene, -1);
+    }
+
+    public void Load(string scene, int autoFood)
+    {
+        if (scene == "JuBang")
+        {
+            if (IsToolOpen())
+            {
+                DestroyTool();
+                currentScene = "JuBang";
+                if (Singleton<GuiJojulja>.Instance != null)
+                {
+                    Singleton<GuiJojulja>.Instance.HideBackBtn();
+                    Singleton<GuiJojulja>.Instance.HideTrayBtn();
+                }
+                if (OnToolDestroyed != null)
+                    OnToolDestroyed();
+            }
+            return;
+        }
+
+        // One tool at a time: an open one goes before the next is built.
+        if (IsToolOpen())
+            DestroyTool();
+
+        autoFoodImport = autoFood;
+        Application.LoadLevelAdditive(scene);
+        currentScene = scene;
+        if (Singleton<GuiJojulja>.Instance != null)
+        {
+            Singleton<GuiJojulja>.Instance.ShowBackBtn();
+            Singleton<GuiJojulja>.Instance.ShowTrayBtn();
+        }
+        if (OnToolLoaded != null)
+            OnToolLoaded();
+    }
+
+    bool IsToolOpen()
+    {
+        return currentScene != "JuBang" && currentScene != "SikDang";
+    }
+
+    /// <summary>
+    /// Destroys the root object of the tool scene, the one above GiguJojulja. It is switched off
+    /// first, so the tool's singletons are gone at once and not only at the end of the frame.
+    /// </summary>
+    void DestroyTool()
+    {
+        GiguJojulja tool = Singleton<GiguJojulja>.Instance;
+        if (tool == null)
+            return;
+        Transform root = tool.transform;
+        while (root.parent != null)
+            root = root.parent;
+        root.gameObject.SetActive(false);
+        Destroy(root.gameObject);
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>Plays the engine's part for a test: a fresh host, a camera, a TouchSystem, and mouse input.</summary>
+public abstract class Stage : IDisposable
+{
+	protected Stage()
+	{
+		Host.Reset();
+		Host.Echo = false;
+		Host.persistentDataPath = Path.Combine(Path.GetTempPath(), "bakery-tests-" + Guid.NewGuid().ToString("N"));
+	}
+
+	public virtual void Dispose()
+	{
+		Host.Reset();
+		if (Directory.Exists(Host.persistentDataPath)) Directory.Delete(Host.persistentDataPath, true);
+	}
+
+	/// <summary>A camera at the origin looking along +z, and a TouchSystem that reads the mouse through it.</summary>
+	protected static TouchSystem Touches(out Camera camera)
+	{
+		camera = new GameObject("Main Camera").AddComponent<Camera>();
+		var ts = new GameObject("TouchSystem").AddComponent<TouchSystem>();
+		ts.MainCamera = camera;
+		Host.Step(2);
+		return ts;
+	}
+
+	protected static void Press(Vector2 screen) { Host.mousePosition = screen; Host.mouseButtons[0] = true; Host.Step(); }
+	protected static void Move(Vector2 screen, int frames = 1) { Host.mousePosition = screen; Host.Step(frames); }
+	protected static void Release() { Host.mouseButtons[0] = false; Host.Step(); }
+	protected static void Tap(Vector2 screen) { Press(screen); Release(); }
+	protected static Vector2 ScreenOf(Camera camera, Vector3 world) { return camera.WorldToScreenPoint(world); }
+}
