@@ -2,13 +2,15 @@ using System;
 using System.IO;
 using UnityEngine;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>Plays the engine's part for a test: a fresh host, a camera, a TouchSystem, and mouse input.</summary>
 public abstract class Stage : IDisposable
 {
 	protected Stage()
 	{
 		Host.Reset();
-		Host.Echo = false;
+		Host.Echo = System.Environment.GetEnvironmentVariable("ECHO") != null;
 		Host.persistentDataPath = Path.Combine(Path.GetTempPath(), "bakery-tests-" + Guid.NewGuid().ToString("N"));
 	}
 

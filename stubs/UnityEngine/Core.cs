@@ -294,7 +294,7 @@ namespace UnityEngine
 		internal static MethodInfo Find(Type type, string name, int args)
 		{
 			if (cache.TryGetValue((type, name, args), out var m)) return m;
-			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
 			{
 				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 					.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args);

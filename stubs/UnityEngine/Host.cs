@@ -26,7 +26,6 @@ namespace UnityEngine
 		public static readonly List<string> SceneRequests = new List<string>();
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static bool QuitRequested;
-		public static event Action<string> SceneRequested;
 		public static bool Echo = true;
 
 		public static Vector3 mousePosition;
@@ -48,10 +47,10 @@ namespace UnityEngine
 		/// <summary>Starts over: no objects, time 0, input cleared; PlayerPrefs read again from its file.</summary>
 		public static void Reset()
 		{
-			foreach (var go in objects.ToArray()) go.destroyed = true;
+			foreach (var go in objects.ToArray()) { foreach (var c in go.components) c.destroyed = true; go.destroyed = true; }
 			objects.Clear(); routines.Clear(); doomed.Clear(); scenes.Clear(); resources.Clear();
 			Logs.Clear(); Errors.Clear(); SceneRequests.Clear(); OpenedUrls.Clear();
-			SceneRequested = null; QuitRequested = false; pendingScene = null;
+			QuitRequested = false; pendingScene = null;
 			time = deltaTime = 0; frameCount = 0; levelLoadTime = 0;
 			mousePosition = Vector3.zero; Array.Clear(mouseButtons, 0, 3); Array.Clear(previousButtons, 0, 3);
 			keysDown.Clear(); touches = new Touch[0]; acceleration = Vector3.zero;
@@ -59,6 +58,15 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
+
+		/// <summary>An asset as the engine loads it: made, its fields set, then sent Awake.</summary>
+		public static T CreateAsset<T>(Action<T> init) where T : ScriptableObject, new()
+		{
+			var asset = new T();
+			init?.Invoke(asset);
+			Messages.Find(typeof(T), "Awake", 0)?.Invoke(asset, null);
+			return asset;
+		}
 		public static void RegisterResource(string path, Object asset) { resources[path] = asset; }
 		internal static Object Resource(string path) { resources.TryGetValue(path, out var o); return o; }
 
@@ -173,11 +181,15 @@ namespace UnityEngine
 
 		internal static void RequestScene(string name, bool now)
 		{
-			SceneRequests.Add(name);
-			Debug.Log("[host] scene requested: " + name);
-			SceneRequested?.Invoke(name);
+			Announce(name);
 			if (!scenes.ContainsKey(name)) { Debug.Log("[host] scene '" + name + "' is not registered"); return; }
 			if (now) LoadNow(name, false); else pendingScene = name;
+		}
+
+		internal static void Announce(string name)
+		{
+			SceneRequests.Add(name);
+			Debug.Log("[host] scene requested: " + name);
 		}
 
 		internal static void LoadNow(string name, bool additive)
@@ -214,7 +226,7 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; }
 		public static void LoadLevel(string name) { Host.RequestScene(name, false); }
 		/// <summary>Not in the game's own calls: GiguLoader uses it for the tool scenes. Builds the scene at once, keeping what is loaded.</summary>
-		public static void LoadLevelAdditive(string name) { Host.SceneRequests.Add(name); Host.LoadNow(name, true); }
+		public static void LoadLevelAdditive(string name) { Host.Announce(name); Host.LoadNow(name, true); }
 		public static AsyncOperation LoadLevelAsync(string name) { return new AsyncOperation(name); }
 		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); Debug.Log("[host] OpenURL " + url); }
 		public static void Quit() { Host.QuitRequested = true; Debug.Log("[host] Quit"); }
@@ -233,8 +245,7 @@ namespace UnityEngine
 		internal AsyncOperation(string scene)
 		{
 			this.scene = scene;
-			Host.SceneRequests.Add(scene);
-			Debug.Log("[host] scene requested: " + scene);
+			Host.Announce(scene);
 			new GameObject("AsyncOperation").AddComponent<Loader>().op = this;
 		}
 
