@@ -2,8 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Interstitial ads through the AdMob service. Kept across scenes until AlvafenJojulja destroys it
-/// before the title scene; a second copy removes itself. No ad loads or shows once ads are bought
-/// off (LocalDataController's ads mode is not 0).
+/// before the title scene; a second copy removes itself.
 /// </summary>
 public class AdmobJojulja : MonoBehaviour
 {
@@ -22,18 +21,11 @@ public class AdmobJojulja : MonoBehaviour
 
     public void LoadAd()
     {
-        if (AdsOn())
-            AdmobService.LoadInterstitial();
+        AdmobService.LoadInterstitial();
     }
 
     public void ShowAd()
     {
-        if (AdsOn())
-            AdmobService.ShowInterstitial();
-    }
-
-    static bool AdsOn()
-    {
-        return LocalDataController.Instance == null || LocalDataController.Instance.GetAdsMode() == 0;
+        AdmobService.ShowInterstitial();
     }
 }

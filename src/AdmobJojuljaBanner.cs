@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The AdMob banner at the bottom of the screen, requested at start while ads are on (ads mode 0)
-/// and removed with this object. Kept across scenes like AdmobJojulja.
+/// The AdMob banner at the bottom of the screen. Kept across scenes like AdmobJojulja.
 /// </summary>
 public class AdmobJojuljaBanner : MonoBehaviour
 {
@@ -17,17 +16,5 @@ public class AdmobJojuljaBanner : MonoBehaviour
         }
         Instance = this;
         DontDestroyOnLoad(gameObject);
-    }
-
-    void Start()
-    {
-        if (LocalDataController.Instance == null || LocalDataController.Instance.GetAdsMode() == 0)
-            AdmobService.RequestBanner();
-    }
-
-    void OnDestroy()
-    {
-        if (Instance == this)
-            AdmobService.DestroyBanner();
     }
 }

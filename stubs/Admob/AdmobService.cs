@@ -4,8 +4,6 @@ public static class AdmobService
     public static int InterstitialLoads;
     public static int InterstitialShows;
     public static bool InterstitialLoaded;
-    public static int BannerRequests;
-    public static bool BannerShown;
 
     public static void LoadInterstitial()
     {
@@ -22,20 +20,9 @@ public static class AdmobService
         InterstitialLoaded = false;
     }
 
-    public static void RequestBanner()
-    {
-        BannerRequests++;
-        BannerShown = true;
-    }
-
-    public static void DestroyBanner()
-    {
-        BannerShown = false;
-    }
-
     public static void Reset()
     {
-        InterstitialLoads = InterstitialShows = BannerRequests = 0;
-        InterstitialLoaded = BannerShown = false;
+        InterstitialLoads = InterstitialShows = 0;
+        InterstitialLoaded = false;
     }
 }
