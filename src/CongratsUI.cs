@@ -24,7 +24,8 @@ public class CongratsUI : MonoBehaviour
             Singleton<GuiJojulja>.Instance.HideCongratsUI();
         }
 
-        // The get-it touch is kept until release so a single press triggers QuickOpen only once.
+        // The get-it touch is kept until release, and the fridge opens on that release: opened on the
+        // press, the fridge would close again at once, as it does on any press that misses it.
         if (touch == null)
         {
             touch = TouchSystem.FilterTouch(MTouchState.Press, GetItTouchFilter);
@@ -32,13 +33,15 @@ public class CongratsUI : MonoBehaviour
             if (touch != null)
             {
                 Singleton<GuiJojulja>.Instance.HideCongratsUI();
-                Singleton<NangJangJojulja>.Instance.QuickOpen();
             }
         }
         else
         {
             if (touch.State == MTouchState.Release)
+            {
                 touch = null;
+                Singleton<NangJangJojulja>.Instance.QuickOpen();
+            }
         }
     }
 

@@ -25,6 +25,8 @@ public class GuiJojulja : Singleton<GuiJojulja>
 
     public GameObject gradeUI;
     public GameObject shop;
+    // The parents' keypad (ParentsLockKeypad) that stands before the shop while parent mode is off.
+    public GameObject parentsLock;
     public GameObject congratsUI;
     public GameObject adsUI;
 
@@ -82,6 +84,11 @@ public class GuiJojulja : Singleton<GuiJojulja>
 
     public void ShowShopUI()
     {
+        if (parentsLock != null && LocalDataController.Instance.GetParentMode() == 0)
+        {
+            SetActive(parentsLock, true);
+            return;
+        }
         isShopOpen = true;
         SetActive(shop, true);
     }

@@ -84,7 +84,7 @@ public class RewardUI : MonoBehaviour {
 
 
     IEnumerator ClickBtn() {
-
+        Singleton<UnityAdsJojulja>.Instance.ShowRewardAdGiftBox();
         yield return null;
     }
 

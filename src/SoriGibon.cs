@@ -9,6 +9,7 @@ public class SoriGibon : ScriptableObject {
 	public AudioClip[] Clips;
 
 	private List<AudioClip> UnusedClips;
+	private AudioClip lastClip;
 
 	[Range(-10f, 10f)]
 	public float PitchOffset;
@@ -51,8 +52,8 @@ public class SoriGibon : ScriptableObject {
 	}
 
 	/// <summary>
-	/// Picks clips without repeats until every clip has been used, then refills the bag. Returns
-	/// null when there are no clips.
+	/// Picks clips without repeats until every clip has been used, then refills the bag without
+	/// the clip just played, so no clip plays twice in a row. Returns null when there are no clips.
 	/// </summary>
 	internal AudioClip GetRandomClip() {
 		if (Clips.Length == 0)
@@ -64,10 +65,12 @@ public class SoriGibon : ScriptableObject {
 		{
 			//reload unused ones
 			UnusedClips = new List<AudioClip>(Clips);
+			UnusedClips.Remove(lastClip);
 		}
 
 		var next = UnusedClips[UnityEngine.Random.Range(0, UnusedClips.Count)];
 		UnusedClips.Remove(next);
+		lastClip = next;
 		return next;
 	}
 }

@@ -32,6 +32,9 @@ public class SoriJeryo : MonoBehaviour{
 	void Update() {
 		if (!PlayingLoop)
 			return;
+		// A loop its caller no longer renews with PlayLoop goes back to the pool after its fall-off.
+		if (Time.time - LastLoopTime > CurrentLoop.LoopFallOff)
+			Singleton<SoriJojulja>.Instance.ReturnLoopSource(this);
 	}
 
 	public void Play() {
@@ -59,7 +62,8 @@ public class SoriJeryo : MonoBehaviour{
 	}
 
 	IEnumerator PlayDelayedCO(float delay) {
-		yield return null;
+		yield return new WaitForSeconds(delay);
+		Source.Play();
 	}
 
 	internal bool IsDone() {
