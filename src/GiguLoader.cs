@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Loads a tool scene on top of the kitchen and unloads it again. Loading "JuBang" means going
@@ -20,8 +21,18 @@ public class GiguLoader : Singleton<GiguLoader>
         Load(scene, -1);
     }
 
+    /// <summary>
+    /// The scene changes on the next frame, as the engine loads scenes: a press handler that asks
+    /// for it is still being dispatched, and the events add and remove touch handlers.
+    /// </summary>
     public void Load(string scene, int autoFood)
     {
+        StartCoroutine(LoadCo(scene, autoFood));
+    }
+
+    IEnumerator LoadCo(string scene, int autoFood)
+    {
+        yield return null;
         if (scene == "JuBang")
         {
             if (IsToolOpen())
@@ -36,7 +47,7 @@ public class GiguLoader : Singleton<GiguLoader>
                 if (OnToolDestroyed != null)
                     OnToolDestroyed();
             }
-            return;
+            yield break;
         }
 
         // One tool at a time: an open one goes before the next is built.
