@@ -46,4 +46,66 @@ public class Issue5ScenesTests : Stage
 		Assert.Equal(1, AdmobService.InterstitialLoads);
 		Assert.Empty(Host.Errors);
 	}
+
+	void Drag(Vector2 from, Vector2 to)
+	{
+		Press(from);
+		Move(from, 8);
+		Move((from + to) * 0.5f, 2);
+		Move(to, 2);
+		Release();
+	}
+
+	[Fact]
+	public void ToolButtonOpensTheToolAndBackButtonReturnsToTheKitchen()
+	{
+		ToKitchen();
+		int loaded = 0, destroyed = 0;
+		s.Gigu.OnToolLoaded += () => loaded++;
+		s.Gigu.OnToolDestroyed += () => destroyed++;
+		Tap(s.OnGame(s.PanButton));
+		Host.Step(2);
+		Assert.Equal(new[] { Issue5Scene.Pan }, Host.SceneRequests);
+		Assert.Equal(Issue5Scene.Pan, s.Gigu.currentScene);
+		Assert.Equal(-1, s.Gigu.autoFoodImport);
+		Assert.Single(Host.Live<FryingPanController>());
+		Assert.True(s.Back.gameObject.activeSelf && s.Ui.trayRootButton.activeSelf);
+		Assert.Equal(1, loaded);
+
+		Tap(s.OnGui(s.Back.gameObject));
+		Assert.True(Issue5Scene.Playing("ToolBackButton"));
+		Host.Run(0.5f);
+		Assert.Equal("JuBang", s.Gigu.currentScene);
+		Assert.Empty(Host.Live<FryingPanController>());
+		Assert.True(GiguJojulja.Instance == null);
+		Assert.False(s.Back.gameObject.activeSelf || s.Ui.trayRootButton.activeSelf);
+		Assert.Equal(1, destroyed);
+
+		Tap(s.OnGame(s.PanButton));
+		Host.Step(2);
+		Assert.Equal(2, loaded);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void PlateDroppedOnTheToolIsImportedAtTheSpawnPoint()
+	{
+		s.TrayLiquid(1, Color.red);
+		ToKitchen();
+		var plate = s.KitchenPlates()[1];
+		Drag(s.OnGame(plate), s.OnGame(s.PanButton));
+		Assert.True(Issue5Scene.Playing("PlateOnGigu"));
+		Assert.True(plate.GetComponent<Animation>().IsPlaying("jubangplate"));
+		var eumsik = EumsikJojulja.Instance;
+		for (int i = 0; i < 100 && eumsik.tableLiquidFood.Count == 0; i++) Host.Step();
+		Assert.Equal(1, s.Gigu.autoFoodImport);
+		var liquid = Assert.Single(eumsik.tableLiquidFood);
+		Assert.Equal(Color.red, liquid.GetColor());
+		Assert.Equal(s.Tool.spawnPos.position, liquid.Object.transform.position);
+		Assert.Equal(s.Tool.toolGigu, liquid.Object.transform.parent);
+		Assert.Empty(s.Tray.getPlates()[1].GetTrayLiquids());
+		Host.Run(1f);
+		Assert.False(plate.GetComponent<JubangPlateDrag>().isAnimIng);
+		Assert.Empty(Host.Errors);
+	}
 }
