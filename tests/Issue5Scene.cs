@@ -202,7 +202,7 @@ public class Issue5Scene
 		var pan = Make("PanButton", null, new Vector3(10.8f, 0.5f, 4));
 		Box(pan, 0.6f);
 		var panAni = On(Make("PanModel", pan.transform));
-		Add<Animation>(panAni);
+		Anim(panAni, "panIdle");
 		PanButton = Add<ToolButton>(pan, b =>
 		{
 			b.ToolScene = Pan; b.mat = Mat(); b.releaseSound = Boot.Sound("Release");

@@ -108,4 +108,63 @@ public class Issue5ScenesTests : Stage
 		Assert.False(plate.GetComponent<JubangPlateDrag>().isAnimIng);
 		Assert.Empty(Host.Errors);
 	}
+
+	void OpenPan()
+	{
+		ToKitchen();
+		Tap(s.OnGame(s.PanButton));
+		Host.Step(2);
+	}
+
+	[Fact]
+	public void BackIsRefusedWhileTheToolLimitsIt()
+	{
+		OpenPan();
+		s.Tool.isBackBtnLimit = true;
+		s.Tool.isBackAllowed = false;
+		Tap(s.OnGui(s.Back.gameObject));
+		Host.Run(0.5f);
+		Assert.Equal(Issue5Scene.Pan, s.Gigu.currentScene);
+		Assert.Single(Host.Live<FryingPanController>());
+		s.Tool.isBackAllowed = true;
+		Tap(s.OnGui(s.Back.gameObject));
+		Host.Run(0.5f);
+		Assert.Equal("JuBang", s.Gigu.currentScene);
+		Assert.Empty(Host.Live<FryingPanController>());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void RefusedPlateTintsTheToolAndLoadsNothing()
+	{
+		s.TrayLiquid(1, Color.white).isMixed = true;
+		s.PanButton.limitMixedFood = true;
+		ToKitchen();
+		var empty = s.KitchenPlates()[0];
+		Press(s.OnGame(empty));
+		Move(s.OnGame(empty), 8);
+		Move(s.OnGame(s.PanButton), 12);
+		Assert.True(s.PanButton.mat.GetColor("_Color").g < 0.7f);
+		Assert.True(s.PanButton.jbGiguAni.ani.IsPlaying("panOpen"));
+		Release();
+		Assert.True(s.PanButton.jbGiguAni.ani.IsPlaying("panIdle"));
+		Drag(s.OnGame(s.KitchenPlates()[1]), s.OnGame(s.PanButton));
+		Host.Run(1.5f);
+		Assert.Empty(Host.SceneRequests);
+		Assert.True(GiguJojulja.Instance == null);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void DecoButtonSwapsTheOpenToolForTheDecoTool()
+	{
+		OpenPan();
+		Tap(s.OnGui(s.DecoButton.gameObject));
+		Host.Step(2);
+		Assert.Equal(new[] { Issue5Scene.Pan, Issue5Scene.Deco }, Host.SceneRequests);
+		Assert.Equal(Issue5Scene.Deco, s.Gigu.currentScene);
+		Assert.Empty(Host.Live<FryingPanController>());
+		Assert.Equal(s.Tool, GiguJojulja.Instance);
+		Assert.Empty(Host.Errors);
+	}
 }
