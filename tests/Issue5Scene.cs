@@ -14,10 +14,12 @@ public class Issue5Scene
 	public GiguLoader Gigu;
 	public GuiJojulja Ui;
 	public MoveToJubangButton KitchenButton;
+	public MoveToJuBang KitchenHint;
 	public ToolButton PanButton;
 	public ToolButtonUI DecoButton;
 	public BackButton Back;
 	public TrayToolButton Serve;
+	public DecoLockToolButton Lock;
 	public SunbanJojulja Tray;
 	public JubangTableController Table;
 	public JuingongViewJojulja Dining;
@@ -194,9 +196,16 @@ public class Issue5Scene
 		Ui = Add<GuiJojulja>(ui, g =>
 		{
 			g.backButton = back; g.trayRootButton = trayButton; g.plateDeCoButton = plateDeco;
-			g.sikdangButtons = new List<GameObject> { ShareButton };
+			g.sikdangButtons = new List<GameObject> { kitchen, ShareButton };
+			g.shop = Make("Shop");
 		});
 		On(ui);
+
+		// The dining room's own way to the kitchen, in front of its camera.
+		var hintGo = Make("MoveToJuBang", null, new Vector3(0.5f, -0.3f, 3));
+		Anim(hintGo, "moveToJubangHint");
+		KitchenHint = Add<MoveToJuBang>(hintGo, m => { m.col = Box(hintGo, 0.3f); m.FadingJojulja = Fade; });
+		On(hintGo);
 
 		// Kitchen: the frying pan's button and the serving tray, 4 units in front of the kitchen pose.
 		var pan = Make("PanButton", null, new Vector3(10.8f, 0.5f, 4));
@@ -209,6 +218,10 @@ public class Issue5Scene
 			b.jbGiguAni = Add<JubangGiguAni>(panAni, a => { a.giguAni = new AnimationClip { name = "panOpen", length = 0.5f }; a.giguAniIdle = new AnimationClip { name = "panIdle", length = 0.5f }; });
 		});
 		On(pan);
+		var lockGo = Make("DecoLock", null, new Vector3(10, 0.9f, 4));
+		Box(lockGo, 0.3f);
+		Lock = Add<DecoLockToolButton>(lockGo);
+		On(lockGo);
 		var serve = Make("TrayToolButton", null, new Vector3(9.2f, 0.5f, 4));
 		Box(serve, 0.6f);
 		var serveAni = On(Make("TrayModel", serve.transform));

@@ -40,7 +40,7 @@ public class Issue5ScenesTests : Stage
 		Assert.Equal(3, plates.Count);
 		Assert.Single(plates[1].JpLiquidFoods);
 		Assert.Equal(Color.red, plates[1].JpLiquidFoods[0].Instance.GetColor());
-		Assert.False(s.ShareButton.activeSelf);
+		Assert.False(s.ShareButton.activeSelf || s.KitchenButton.gameObject.activeSelf);
 		Assert.Equal(0f, s.FadeAlpha(s.Fade), 3);
 		Assert.Equal(1, loaded);
 		Assert.Equal(1, AdmobService.InterstitialLoads);
@@ -165,6 +165,118 @@ public class Issue5ScenesTests : Stage
 		Assert.Equal(Issue5Scene.Deco, s.Gigu.currentScene);
 		Assert.Empty(Host.Live<FryingPanController>());
 		Assert.Equal(s.Tool, GiguJojulja.Instance);
+		Assert.Empty(Host.Errors);
+	}
+
+	void Serve(int plate)
+	{
+		Drag(s.OnGame(s.KitchenPlates()[plate]), s.OnGame(s.Serve));
+		Host.Run(2.2f);
+	}
+
+	[Fact]
+	public void PlateDroppedOnTheTrayIsServedInTheDiningRoom()
+	{
+		s.TrayLiquid(1, Color.red);
+		ToKitchen();
+		var plate = s.KitchenPlates()[1];
+		Drag(s.OnGame(plate), s.OnGame(s.Serve));
+		Assert.Equal(s.Serve.slotA, plate.transform.parent);
+		Assert.True(s.Serve.jbGiguAni.ani.IsPlaying("trayServe"));
+		Host.Run(2.2f);
+		Assert.Equal(SceneLoader.SceneList.Sikdang, s.Loader.currentScene);
+		Assert.Equal("SikDang", s.Gigu.currentScene);
+		Assert.Equal(new Vector3(0, 0.2f, 0), s.Game.transform.position);
+		Assert.Equal(s.SikdangCam.transform.rotation, s.Game.transform.rotation);
+		Assert.Equal(s.Dining.plateHolderCenter, plate.transform.parent);
+		Assert.Empty(s.Tray.getPlates()[1].GetTrayLiquids());
+		Assert.False(s.Ui.plateDeCoButton.activeSelf);
+		Assert.Equal(0f, s.FadeAlpha(s.Fade), 3);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void EveryFourthSwitchShowsAnInterstitialInAdsModeZero()
+	{
+		s.TrayLiquid(0, Color.red);
+		s.TrayLiquid(1, Color.red);
+		ToKitchen();
+		Serve(0);
+		Tap(s.OnGame(s.KitchenHint));
+		Assert.True(Issue5Scene.Playing("ToolBackButton"));
+		Host.Run(1.6f);
+		Assert.Equal(SceneLoader.SceneList.Jubang, s.Loader.currentScene);
+		Assert.Equal(0, AdmobService.InterstitialShows);
+		Serve(1);
+		Assert.Equal(1, AdmobService.InterstitialShows);
+		Assert.Equal(1f, s.FadeAlpha(s.Fade), 3);
+		Host.Run(1f);
+		Assert.Equal(0f, s.FadeAlpha(s.Fade), 3);
+		Assert.Equal(4, AdmobService.InterstitialLoads);
+		Assert.Equal(0, AlvafenJojulja.Instance.sceneAdCounter);
+		Assert.Equal(SceneLoader.SceneList.Sikdang, s.Loader.currentScene);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void WithoutAdsTheCameraTakesTheDefaultPoseAndNoAdIsAskedFor()
+	{
+		LocalDataController.Instance.SetAdsMode(1);
+		ToKitchen();
+		Assert.Equal(new Vector3(10, 0, 0), s.Game.transform.position);
+		Assert.Equal(0, AdmobService.InterstitialLoads);
+		Assert.Equal(0, AlvafenJojulja.Instance.sceneAdCounter);
+		Assert.Equal(0f, s.FadeAlpha(s.Fade), 3);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void LockButtonOpensTheShopAndToolsIgnorePressesWhileItIsOpen()
+	{
+		ToKitchen();
+		Tap(s.OnGame(s.Lock));
+		Assert.True(s.Ui.isShopOpen && s.Ui.shop.activeSelf);
+		Assert.True(Issue5Scene.Playing("PlateOnGigu"));
+		Tap(s.OnGame(s.PanButton));
+		Host.Step(2);
+		Assert.Empty(Host.SceneRequests);
+		Assert.Empty(Host.Errors);
+	}
+
+	static void Escape() { Host.keysDown.Add(KeyCode.Escape); Host.Step(); }
+
+	[Fact]
+	public void BackKeyInTheDiningRoomSavesTheTimeAndReturnsToTheTitle()
+	{
+		Host.RegisterScene("Doip", () => { });
+		int pressed = 0;
+		AlvafenJojulja.Instance.OnAndroidBackPressed += () => pressed++;
+		var before = System.DateTime.Now.AddSeconds(-1);
+		Escape();
+		Assert.Equal(1, pressed);
+		Host.Run(0.3f);
+		Assert.InRange(s.FadeAlpha(s.BackFade), 0.3f, 0.9f);
+		Assert.Empty(Host.SceneRequests);
+		Host.Run(0.3f);
+		Assert.Equal(new[] { "Doip" }, Host.SceneRequests);
+		Assert.True(AdmobJojulja.Instance == null && AdmobJojuljaBanner.Instance == null);
+		Assert.Empty(Host.Live<SceneLoader>());
+		Assert.Empty(Host.Errors);
+		Host.Reset();
+		var saved = System.DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("sysString")));
+		Assert.InRange(saved, before, System.DateTime.Now);
+	}
+
+	[Fact]
+	public void BackKeyWithAToolOpenClosesTheToolAndStaysInTheKitchen()
+	{
+		OpenPan();
+		Escape();
+		Host.Run(1.5f);
+		Assert.Equal("JuBang", s.Gigu.currentScene);
+		Assert.Empty(Host.Live<FryingPanController>());
+		Assert.Equal(new[] { Issue5Scene.Pan }, Host.SceneRequests);
+		Assert.True(AdmobJojulja.Instance != null);
 		Assert.Empty(Host.Errors);
 	}
 }
