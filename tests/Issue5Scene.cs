@@ -39,11 +39,12 @@ public class Issue5Scene
 		foreach (var c in clips) a.AddClip(new AnimationClip { name = c, length = 0.4f }, c);
 		return a;
 	}
-	static Camera Cam(string name, Vector3 pos, Quaternion rot, float fov, bool on)
+	/// <summary>A pose camera: switched off, SceneLoader only reads its pose and field of view.</summary>
+	static Camera Cam(string name, Vector3 pos, Quaternion rot, float fov)
 	{
 		var go = Make(name, null, pos);
 		go.transform.rotation = rot;
-		var c = Add<Camera>(go, x => { x.fieldOfView = fov; x.enabled = on; });
+		var c = Add<Camera>(go, x => { x.fieldOfView = fov; x.enabled = false; });
 		On(go);
 		return c;
 	}
@@ -81,9 +82,9 @@ public class Issue5Scene
 		Prefabs = prefabs.transform;
 
 		// Cameras: the game camera, the tray camera following it, the GUI camera, the two poses.
-		SikdangCam = Cam("SikdangCam", Vector3.zero, Quaternion.Euler(5, 0, 0), 25, false);
+		SikdangCam = Cam("SikdangCam", Vector3.zero, Quaternion.Euler(5, 0, 0), 25);
 		Add<CamAdPosition>(SikdangCam.gameObject, p => { p.AdPosition = new Vector3(0, 0.2f, 0); p.DefPosition = Vector3.zero; });
-		JubangCam = Cam("JubangCam", new Vector3(10, 0, 0), Quaternion.identity, 30, false);
+		JubangCam = Cam("JubangCam", new Vector3(10, 0, 0), Quaternion.identity, 30);
 		Add<CamAdPosition>(JubangCam.gameObject, p => { p.AdPosition = new Vector3(10, 0.2f, 0); p.DefPosition = new Vector3(10, 0, 0); });
 		Add<TouchSystem>(On(Make("TouchSystem")));
 		var game = Make("Main Camera", null, Vector3.zero);
