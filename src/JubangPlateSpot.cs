@@ -473,7 +473,7 @@ public abstract class JubangPlateSpot : MonoBehaviour {
 			foodTouches.Add(foodTouch);
 			// The press survives only if it is now in Hold and still over this plate; otherwise
 			// the long-press is cancelled.
-			foodTouch = TouchSystem.FilterTouch(foodTouches, MTouchState.Hold, new TouchSystem.TouchCondition(TouchFilter2));
+			foodTouch = TouchSystem.FilterTouch(foodTouches, MTouchState.Hold, new TouchSystem.TouchCondition(TouchFilter2), true);
 
 			if (foodTouch != null) {
 

@@ -2,36 +2,32 @@ using UnityEngine;
 
 /// <summary>
 /// The customer in the dining room. What is eaten or drunk is scored with FoodEvaluation and
-/// answered with a liked or a disliked reaction (state, the model's animation, a sound); while it
-/// reacts or drinks, the customer takes no other food.
+/// answered by the score: liked from its Like threshold up (a heart too from Love up), disliked
+/// from its Dislike threshold down, else only chewed. The reaction shows in state and in the
+/// model's clip; while that clip plays, or while drinking, the customer takes no other food.
 /// </summary>
 public class JuingongJojulja : Singleton<JuingongJojulja>
 {
-	public enum State { ToWait, Like, Dislike, Drinking }
+	public enum State { ToWait, Eat, Like, Dislike, Drinking }
 
 	[HideInInspector]
 	public State state = State.ToWait;
 	public JuingongEumsikPyungga FoodEvaluation;
-	// Seconds a reaction keeps the customer busy.
-	public float ReactDuration = 1.5f;
-	public SoriHyogwa LikeSound;
-	public SoriHyogwa DislikeSound;
 
-	private float busyTime;
+	private string reactClip;
 
 	void Update()
 	{
-		if (state != State.Like && state != State.Dislike)
+		if (state == State.ToWait || state == State.Drinking)
 			return;
-		busyTime -= Time.deltaTime;
-		if (busyTime <= 0f)
+		Animation anim = ModelAnimation();
+		if (anim == null || !anim.IsPlaying(reactClip))
 			SetIdle();
 	}
 
 	public void SetIdle()
 	{
 		state = State.ToWait;
-		busyTime = 0f;
 		PlayAnim("idle");
 	}
 
@@ -100,35 +96,48 @@ public class JuingongJojulja : Singleton<JuingongJojulja>
 			SetIdle();
 	}
 
-	/// <summary>
-	/// A score of 0 or more is liked, below 0 disliked.
-	/// </summary>
 	private void React(float score)
 	{
-		bool liked = score >= 0f;
-		state = liked ? State.Like : State.Dislike;
-		busyTime = ReactDuration;
-		PlayAnim(liked ? "eat_like" : "eat_dislike");
-		if (Singleton<SoriJojulja>.Instance != null)
-			Singleton<SoriJojulja>.Instance.PlayEffect(liked ? LikeSound : DislikeSound);
+		if (score >= FoodEvaluation.Like)
+		{
+			state = State.Like;
+			reactClip = "eat_like";
+		}
+		else if (score <= FoodEvaluation.Dislike)
+		{
+			state = State.Dislike;
+			reactClip = "eat_dislike";
+		}
+		else
+		{
+			state = State.Eat;
+			reactClip = "eat";
+		}
+		PlayAnim(reactClip);
 		ParticleHub hub = Singleton<ParticleHub>.Instance;
 		JuingongLip lip = Singleton<JuingongLip>.Instance;
 		if (hub != null && lip != null && lip.mouth != null)
 		{
 			hub.FireEffect(ref hub.ChewParticle, lip.mouth.position);
-			if (liked)
+			if (score >= FoodEvaluation.Love)
 				hub.FireEffect(ref hub.judyHeart, lip.mouth.position);
 		}
 	}
 
 	/// <summary>
-	/// The clip plays on the model JuingongBurugi loaded, or on a model under this object.
+	/// The model JuingongBurugi loaded, or one under this object.
 	/// </summary>
-	private void PlayAnim(string clip)
+	private Animation ModelAnimation()
 	{
 		Animation anim = GetComponentInChildren<Animation>();
 		if (anim == null && Singleton<JuingongBurugi>.Instance != null)
 			anim = Singleton<JuingongBurugi>.Instance.GetComponentInChildren<Animation>();
+		return anim;
+	}
+
+	private void PlayAnim(string clip)
+	{
+		Animation anim = ModelAnimation();
 		if (anim != null)
 			anim.Play(clip);
 	}

@@ -289,6 +289,7 @@ public class TrayToolButton : Singleton<TrayToolButton>
 			jplate.GetComponent <JubangPlateDrag>().isInTray=true;
 		}
 		
+		StartCoroutine(LoadToolAnimation());
 		yield return null;
 	}
 	
