@@ -105,4 +105,90 @@ public class Issue11DiningTests : Stage
 		Assert.Equal(state, s.Customer.state);
 		Assert.True(s.Model.IsPlaying(clip));
 	}
+
+	[Fact]
+	public void CupWhoseStrawStaysAtTheMouthIsDrunkAndTheMouthClosesWhenItLeaves()
+	{
+		var cup = s.ServedCup(s.View.plateHolderCenter, s.NewDrink(s.Liked));
+		Host.Run(2.1f);
+		// The cup hangs 0.08 below the finger at depth 1.05, and JuingongLip judges it a seventh of the screen higher.
+		Func<float, Vector2> finger = cupY => s.Screen(new Vector3(0f, cupY + 0.08f, 0.05f)) - new Vector2(0f, Screen.height / 7);
+
+		Drag(s.Screen(cup.transform.position), finger(0.23f));
+		Host.Run(0.5f);
+		float level = cup.cw.curHeight;
+
+		Assert.Equal(JuingongJojulja.State.Drinking, s.Customer.state);
+		Assert.True(s.Model.IsPlaying("drink"));
+		Assert.True(level < 0.95f);
+		Move(finger(0.1f), 10);
+		Assert.False(s.Model.IsPlaying("drink"));
+		Assert.Equal(JuingongJojulja.State.Like, s.Customer.state);
+		level = cup.cw.curHeight;
+		Host.Run(0.3f);
+		Assert.Equal(level, cup.cw.curHeight);
+		Release();
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void HeldTouchTurnsEyesAndNeckTowardTheFingerAndTheyEaseBackAfterRelease()
+	{
+		var eye = s.Noon.LeftEye; var neck = s.Noon.NeckBone;
+		Quaternion eyeRest = eye.rotation, neckRest = neck.rotation;
+
+		Press(new Vector2(1000f, 600f));
+		Host.Run(0.6f);
+		Assert.True(Degrees(eye.rotation, eyeRest) > 5f);
+		Assert.True(Degrees(neck.rotation, neckRest) > 5f);
+		Release();
+		Host.Run(1f);
+
+		Assert.True(Degrees(eye.rotation, eyeRest) < 0.1f);
+		Assert.True(Degrees(neck.rotation, neckRest) < 0.1f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TouchShorterThanATenthOfASecondLeavesTheGazeAlone()
+	{
+		var neck = s.Noon.NeckBone;
+		Quaternion rest = neck.rotation;
+		float most = 0f;
+
+		Press(new Vector2(1000f, 600f));
+		for (int i = 0; i < 4; i++) { Host.Step(); most = Math.Max(most, Degrees(neck.rotation, rest)); }
+		Release();
+		for (int i = 0; i < 10; i++) { Host.Step(); most = Math.Max(most, Degrees(neck.rotation, rest)); }
+
+		Assert.Equal(0f, most, 3);
+	}
+
+	[Fact]
+	public void ShakerDraggedOffTheTrayAndShakenSeasonsTheFoodUnderItWhichThenScoresLower()
+	{
+		s.OpenTool(new Vector3(0.1f, 0.15f, 0f));
+		var shaker = s.Shaker(SpiceTaste.PEPPER);
+		var food = s.NewFood(s.Liked);
+		var onTable = s.Foods.CreateTableFood(food, null, new Vector3(0.1f, 0.15f, 0f), Quaternion.identity);
+		Host.Step(2);
+		var over = s.Screen(new Vector3(0.1f, 0.25f, 0f));
+
+		Drag(s.Screen(shaker.transform.position), over);
+		for (int i = 0; i < 8; i++) { Move(over - new Vector2(20f, 0f), 2); Move(over + new Vector2(20f, 0f), 2); }
+		Release();
+
+		Assert.True(food.Peppery >= s.Taste.PepperThreshold);
+		Assert.True(shaker.burstParticleSystem.particleCount > 0);
+		FeedFromTable(onTable);
+		Assert.Null(food.Object);
+		Assert.Equal(JuingongJojulja.State.Dislike, s.Customer.state);
+		Assert.Empty(Host.Errors);
+	}
+
+	void FeedFromTable(EumsikMulchae food)
+	{
+		Drag(s.Screen(food.transform.position), s.Screen(Issue11Scene.Mouth));
+		Release();
+	}
 }

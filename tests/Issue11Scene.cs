@@ -198,7 +198,7 @@ public class Issue11Scene
 		Liked = Blueprint(EumsikJongryu.CHOCOLATE);
 		Disliked = Blueprint(EumsikJongryu.O_CHOCO);
 		var model = Prefab("judy");
-		Clips(model, ("idle", 2f), ("eat", 1f), ("eat_like", 1f), ("eat_dislike", 1f), ("drink", 0.5f), ("react_dish", 1f), ("react_hot", 1f));
+		Clips(model, ("idle", 2f), ("eat", 1f), ("eat_like", 1f), ("eat_dislike", 1f), ("drink", 2f), ("react_dish", 1f), ("react_hot", 1f));
 		Host.RegisterResource("Character/judy", model);
 		JuingongBurugi.CharacterToLoad = Character.JUDY;
 		var cust = Make("Juingong", null, new Vector3(0f, 0.25f, 0.15f));
@@ -245,5 +245,45 @@ public class Issue11Scene
 		plate.GetComponent<JubangPlateButton>().enabled = false;
 		plate.GetComponent<JubangPlateDrag>().enabled = false;
 		return plate;
+	}
+
+	/// <summary>A drink served in a cup with a straw. Nothing in the game hands the cup its liquid, so the host does.</summary>
+	public JubangTableCup ServedCup(Transform holder, LiquidFoodInstance drink)
+	{
+		var go = Box(Make("Cup", holder), new Vector3(0.05f, 0.1f, 0.05f));
+		var water = On(Make("Water", go.transform));
+		Boot.Add<SkinnedMeshRenderer>(water, r => r.sharedMesh = new Mesh());
+		var straw = On(Make("Straw", go.transform));
+		var cup = Boot.Add<JubangTableCup>(go, c => c.Instance = drink);
+		cup.cw = Boot.Add<JubangTableCupWater>(water, w => { w.topBone = On(Make("Top", water.transform)).transform; w.jsCup = cup; });
+		Boot.Add<JubangTableCupStraw>(straw, st =>
+		{
+			st.jtCup = cup; st.jtCupWater = cup.cw;
+			st.midJoint = On(Make("Mid", straw.transform, new Vector3(0f, 0.08f, 0f))).transform;
+			st.topJoint = On(Make("TopJoint", straw.transform, new Vector3(0f, 0.1f, 0f))).transform;
+		});
+		On(go);
+		return cup;
+	}
+
+	/// <summary>A tool scene as GiguLoader builds it: only its settings matter to the tray's shaker.</summary>
+	public GiguJojulja OpenTool(Vector3 at)
+	{
+		var go = Make("ToolScene");
+		var tool = On(Make("Tool", go.transform, at)).transform;
+		var gigu = Boot.Add<GiguJojulja>(go, g => { g.tool = g.toolGigu = g.spawnPos = tool; g.toolRadius = 1f; });
+		On(go);
+		return gigu;
+	}
+
+	/// <summary>A spice shaker standing on the tray, in front of its collider.</summary>
+	public SunbanHangmok Shaker(SpiceTaste taste)
+	{
+		var go = Box(Make("Shaker", Tray.TrayStuffHolder), new Vector3(0.04f, 0.06f, 0.02f));
+		go.transform.position = new Vector3(-0.2f, 0.2f, -0.31f);
+		ParticleSystem Particles(string name) { return Boot.Add<ParticleSystem>(On(Make(name, go.transform))); }
+		var shaker = Boot.Add<SunbanHangmok>(go, h => { h.taste = taste; h.particleSystem = Particles("Sprinkle"); h.burstParticleSystem = Particles("Burst"); });
+		On(go);
+		return shaker;
 	}
 }
