@@ -20,10 +20,10 @@ public class Issue11DiningTests : Stage
 		for (int i = 1; i <= steps; i++) Move(from + (to - from) * ((float)i / steps));
 	}
 
-	/// <summary>Lifts the top item off the plate and lets it go in the customer's mouth.</summary>
-	void FeedFrom(JubangPlate plate)
+	/// <summary>Lifts what lies there (the top item of a plate, a food on the table) and lets it go in the customer's mouth.</summary>
+	void Feed(Component from)
 	{
-		Drag(s.Screen(plate.transform.position), s.Screen(Issue11Scene.Mouth));
+		Drag(s.Screen(from.transform.position), s.Screen(Issue11Scene.Mouth));
 		Release();
 	}
 
@@ -46,7 +46,7 @@ public class Issue11DiningTests : Stage
 		var food = s.NewFood(s.Liked);
 		var plate = PlateWith(food);
 
-		FeedFrom(plate);
+		Feed(plate);
 
 		Assert.Empty(plate.JpFoods);
 		Assert.Null(food.Object);
@@ -65,7 +65,7 @@ public class Issue11DiningTests : Stage
 		plate.AddLiquidFood(false, s.NewDrink(s.Disliked));
 		Host.Step(2);
 
-		FeedFrom(plate);
+		Feed(plate);
 
 		Assert.Empty(plate.JpLiquidFoods);
 		Assert.Empty(s.Foods.tableLiquidFood);
@@ -82,9 +82,9 @@ public class Issue11DiningTests : Stage
 		var next = s.NewFood(s.Liked);
 		var plate = PlateWith(next, first);
 
-		FeedFrom(plate);
+		Feed(plate);
 		Assert.Equal(JuingongJojulja.State.Dislike, s.Customer.state);
-		FeedFrom(plate);
+		Feed(plate);
 
 		Assert.NotNull(next.Object);
 		Assert.Contains(next, s.Foods.tableFood);
@@ -100,7 +100,7 @@ public class Issue11DiningTests : Stage
 	public void TheReactionFollowsTheLikeAndDislikeThresholds(float score, JuingongJojulja.State state, string clip)
 	{
 		s.Taste.Chocolate = score;
-		FeedFrom(PlateWith(s.NewFood(s.Liked)));
+		Feed(PlateWith(s.NewFood(s.Liked)));
 
 		Assert.Equal(state, s.Customer.state);
 		Assert.True(s.Model.IsPlaying(clip));
@@ -180,15 +180,38 @@ public class Issue11DiningTests : Stage
 
 		Assert.True(food.Peppery >= s.Taste.PepperThreshold);
 		Assert.True(shaker.burstParticleSystem.particleCount > 0);
-		FeedFromTable(onTable);
+		Feed(onTable);
 		Assert.Null(food.Object);
 		Assert.Equal(JuingongJojulja.State.Dislike, s.Customer.state);
 		Assert.Empty(Host.Errors);
 	}
 
-	void FeedFromTable(EumsikMulchae food)
+	[Fact]
+	public void FinishedPlateDroppedOnTheHatchIsServedAndClearedWithAnAdWhenEaten()
 	{
-		Drag(s.Screen(food.transform.position), s.Screen(Issue11Scene.Mouth));
+		var food = s.NewFood(s.Liked);
+		food.Heat = 1f;
+		s.Foods.CreateTableFood(food, null, new Vector3(0.1f, 0.15f, 0f), Quaternion.identity);
+		Tap(s.GuiCam.WorldToScreenPoint(s.ToKitchen.transform.position));
+		Host.Run(0.6f);
+		Assert.Equal(SceneLoader.SceneList.Jubang, s.Loader.currentScene);
+		var plate = s.Table.JTStuffHolder.GetChild(0).GetComponent<JubangPlate>();
+
+		Drag(s.Screen(plate.transform.position), s.Screen(s.Hatch.transform.position));
 		Release();
+		Host.Run(0.8f);
+
+		Assert.Equal(SceneLoader.SceneList.Sikdang, s.Loader.currentScene);
+		Assert.Same(s.View.plateHolderCenter, plate.transform.parent);
+		Assert.Equal(new Vector3(7f, 7f, 7f), plate.transform.localScale);
+		Assert.False(plate.GetComponent<JubangPlateButton>().enabled);
+		Assert.Empty(s.Tray.getPlates()[0].GetTrayFoods());
+		Assert.True(s.Model.IsPlaying("react_hot"));
+		Assert.Equal(0, AdmobService.InterstitialShows);
+		Feed(plate);
+		Host.Run(2.2f);
+		Assert.Equal(0, s.View.plateHolderCenter.childCount);
+		Assert.Equal(1, AdmobService.InterstitialShows);
+		Assert.Empty(Host.Errors);
 	}
 }

@@ -82,7 +82,7 @@ public class Issue11Scene
 		Cam = Boot.Add<Camera>(camGo); Boot.Add<GameCamera>(camGo); Boot.Add<SunbanCamera>(camGo);
 		On(camGo);
 		var gui = Make("GUI Camera", null, new Vector3(100f, 0f, 0f));
-		GuiCam = Boot.Add<Camera>(gui); Boot.Add<GUICamera>(gui);
+		GuiCam = Boot.Add<Camera>(gui, c => c.nearClipPlane = 0.01f); Boot.Add<GUICamera>(gui);
 		On(gui);
 		Camera ViewCam(string name, Vector3 at)
 		{
