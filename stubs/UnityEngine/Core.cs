@@ -110,6 +110,7 @@ namespace UnityEngine
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly && !engine) continue;
+					if (t == typeof(Transform) && f.Name == "_parent") continue; // the copy's place in the tree is its own
 					if (!engine && (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !Serializable(f.FieldType))) continue;
 					fields.Add(f);
 				}
@@ -459,6 +460,7 @@ namespace UnityEngine
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
+			if (p == _parent) return; // the same parent: nothing moves, the sibling index stays
 			Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
 			bool wasActive = go.activeInHierarchy;
 			if (_parent != null) _parent.children.Remove(this);

@@ -85,8 +85,14 @@ namespace UnityEngine
 			deltaTime = FrameTime;
 			time += FrameTime;
 			Each("FixedUpdate");
-			foreach (var c in Behaviours()) if (!c.started && !c.destroyed && c.IsEnabled && c.go.activeInHierarchy) { c.started = true; Messages.Send(c, "Start"); }
+			// Objects made during a Start are started in the same pass, before any Update.
+			for (bool more = true; more;)
+			{
+				more = false;
+				foreach (var c in Behaviours()) if (!c.started && !c.destroyed && c.IsEnabled && c.go.activeInHierarchy) { c.started = more = true; Messages.Send(c, "Start"); }
+			}
 			Each("Update");
+			foreach (var a in Live<Animation>().ToList()) if (a.enabled) a.FireEvents();
 			Resume(false);
 			Each("LateUpdate");
 			Each("OnGUI");

@@ -9,6 +9,8 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length { get; set; }
+		/// <summary>Host side: the clip's animation events, each a time and the name of the method it calls.</summary>
+		internal readonly List<(float time, string function)> Events = new List<(float, string)>();
 	}
 
 	public class AnimationState
@@ -42,7 +44,21 @@ namespace UnityEngine
 			}
 			playing = animation;
 			playStart = Time.time;
+			fired = -1f;
 			return true;
+		}
+
+		float fired;
+		/// <summary>After Update, as the engine samples animations: events whose time has come call their method on this object's scripts.</summary>
+		internal void FireEvents()
+		{
+			var c = playing == null ? null : GetClip(playing);
+			if (c == null) return;
+			float t = Time.time - playStart;
+			foreach (var e in c.Events)
+				if (e.time > fired && e.time <= t)
+					foreach (var mb in go.GetComponents<MonoBehaviour>()) Messages.Send(mb, e.function);
+			fired = t;
 		}
 		public void CrossFade(string animation) { Play(animation); }
 		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)

@@ -1,0 +1,132 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 7: the fridge, the serving tray, the kitchen table and the food drag, driven by the mouse through TouchSystem.</summary>
+public class Issue7KitchenTests : Stage
+{
+	Issue7Scene s;
+	void Scene(System.Action beforeStart = null) { s = new Issue7Scene(beforeStart); }
+	/// <summary>The locked extra food of the fridge's second slot, unlocked.</summary>
+	void UnlockedFridge() { Scene(() => LocalDataController.Instance.SetExFood(1)); }
+
+	static void Near(Vector3 expected, Vector3 actual, float within = 0.005f) { Assert.InRange((actual - expected).magnitude, 0f, within); }
+	static bool Played(string clip) { return Issue7Scene.Played(clip); }
+	void Drag(Vector3 from, Vector3 to, int steps = 8)
+	{
+		for (int i = 1; i <= steps; i++) Move(s.Screen(Vector3.Lerp(from, to, (float)i / steps)));
+	}
+	NangjangEumsik FridgeFood(int slot) { return s.Slots[slot].GetComponentInChildren<NangjangEumsik>(); }
+	Vector3 FridgeFront { get { return s.Fridge.col.transform.position + new Vector3(0.045f, 0.05f, 0); } }
+	void OpenFridge() { Tap(s.Screen(FridgeFront)); Host.Run(1f); }
+	/// <summary>Holds a fridge food until it is grabbed, then drags it to a world point and releases it there.</summary>
+	void TakeFromFridge(int slot, Vector3 to)
+	{
+		var food = FridgeFood(slot).transform.position;
+		Press(s.Screen(food));
+		Host.Run(0.3f);
+		Drag(food, to);
+		Move(s.Screen(to), 10);
+		Release();
+	}
+
+	[Fact]
+	public void FridgeOpensOnATapScrollsGivesAFoodToTheTableAndClosesOnATapElsewhere()
+	{
+		Scene();
+		Assert.Equal(2, Host.Live<NangjangEumsik>().Count());
+		Assert.NotNull(s.Slots[1].playBtn);
+		Assert.Null(s.Slots[0].playBtn);
+		int opened = 0;
+		s.Fridge.OnFrigdeOpen += () => opened++;
+		var gauge = s.Gui2.gradeButton.GetComponent<GradeButton>().gaugeImg;
+		float closedZ = s.Fridge.transform.position.z;
+
+		Tap(s.Screen(FridgeFront));
+		Assert.True(Played("FridgeOpen"));
+		Assert.False(s.Fridge.IsClosed);
+		Assert.True(opened > 0);
+		Assert.False(gauge.activeSelf);
+		Host.Run(1f);
+		Assert.Equal(closedZ - 0.1f, s.Fridge.transform.position.z, 2);
+		Assert.Equal(0f, s.Gui2.shopButton.GetComponentInChildren<SpriteRenderer>().color.a, 2);
+
+		float y = s.Fridge.transform.position.y;
+		Press(s.Screen(FridgeFront));
+		Drag(FridgeFront, FridgeFront + new Vector3(0, 0.04f, 0), 4);
+		Release();
+		Host.Run(0.3f);
+		Assert.InRange(s.Fridge.transform.position.y, y + 0.03f, y + 0.1f);
+
+		var table = new Vector3(-0.05f, 0.45f, 0.05f);
+		TakeFromFridge(0, table);
+		var food = Assert.Single(Host.Live<EumsikMulchae>());
+		Near(table, food.transform.position);
+		Assert.Equal(new[] { food.Instance }, s.Foods.tableFood);
+		Host.Step();
+		Assert.Single(Host.Live<NangjangEumsik>());
+
+		Tap(s.Screen(new Vector3(-0.1f, 0.35f, 0)));
+		Assert.True(s.Fridge.IsClosed);
+		Assert.True(Played("FridgeClose"));
+		Assert.True(gauge.activeSelf);
+		Host.Run(1f);
+		Assert.Equal(closedZ, s.Fridge.transform.position.z, 2);
+		Assert.NotNull(FridgeFood(0));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void AFridgeFoodReleasedOnTheMouthIsEatenUnlessTheCustomerIsStillReacting()
+	{
+		UnlockedFridge();
+		OpenFridge();
+		var mouth = s.Lip.InnerCollider.transform.position;
+		TakeFromFridge(0, mouth);
+		Assert.Equal(JuingongJojulja.State.Like, s.Customer.state);
+		Assert.True(Played("Like"));
+		Assert.True(s.Customer.GetComponent<Animation>().IsPlaying("eat_like"));
+		Host.Step();
+		Assert.Null(FridgeFood(0));
+		Assert.Empty(s.Foods.tableFood);
+
+		var second = FridgeFood(1);
+		TakeFromFridge(1, mouth);
+		Host.Run(0.5f);
+		Assert.NotNull(FridgeFood(1));
+		Near(s.Slots[1].transform.position, second.transform.position, 0.01f);
+		Assert.Empty(s.Foods.tableFood);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TheFridgeGivesNoFoodOnceTheTableHoldsTen()
+	{
+		UnlockedFridge();
+		for (int i = 0; i < 9; i++) s.TableFood(new Vector3(-0.3f + 0.01f * i, 0.3f, 0));
+		OpenFridge();
+		TakeFromFridge(0, new Vector3(-0.05f, 0.45f, 0.05f));
+		Assert.Equal(10, s.Foods.tableFood.Count);
+		TakeFromFridge(1, new Vector3(-0.05f, 0.5f, 0.05f));
+		Host.Run(0.5f);
+		Assert.Equal(10, s.Foods.tableFood.Count);
+		Assert.Equal(10, Host.Live<EumsikMulchae>().Count());
+		Near(s.Slots[1].transform.position, FridgeFood(1).transform.position, 0.01f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TheFridgeIgnoresTapsWhileTheShopIsOpen()
+	{
+		Scene();
+		s.Gui2.ShowShopUI();
+		Tap(s.Screen(FridgeFront));
+		Host.Run(1f);
+		Assert.True(s.Fridge.IsClosed);
+		Assert.False(Played("FridgeOpen"));
+		s.Gui2.HideShopUI();
+		Tap(s.Screen(FridgeFront));
+		Assert.False(s.Fridge.IsClosed);
+		Assert.Empty(Host.Errors);
+	}
+}
