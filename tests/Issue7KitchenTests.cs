@@ -129,4 +129,85 @@ public class Issue7KitchenTests : Stage
 		Assert.False(s.Fridge.IsClosed);
 		Assert.Empty(Host.Errors);
 	}
+
+	Vector2 TrayButton { get { return s.GuiScreen(s.TrayBtn.col.transform.position); } }
+	Vector3 PlatePos(int i) { return s.Tray.getPlates()[i].transform.position; }
+	int[] TrayFoods() { return s.Tray.getPlates().Select(p => p.GetTrayFoods().Count).ToArray(); }
+	/// <summary>A tool scene loaded over the kitchen, as its tool button does.</summary>
+	void LoadTool(string scene = "Gigu") { s.Loader.Load(scene); Host.Step(2); }
+
+	[Fact]
+	public void TheTrayButtonOpensAndClosesTheTrayAndAFoodGoesOnAPlateAndBackIntoTheWorld()
+	{
+		Scene();
+		LoadTool();
+		var shelf = s.Tray.TrayShelf;
+		float hidden = shelf.position.y, camY = s.Game.transform.position.y;
+		Tap(TrayButton);
+		Assert.False(s.Tray.IsClosed);
+		Assert.True(Played("TrayOpen"));
+		Assert.True(s.TrayBtn.trayP.GetComponent<Animation>().IsPlaying("buttonAnim"));
+		Host.Run(1f);
+		Assert.Equal(hidden + 0.035f, shelf.position.y, 3);
+		Assert.True(s.Game.transform.position.y > camY + 0.005f);
+
+		var food = s.TableFood(new Vector3(0, 0.35f, 1.5f));
+		Press(s.Screen(food.transform.position));
+		Host.Run(1.2f);
+		Drag(food.transform.position, PlatePos(2), 5);
+		Host.Step(5);
+		Assert.True(food.floating);
+		Release();
+		Assert.Equal(new[] { 0, 0, 1 }, TrayFoods());
+		Assert.Empty(s.Foods.tableFood);
+		Host.Step();
+		Assert.Empty(Host.Live<EumsikMulchae>());
+
+		Press(s.Screen(PlatePos(2)));
+		Host.Run(0.2f);
+		Drag(PlatePos(2), PlatePos(2) + new Vector3(0, 0.06f, 0), 6);
+		Assert.Equal(new[] { 0, 0, 0 }, TrayFoods());
+		var back = Assert.Single(Host.Live<EumsikMulchae>());
+		Assert.Equal(new[] { back.Instance }, s.Foods.tableFood);
+		Assert.Same(back, Host.Live<TouchSystem>().Single().GetLastActiveTouch().Single().UserData);
+		Release();
+
+		Tap(TrayButton);
+		Assert.True(s.Tray.IsClosed);
+		Assert.True(Played("TrayClose"));
+		Host.Run(1f);
+		Assert.Equal(hidden, shelf.position.y, 3);
+		Assert.Equal(camY, s.Game.transform.position.y, 3);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ACupLandsOnTheTrayOnlyWhenFilled()
+	{
+		Scene();
+		LoadTool("Jewsergi");
+		var cup = s.Cup.transform.position;
+		Press(s.Screen(cup));
+		Assert.False(s.Tray.IsClosed);
+		Host.Run(0.5f);
+		Drag(cup, PlatePos(1), 5);
+		Host.Step(3);
+		Assert.Equal(Issue7Scene.TrayLayer, s.Cup.gameObject.layer);
+		Release();
+		Assert.All(s.Tray.getPlates(), p => Assert.Empty(p.GetTrayLiquids()));
+
+		s.Cup.cw.StartFilling();
+		Host.Run(0.5f);
+		s.Cup.cw.StopFilling();
+		Host.Run(0.5f);
+		Press(s.Screen(s.Cup.transform.position));
+		Drag(s.Cup.transform.position, PlatePos(1), 5);
+		Host.Step(3);
+		Assert.Equal(Issue7Scene.TrayLayer, s.Cup.gameObject.layer);
+		Release();
+		var liquid = Assert.Single(s.Tray.getPlates()[1].GetTrayLiquids());
+		Assert.Same(s.Cup.Instance, liquid.Instance);
+		Assert.False(s.Cup.cw.IsFilled());
+		Assert.Empty(Host.Errors);
+	}
 }

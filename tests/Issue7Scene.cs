@@ -274,16 +274,19 @@ public class Issue7Scene
 		return gigu;
 	}
 
-	/// <summary>The juicer: the tool and its cup, at the tool's right.</summary>
+	/// <summary>The juicer: the tool and its cup, which rests in a holder at the tool's right.</summary>
 	void Juicer()
 	{
 		var root = Tool().transform;
-		var cup = Make("Cup", root, new Vector3(0.08f, 0.35f, 1.5f));
+		var holder = Make("CupHolder", root, new Vector3(0.08f, 0.35f, 1.5f));
+		holder.SetActive(true);
+		var cup = Make("Cup", holder.transform);
 		Box(cup, new Vector3(0.04f, 0.06f, 0.04f));
 		var water = Make("Water", cup.transform);
 		var bone = Make("Top", water.transform); bone.SetActive(true);
 		var mesh = Box(0.03f);
 		mesh.boneWeights = new BoneWeight[mesh.vertexCount];
+		mesh.RecalculateNormals();
 		Add<SkinnedMeshRenderer>(water, r => r.sharedMesh = mesh);
 		Cup = Add<JewsergiCup>(cup, c => c.cw = Add<CupWater>(water, w => { w.topBone = bone.transform; w.jsCup = c; }));
 		water.SetActive(true);
