@@ -210,4 +210,72 @@ public class Issue7KitchenTests : Stage
 		Assert.False(s.Cup.cw.IsFilled());
 		Assert.Empty(Host.Errors);
 	}
+
+	/// <summary>Back in the kitchen from a tool with two foods on the table: GiguLoader closes the tool, as the back button does.</summary>
+	JubangPlate[] KitchenTable()
+	{
+		Scene();
+		LoadTool();
+		s.Scenes.currentScene = SceneLoader.SceneList.Jubang;
+		s.TableFood(new Vector3(0, 0.35f, 1.5f));
+		s.TableFood(new Vector3(0.05f, 0.35f, 1.5f));
+		s.Loader.Load("JuBang");
+		Host.Step(2);
+		return s.Table.JTStuffHolder.GetComponentsInChildren<JubangPlate>();
+	}
+	void DragPlate(JubangPlate plate, Vector3 to)
+	{
+		Press(s.Screen(plate.transform.position));
+		Host.Run(0.2f);
+		Drag(plate.transform.position, to);
+	}
+
+	[Fact]
+	public void KitchenPlatesCopyTheTrayAndAPlateDroppedOnTheBinIsEmptiedWithItsTrayPlate()
+	{
+		var plates = KitchenTable();
+		Assert.Equal(new[] { 2, 0, 0 }, TrayFoods());
+		Assert.Equal(new[] { 0f, -0.22f, -0.44f }, plates.Select(p => (float)System.Math.Round(p.transform.localPosition.x, 3)));
+		Assert.Equal(s.Tray.getPlates()[0].GetTrayFoods().Select(f => f.Instance), plates[0].JpFoods.Select(f => f.Instance));
+		Assert.Empty(plates[1].JpFoods);
+		var home = plates[0].transform.position;
+
+		DragPlate(plates[0], s.Trash.transform.position);
+		Assert.True(Played("PlateTouch"));
+		Assert.True(Played("PlateOnGigu"));
+		Assert.True(s.Trash.GetComponent<Animation>().IsPlaying("trash"));
+		Assert.InRange(plates[0].transform.localScale.x, 0.5f, 0.8f);
+		Release();
+		Assert.True(Played("Trash"));
+		Assert.True(s.Trash.GetComponent<Animation>().IsPlaying("trashIdle"));
+		Assert.Empty(plates[0].JpFoods);
+		Assert.Equal(new[] { 0, 0, 0 }, TrayFoods());
+		Host.Run(1f);
+		Assert.Empty(Host.Live<JubangPlateFood>());
+		Assert.Empty(Host.Live<SunbanEumsik>());
+		Near(home, plates[0].transform.position);
+		Assert.Equal(1f, plates[0].transform.localScale.x, 2);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TheTrayToolButtonTakesOnlyANonEmptyPlate()
+	{
+		var plates = KitchenTable();
+		var button = s.TrayTool.transform.position;
+		DragPlate(plates[1], button);
+		Release();
+		Host.Run(1f);
+		Assert.Equal(0, s.TrayTool.slotA.childCount);
+		Assert.Same(s.Table.JTStuffHolder, plates[1].transform.parent);
+
+		DragPlate(plates[0], button);
+		Assert.True(s.TrayTool.GetComponent<Animation>().IsPlaying("trayTool"));
+		Release();
+		Host.Run(1f);
+		Assert.Same(s.TrayTool.slotA, plates[0].transform.parent);
+		Near(s.TrayTool.slotA.position, plates[0].transform.position);
+		Assert.Equal(2, plates[0].JpFoods.Count);
+		Assert.Empty(Host.Errors);
+	}
 }
