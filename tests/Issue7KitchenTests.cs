@@ -278,4 +278,57 @@ public class Issue7KitchenTests : Stage
 		Assert.Equal(2, plates[0].JpFoods.Count);
 		Assert.Empty(Host.Errors);
 	}
+
+	static float FromTool(Vector3 p) { var t = GiguJojulja.Instance.tool.position; return new Vector2(p.x - t.x, p.z - t.z).magnitude; }
+
+	[Fact]
+	public void AFoodFollowsTheFingerWithinHalfTheToolRadiusAndAStillHoldTakesTheTableFoodToTheTray()
+	{
+		Scene();
+		LoadTool();
+		var a = s.TableFood(new Vector3(0, 0.35f, 1.5f));
+		var b = s.TableFood(new Vector3(-0.05f, 0.35f, 1.5f));
+		var touches = Host.Live<TouchSystem>().Single();
+		Press(s.Screen(a.transform.position));
+		Assert.Same(a, touches.GetLastActiveTouch().Single().UserData);
+		Drag(a.transform.position, new Vector3(0.3f, 0.35f, 1.5f));
+		Host.Run(0.4f);
+		Assert.InRange(a.transform.position.x, 0.09f, 0.1f);
+		Assert.InRange(FromTool(a.transform.position), 0f, 0.1f);
+		Assert.True(s.Tray.IsClosed);
+
+		Host.Run(1f);
+		Assert.False(s.Tray.IsClosed);
+		Assert.True(Played("FoodLongPress"));
+		Assert.Equal(new[] { a, b }, s.Tray.selFgoGrp.OrderBy(f => f == b));
+		Assert.True(b.drag.Dragging());
+		Host.Run(0.3f);
+		Assert.InRange(FromTool(b.transform.position), 0f, 0.1f);
+
+		Release();
+		Assert.False(a.drag.Dragging());
+		Assert.True(a.drag.isDragging);
+		Assert.False(a.GetComponent<Rigidbody>().isKinematic);
+		Assert.Equal(13, a.gameObject.layer);
+		Assert.Empty(s.Tray.selFgoGrp);
+		Assert.Equal(2, s.Foods.tableFood.Count);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void InTheDiningRoomAFoodReleasedOnTheMouthIsEaten()
+	{
+		Scene();
+		var food = s.TableFood(new Vector3(-0.05f, 0.45f, 0.05f));
+		var mouth = s.Lip.InnerCollider.transform.position;
+		Press(s.Screen(food.transform.position));
+		Drag(food.transform.position, mouth);
+		Release();
+		Assert.Equal(JuingongJojulja.State.Like, s.Customer.state);
+		Assert.True(Played("Like"));
+		Assert.Empty(s.Foods.tableFood);
+		Host.Step();
+		Assert.Empty(Host.Live<EumsikMulchae>());
+		Assert.Empty(Host.Errors);
+	}
 }
