@@ -182,7 +182,7 @@ public class Issue7KitchenTests : Stage
 	}
 
 	[Fact]
-	public void ACupLandsOnTheTrayOnlyWhenFilled()
+	public void ACupLandsOnTheTrayOnlyWhenFilledAndItsDrinkDraggedOffComesBackAsALiquidThatFollowsTheFinger()
 	{
 		Scene();
 		LoadTool("Jewsergi");
@@ -208,6 +208,23 @@ public class Issue7KitchenTests : Stage
 		var liquid = Assert.Single(s.Tray.getPlates()[1].GetTrayLiquids());
 		Assert.Same(s.Cup.Instance, liquid.Instance);
 		Assert.False(s.Cup.cw.IsFilled());
+
+		Press(s.Screen(PlatePos(1)));
+		Host.Run(0.2f);
+		Drag(PlatePos(1), PlatePos(1) + new Vector3(0, 0.06f, 0), 6);
+		Assert.Empty(s.Tray.getPlates()[1].GetTrayLiquids());
+		var poured = Assert.Single(Host.Live<LiquidFoodGameObject>());
+		Assert.Same(liquid.Instance, poured.Instance);
+		Assert.Equal(new[] { poured.Instance }, s.Foods.tableLiquidFood);
+		Drag(PlatePos(1) + new Vector3(0, 0.06f, 0), new Vector3(0.3f, 0.35f, 1.5f), 4);
+		Host.Run(0.9f);
+		Assert.InRange(FromTool(poured.transform.position), 0.09f, 0.1f);
+		Release();
+		Assert.False(poured.drag.IsTouching());
+		Host.Run(1f);
+		Press(s.Screen(poured.transform.position));
+		Assert.True(poured.drag.IsTouching());
+		Release();
 		Assert.Empty(Host.Errors);
 	}
 

@@ -48,6 +48,7 @@ public class Issue7Scene
 	}
 
 	public JewsergiCup Cup;
+	readonly GameObject liquid;
 
 	/// <summary>beforeStart runs when every object is made, before the first frame (saved values, scene state).</summary>
 	public Issue7Scene(System.Action beforeStart = null)
@@ -208,6 +209,13 @@ public class Issue7Scene
 		Add<MeshFilter>(trayLiquidFood);
 		Add<BoxCollider>(trayLiquidFood);
 		Add<TrayLiquidFood>(trayLiquidFood);
+		liquid = Prefab("Liquid");
+		Box(liquid, new Vector3(0.03f, 0.03f, 0.03f));
+		var surface = Make("Surface", liquid.transform);
+		Add<MeshRenderer>(surface);
+		surface.SetActive(true);
+		Add<LiquidFoodGameObject>(liquid);
+		Add<LiquidDrag>(liquid);
 		var tray = Make("Tray", null, new Vector3(0, 0.45f, -0.6f));
 		tray.transform.localRotation = Quaternion.Euler(180, 0, 0);
 		var shelf = Make("Shelf", tray.transform);
@@ -269,7 +277,7 @@ public class Issue7Scene
 	{
 		var root = Make("Gigu");
 		var tool = Make("Tool", root.transform, new Vector3(0, 0.35f, 1.5f)); tool.SetActive(true);
-		var gigu = Add<GiguJojulja>(root, g => { g.tool = tool.transform; g.toolGigu = tool.transform; g.GroundDepth = 2.5f; g.toolRadius = 0.2f; });
+		var gigu = Add<GiguJojulja>(root, g => { g.tool = tool.transform; g.toolGigu = tool.transform; g.GroundDepth = 2.5f; g.toolRadius = 0.2f; g.liquid = liquid; });
 		Boot.Activate(root);
 		return gigu;
 	}
