@@ -39,7 +39,7 @@ public class Issue7KitchenTests : Stage
 		Assert.Null(s.Slots[0].playBtn);
 		int opened = 0;
 		s.Fridge.OnFrigdeOpen += () => opened++;
-		var gauge = s.Gui2.gradeButton.GetComponent<GradeButton>().gaugeImg;
+		var gauge = s.Ui.gradeButton.GetComponent<GradeButton>().gaugeImg;
 		float closedZ = s.Fridge.transform.position.z;
 
 		Tap(s.Screen(FridgeFront));
@@ -49,7 +49,7 @@ public class Issue7KitchenTests : Stage
 		Assert.False(gauge.activeSelf);
 		Host.Run(1f);
 		Assert.Equal(closedZ - 0.1f, s.Fridge.transform.position.z, 2);
-		Assert.Equal(0f, s.Gui2.shopButton.GetComponentInChildren<SpriteRenderer>().color.a, 2);
+		Assert.Equal(0f, s.Ui.shopButton.GetComponentInChildren<SpriteRenderer>().color.a, 2);
 
 		float y = s.Fridge.transform.position.y;
 		Press(s.Screen(FridgeFront));
@@ -119,12 +119,12 @@ public class Issue7KitchenTests : Stage
 	public void TheFridgeIgnoresTapsWhileTheShopIsOpen()
 	{
 		Scene();
-		s.Gui2.ShowShopUI();
+		s.Ui.ShowShopUI();
 		Tap(s.Screen(FridgeFront));
 		Host.Run(1f);
 		Assert.True(s.Fridge.IsClosed);
 		Assert.False(Played("FridgeOpen"));
-		s.Gui2.HideShopUI();
+		s.Ui.HideShopUI();
 		Tap(s.Screen(FridgeFront));
 		Assert.False(s.Fridge.IsClosed);
 		Assert.Empty(Host.Errors);

@@ -17,7 +17,7 @@ public class Issue7Scene
 	public readonly JuingongLip Lip;
 	public readonly SunbanJojulja Tray;
 	public readonly TrayButton TrayBtn;
-	public readonly GuiJojulja Gui2;
+	public readonly GuiJojulja Ui;
 	public readonly JubangTableController Table;
 	public readonly SseuRaeGiButton Trash;
 	public readonly TrayToolButton TrayTool;
@@ -124,7 +124,7 @@ public class Issue7Scene
 		var deco = Make("PlateDecoButton", gui.transform);
 		Add<plateDeCoButton>(deco);
 		deco.SetActive(true);
-		Gui2 = Add<GuiJojulja>(gui, g =>
+		Ui = Add<GuiJojulja>(gui, g =>
 		{
 			g.shop = shop; g.shopButton = shopBtn; g.gradeButton = gradeBtn; g.recipeButton = recipeBtn;
 			g.backButton = back; g.trayRootButton = trayBtn; g.plateDeCoButton = deco;
