@@ -459,6 +459,7 @@ namespace UnityEngine
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
+			if (p == _parent) return; // the same parent: nothing moves, the sibling index stays
 			Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
 			bool wasActive = go.activeInHierarchy;
 			if (_parent != null) _parent.children.Remove(this);

@@ -87,6 +87,7 @@ namespace UnityEngine
 			Each("FixedUpdate");
 			StartPending();
 			Each("Update");
+			foreach (var a in Live<Animation>().ToList()) if (a.enabled) a.FireEvents();
 			Resume(false);
 			StartPending();
 			Each("LateUpdate");
