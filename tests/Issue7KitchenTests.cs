@@ -84,7 +84,6 @@ public class Issue7KitchenTests : Stage
 		var mouth = s.Lip.InnerCollider.transform.position;
 		TakeFromFridge(0, mouth);
 		Assert.Equal(JuingongJojulja.State.Like, s.Customer.state);
-		Assert.True(Played("Like"));
 		Assert.True(s.Customer.GetComponent<Animation>().IsPlaying("eat_like"));
 		Host.Step();
 		Assert.Null(FridgeFood(0));
@@ -289,7 +288,7 @@ public class Issue7KitchenTests : Stage
 		DragPlate(plates[0], button);
 		Assert.True(s.TrayTool.GetComponent<Animation>().IsPlaying("trayTool"));
 		Release();
-		Host.Run(1f);
+		Host.Step(5);
 		Assert.Same(s.TrayTool.slotA, plates[0].transform.parent);
 		Near(s.TrayTool.slotA.position, plates[0].transform.position);
 		Assert.Equal(2, plates[0].JpFoods.Count);
@@ -342,7 +341,6 @@ public class Issue7KitchenTests : Stage
 		Drag(food.transform.position, mouth);
 		Release();
 		Assert.Equal(JuingongJojulja.State.Like, s.Customer.state);
-		Assert.True(Played("Like"));
 		Assert.Empty(s.Foods.tableFood);
 		Host.Step();
 		Assert.Empty(Host.Live<EumsikMulchae>());

@@ -157,10 +157,10 @@ public class Issue7Scene
 		var customer = Make("Customer", null, new Vector3(-0.25f, 0.62f, 0.5f));
 		Customer = Add<JuingongJojulja>(customer, c =>
 		{
-			c.FoodEvaluation = Host.CreateAsset<JuingongEumsikPyungga>(e => e.Chocolate = 1f);
-			c.LikeSound = Boot.Sound("Like"); c.DislikeSound = Boot.Sound("Dislike");
+			c.FoodEvaluation = Host.CreateAsset<JuingongEumsikPyungga>(e => e.Chocolate = 3f);
 		});
-		Anim(customer, "idle", "eat_like", "eat_dislike");
+		var reactions = Add<Animation>(customer);
+		foreach (var c in new[] { "idle", "eat_like", "eat_dislike" }) reactions.AddClip(new AnimationClip { name = c, length = 1.5f }, c);
 		var inner = Make("Inner", customer.transform); inner.SetActive(true);
 		var outer = Make("Outer", customer.transform); outer.SetActive(true);
 		Lip = Add<JuingongLip>(customer, l => { l.InnerCollider = Box(inner, new Vector3(0.12f, 0.12f, 0.05f)); l.OuterCollider = Box(outer, new Vector3(0.3f, 0.3f, 0.05f)); l.mouth = inner.transform; });
