@@ -486,6 +486,10 @@ public class MixerController : Singleton<MixerController>
         {
             foreach (EumsikGakChae inst in Singleton<EumsikJojulja>.Instance.tableFood)
             {
+                if (inst.OriginBlueprint.isPack)
+                {
+                    num++;
+                }
             }
         }
 
@@ -582,7 +586,8 @@ public class MixerController : Singleton<MixerController>
 
     IEnumerator MixerEnd()
     {
-
+        yield return new WaitForSeconds(0.2f);
+        mxBowl.enableDrag = true;
         yield return null;
     }
 

@@ -85,9 +85,11 @@ namespace UnityEngine
 			deltaTime = FrameTime;
 			time += FrameTime;
 			Each("FixedUpdate");
-			foreach (var c in Behaviours()) if (!c.started && !c.destroyed && c.IsEnabled && c.go.activeInHierarchy) { c.started = true; Messages.Send(c, "Start"); }
+			StartNew();
 			Each("Update");
 			Resume(false);
+			// Objects made during Update get their Start before the end of the frame, as Unity documents.
+			StartNew();
 			Each("LateUpdate");
 			Each("OnGUI");
 			Resume(true);
@@ -95,6 +97,16 @@ namespace UnityEngine
 			keysDown.Clear();
 			DestroyDue();
 			if (pendingScene != null) { string s = pendingScene; pendingScene = null; LoadNow(s, false); }
+		}
+
+		/// <summary>Start for every behaviour not yet started, again for those the Starts made, until none is left.</summary>
+		static void StartNew()
+		{
+			for (bool more = true; more;)
+			{
+				more = false;
+				foreach (var c in Behaviours()) if (!c.started && !c.destroyed && c.IsEnabled && c.go.activeInHierarchy) { c.started = true; Messages.Send(c, "Start"); more = true; }
+			}
 		}
 
 		static List<MonoBehaviour> Behaviours()
