@@ -47,12 +47,11 @@ public static class Issue8Scene
 		return Boot.Activate(Boot.Make(name, parent, local)).transform;
 	}
 
-	public static T Part<T>(string name, Transform parent, Vector3 local, float size, Action<T> set = null) where T : Component
+	/// <summary>A touchable part: an active object with a box collider of the given size.</summary>
+	public static BoxCollider Part(string name, Transform parent, Vector3 local, float size)
 	{
 		var go = Boot.Make(name, parent, local);
-		Boot.Add<BoxCollider>(go, b => b.size = Vector3.one * size);
-		var c = typeof(T) == typeof(BoxCollider) ? go.GetComponent<T>() : Boot.Add<T>(go);
-		set?.Invoke(c);
+		var c = Boot.Add<BoxCollider>(go, b => b.size = Vector3.one * size);
 		Boot.Activate(go);
 		return c;
 	}
@@ -77,6 +76,7 @@ public static class Issue8Scene
 	public static void Kitchen()
 	{
 		prefabs = Boot.Make("Prefabs").transform;
+		// Tools move the game camera by whole units of its parent's space (the mixer by -1); the rig keeps that to 1 cm.
 		var rig = Boot.Activate(Boot.Make("CameraRig"));
 		rig.transform.localScale = Vector3.one * 0.01f;
 		var camGo = Boot.Make("Main Camera", rig.transform);
@@ -85,13 +85,14 @@ public static class Issue8Scene
 		Boot.Activate(camGo);
 		var ts = Boot.Add<TouchSystem>(Boot.Make("TouchSystem"), t => t.MainCamera = Cam);
 		Boot.Activate(ts.gameObject);
+		// The tray's camera follows the game camera; it gets the view GameCamera sets for 16:9.
 		var sunbanCam = Boot.Make("SunbanCamera");
 		Boot.Add<SunbanCamera>(sunbanCam, s => { s.Cam = Boot.Add<Camera>(sunbanCam); s.Cam.fieldOfView = 23f; });
 		Boot.Activate(sunbanCam);
 		var guiCam = Boot.Make("GUICamera", null, new Vector3(100f, 0f, 0f));
 		Boot.Add<GUICamera>(guiCam, g => g.Cam = Boot.Add<Camera>(guiCam));
 		Boot.Activate(guiCam);
-		var guiButton = Part<BoxCollider>("TrayButtonCollider", null, new Vector3(100.3f, 0.15f, 1f), 0.05f);
+		var guiButton = Part("TrayButtonCollider", null, new Vector3(100.3f, 0.15f, 1f), 0.05f);
 
 		var sound = Boot.Make("Sound");
 		Boot.Add<SoriJojulja>(sound);
@@ -106,13 +107,15 @@ public static class Issue8Scene
 		var kitchen = Boot.Make("Kitchen");
 		Boot.Add<GiguLoader>(kitchen, g => g.currentScene = "JuBang");
 		Boot.Add<ParticleHub>(kitchen);
+		// The tray and back buttons are left unshown (GiguLoader.Load shows them; these scenes are built directly):
+		// the tools only read their components.
 		var trayButton = Boot.Make("TrayRootButton");
 		Boot.Add<TrayButton>(trayButton, b => { b.col = Boot.Add<BoxCollider>(trayButton); b.trayOn = T("On", trayButton.transform); b.trayOff = T("Off", trayButton.transform); b.trayP = T("P", trayButton.transform); });
 		var backButton = Boot.Make("BackButton");
 		Boot.Add<BackButton>(backButton, b => b.trayP = T("P", backButton.transform));
 		Boot.Add<GuiJojulja>(kitchen, g => { g.trayRootButton = trayButton; g.backButton = backButton; });
 		Boot.Add<SceneLoader>(kitchen, s => s.FadingJojulja = Boot.Fade(kitchen));
-		Boot.Add<JuingongLip>(kitchen, l => l.InnerCollider = Part<BoxCollider>("Lip", null, new Vector3(50f, 0f, 1f), 0.05f));
+		Boot.Add<JuingongLip>(kitchen, l => l.InnerCollider = Part("Lip", null, new Vector3(50f, 0f, 1f), 0.05f));
 
 		var food = Prefab("Food", g => { Boot.Add<EumsikMulchae>(g); Boot.Add<EumsikKkulGi>(g); Boot.Add<MeshCollider>(g); Boot.Add<Rigidbody>(g); });
 		var pack = Prefab("Pack", g => { Boot.Add<PackedFoodGameObject>(g); Boot.Add<PackFoodDrag>(g); Boot.Add<MeshFilter>(g); Boot.Add<MeshRenderer>(g); Boot.Add<BoxCollider>(g); });
@@ -167,6 +170,7 @@ public static class Issue8Scene
 		return food;
 	}
 
+	/// <summary>Liquid the player has poured from the tray and let go at a point.</summary>
 	public static LiquidFoodInstance Pour(Color color, Vector3 at)
 	{
 		var liquid = EumsikJojulja.Instance.CreateLiquidInstance(Box(0.02f));
@@ -198,11 +202,12 @@ public static class Issue8Scene
 	{
 		var root = Boot.Make("Oven", null, S);
 		Tool(root, "Obeun");
-		var body = Part<MeshRenderer>("Body", root.transform, new Vector3(0.1f, 0f, 0.05f), 0.04f);
+		var body = Part("Body", root.transform, new Vector3(0.1f, 0f, 0.05f), 0.04f);
+		Boot.Add<MeshRenderer>(body.gameObject);
 		var o = Boot.Add<ObeunJojulja>(root, x =>
 		{
-			x.Hatch = T("Hatch", root.transform, new Vector3(0f, 0.02f, -0.03f)); x.HatchCollider = Part<BoxCollider>("HatchCol", x.Hatch, Vector3.zero, 0.04f);
-			x.BodyCollider = body.GetComponent<BoxCollider>(); x.ovenBody = body.transform; x.ObeunPan = T("Pan", root.transform); x.CookingDuration = 2f;
+			x.Hatch = T("Hatch", root.transform, new Vector3(0f, 0.02f, -0.03f)); x.HatchCollider = Part("HatchCol", x.Hatch, Vector3.zero, 0.04f);
+			x.BodyCollider = body; x.ovenBody = body.transform; x.ObeunPan = T("Pan", root.transform); x.CookingDuration = 2f;
 		});
 		Boot.Activate(root);
 		return o;
@@ -231,7 +236,7 @@ public static class Issue8Scene
 		var machine = Boot.Make("Machine", root.transform);
 		var m = Boot.Add<MixerController>(machine, x =>
 		{
-			x.mxBowl = bowl; x.Bw = bowl.Bw; x.ButtonCollider = Part<BoxCollider>("Button", machine.transform, new Vector3(0.1f, 0f, 0f), 0.03f);
+			x.mxBowl = bowl; x.Bw = bowl.Bw; x.ButtonCollider = Part("Button", machine.transform, new Vector3(0.1f, 0f, 0f), 0.03f);
 			x.button = x.ButtonCollider.gameObject; x.top = T("Top", machine.transform).gameObject; x.geoPoom = T("Poom", machine.transform).gameObject;
 			x.alertRender = Boot.Add<SpriteRenderer>(machine); x.mainTex = Tex("dough"); x.emptyTex = Tex("empty");
 		});
@@ -248,8 +253,8 @@ public static class Issue8Scene
 		var bowl = Bowl(root.transform, false);
 		var m = Boot.Add<MeltingJojulja>(root, x =>
 		{
-			x.mxBowl = bowl; x.Bw = bowl.Bw; x.buttonCol = Part<BoxCollider>("Button", root.transform, new Vector3(0.1f, 0f, 0f), 0.03f); x.button = x.buttonCol.gameObject;
-			x.stickCol = Part<BoxCollider>("Stick", root.transform, new Vector3(-0.1f, 0.04f, 0f), 0.03f);
+			x.mxBowl = bowl; x.Bw = bowl.Bw; x.buttonCol = Part("Button", root.transform, new Vector3(0.1f, 0f, 0f), 0.03f); x.button = x.buttonCol.gameObject;
+			x.stickCol = Part("Stick", root.transform, new Vector3(-0.1f, 0.04f, 0f), 0.03f);
 			x.Rotater = T("Rotor", root.transform, new Vector3(-0.1f, 0f, 0f)).gameObject; x.gear = T("Gear", root.transform).gameObject;
 			x.spawnHolder = T("Pieces", root.transform); x.mainTex = Tex("melt"); x.emptyTex = Tex("empty");
 		});
@@ -281,7 +286,7 @@ public static class Issue8Scene
 		var root = Boot.Make("DeepFryer", null, S);
 		Tool(root, "Tuigimgi");
 		var basket = Boot.Make("Basket", root.transform);
-		Boot.Add<DeepFryerBasket>(basket, b => b.SmallCollider = Part<BoxCollider>("Handle", basket.transform, new Vector3(0f, 0.02f, -0.04f), 0.03f));
+		Boot.Add<DeepFryerBasket>(basket, b => b.SmallCollider = Part("Handle", basket.transform, new Vector3(0f, 0.02f, -0.04f), 0.03f));
 		Boot.Activate(basket);
 		var emitter = Boot.Make("Emitter", root.transform, new Vector3(-0.06f, 0.06f, 0.02f));
 		var fryEmitter = Boot.Add<FryMachineEmitter>(emitter);
@@ -290,8 +295,8 @@ public static class Issue8Scene
 		Func<string, GameObject> lamp = n => { var g = Boot.Make(n, root.transform); Boot.Add<MeshRenderer>(g); return Boot.Activate(g); };
 		var t = Boot.Add<TuigimgiController>(root, x =>
 		{
-			x.tool = root.transform; x.ButtonCollider = Part<BoxCollider>("Button", root.transform, new Vector3(0.1f, 0f, 0f), 0.03f); x.button = x.ButtonCollider.transform; x.buttonB = T("ButtonB", root.transform);
-			x.JoyStickCollider = Part<BoxCollider>("Lever", root.transform, new Vector3(0.1f, 0.06f, 0f), 0.03f); x.joyStick = x.JoyStickCollider.gameObject; x.joyStickHeader = x.joyStick;
+			x.tool = root.transform; x.ButtonCollider = Part("Button", root.transform, new Vector3(0.1f, 0f, 0f), 0.03f); x.button = x.ButtonCollider.transform; x.buttonB = T("ButtonB", root.transform);
+			x.JoyStickCollider = Part("Lever", root.transform, new Vector3(0.1f, 0.06f, 0f), 0.03f); x.joyStick = x.JoyStickCollider.gameObject; x.joyStickHeader = x.joyStick;
 			x.Smoke = Boot.Add<ParticleSystem>(T("Smoke", root.transform).gameObject); x.fryEmitter = fryEmitter; x.emitPos = T("EmitPos", emitter.transform);
 			x.zubMixture = Boot.Add<ZubGiMixture>(zub, z => z.isFilled = filled); x.donutBreadPrint = Food("Donut", Color.yellow);
 			x.basketTrs = basket.transform; x.basketCollider = basket.GetComponent<DeepFryerBasket>().SmallCollider;
@@ -313,7 +318,7 @@ public static class Issue8Scene
 		Boot.Activate(water);
 		var n = Boot.Add<NambiJojulja>(root, x =>
 		{
-			x.tool = root.transform; x.ButtonCollider = Part<BoxCollider>("Button", root.transform, new Vector3(0.1f, 0f, 0f), 0.03f);
+			x.tool = root.transform; x.ButtonCollider = Part("Button", root.transform, new Vector3(0.1f, 0f, 0f), 0.03f);
 			x.CookingEffect = GiguHyogwa.BOILING; x.CookingDuration = 1f;
 			x.tgcolor = new Color(0.9f, 0.5f, 0.2f, 1f);
 		});

@@ -39,6 +39,7 @@ public class Issue8StationsTests : Stage
 	{
 		var mixer = MixerWithImport(out var flour, out var can);
 		Assert.True(can.canObject == null);
+		var kiwi = Drop(Food("Kiwi", new Color(0f, 1f, 0f)), S + new Vector3(0f, 0.02f, 0f));
 		Tap(At(mixer.ButtonCollider));
 		Host.Run(1f);
 		Assert.Equal(MixerController.State.Mixing, mixer.state);
@@ -47,14 +48,15 @@ public class Issue8StationsTests : Stage
 		Assert.Equal("JewsergiLoop", mixer.jewsergiIng.Source.clip.name);
 		Assert.Equal(0.6f, mixer.jewsergiIng.Source.volume, 3);
 		Assert.NotEqual(Quaternion.identity, mixer.transform.localRotation);
-		Assert.Equal((Color.white + new Color(0f, 0f, 1f)) / 2f, mixer.curColor);
+		Assert.Equal((Color.white + new Color(0f, 0f, 1f) + new Color(0f, 1f, 0f)) / 3f, mixer.curColor);
 		Assert.True(mixer.Bw.GetComponent<Renderer>().enabled && mixer.Bw.curHeight > 0.15f);
 		Host.Run(1.1f);
 		var bowl = mixer.mxBowl.Instance;
 		Assert.Equal(MixerController.State.Default, mixer.state);
 		Assert.Equal(new[] { bowl }, EumsikJojulja.Instance.tableLiquidFood);
 		Assert.Empty(EumsikJojulja.Instance.tableFood);
-		Assert.Equal(0.2f, bowl.Salty, 4);
+		Assert.True(kiwi.Object == null);
+		Assert.Equal(0.4f / 3f, bowl.Salty, 4);
 		Assert.True(bowl.isMixed);
 		Assert.False(bowl.isZup);
 		var bwMat = mixer.Bw.GetComponent<Renderer>().material;
@@ -292,7 +294,7 @@ public class Issue8StationsTests : Stage
 		GiguLoader.Instance.autoFoodImport = 0;
 		var pot = Pot();
 		Host.Run(1.2f);
-		Assert.True(pot.isButtonPshd);
+		Assert.InRange(pot.BoilingPercentage, 0.55f, 0.65f);
 		Assert.Equal(1f, egg.Boiled);
 		Assert.Equal(GiguHyogwa.BOILING, egg.PrimaryEffect);
 		Assert.InRange(egg.DisplayMesh.colors32[0].g, 81, 90);
@@ -309,6 +311,24 @@ public class Issue8StationsTests : Stage
 		Host.Run(0.3f);
 		Assert.Equal(pot.tool.position.y, egg.Object.transform.position.y, 3);
 		Release();
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void PotBoilsOnlyOnceFoodIsPutIn()
+	{
+		Kitchen();
+		var pot = Pot();
+		Host.Step();
+		Vector3 inPot = pot.tool.position + new Vector3(0f, 0.05f, 0f);
+		var soup = Pour(Color.white, inPot);
+		Host.Run(0.5f);
+		Assert.Equal(0f, pot.BoilingPercentage);
+		Assert.Equal(0f, soup.Boiled);
+		Drop(Food("Egg", Color.white), inPot);
+		Host.Run(0.5f);
+		Assert.InRange(pot.BoilingPercentage, 0.2f, 0.3f);
+		Assert.InRange(soup.Boiled, 0.45f, 0.55f);
 		Assert.Empty(Host.Errors);
 	}
 
