@@ -85,7 +85,12 @@ namespace UnityEngine
 			deltaTime = FrameTime;
 			time += FrameTime;
 			Each("FixedUpdate");
-			foreach (var c in Behaviours()) if (!c.started && !c.destroyed && c.IsEnabled && c.go.activeInHierarchy) { c.started = true; Messages.Send(c, "Start"); }
+			// Behaviours made by a Start are started in the same pass, before any Update, as in Unity.
+			for (bool more = true; more; )
+			{
+				more = false;
+				foreach (var c in Behaviours()) if (!c.started && !c.destroyed && c.IsEnabled && c.go.activeInHierarchy) { c.started = true; more = true; Messages.Send(c, "Start"); }
+			}
 			Each("Update");
 			Resume(false);
 			Each("LateUpdate");
