@@ -185,6 +185,7 @@ public static class Issue9Scene
 		Activate<GuiJojulja>(); Activate<EumsikJojulja>(); Activate<SunbanJojulja>(); Activate<BottomSunbanJojulja>();
 
 		Host.RegisterScene("Jungsugi", Purifier);
+		Host.RegisterScene("Jewsergi", Juicer);
 		Host.Step(3);
 		SceneLoader.Instance.currentScene = SceneLoader.SceneList.Jubang;
 	}
@@ -353,6 +354,33 @@ public static class Issue9Scene
 		{
 			j.ButtonCollider = Box(button, 0.02f); j.Button = button.transform;
 			j.liquidStream = stream.GetComponent<JungLiquidStream>(); j.cW = cup.cw; j.jewsergiCup = cup;
+		});
+		Boot.Activate(root);
+	}
+
+	static void Juicer()
+	{
+		var root = Tool("Jewsergi");
+		var cup = Cup(root.transform, Table + new Vector3(0.06f, 0f, 0f));
+		var machine = Part("Machine", root.transform, Table + new Vector3(0f, 0.04f, 0f));
+		var top = Part("Top", machine.transform, Table + new Vector3(0f, 0.08f, 0f));
+		var lid = Part("Lid", top.transform, top.transform.position);
+		var col = Part("ColBone", machine.transform, machine.transform.position);
+		var limit = Part("MixLimit", machine.transform, machine.transform.position);
+		var buttonBase = Part("ButtonBase", root.transform, At(900f, 400f, 0.5f));
+		var button = Part("Button", buttonBase.transform, buttonBase.transform.position);
+		var stream = Part("Stream", root.transform, Table + new Vector3(0.06f, 0.06f, 0f));
+		var bone = Part("BottomBone", stream.transform, stream.transform.position);
+		var streamMesh = Part("StreamMesh", stream.transform, stream.transform.position);
+		Boot.Add<SkinnedMeshRenderer>(streamMesh, r => r.sharedMesh = Cube(0.01f));
+		Boot.Add<LiquidStream>(stream, s => { s.streamParticle = Boot.Add<ParticleSystem>(stream); s.BottomBone = bone.transform; s.meshTr = streamMesh.transform; });
+		Boot.Add<JewsergiJojulja>(root, j =>
+		{
+			j.MixLimit = limit.transform; j.JuiceMachineShakePart = machine.transform; j.JuiceMachineTopShakePart = top.transform;
+			j.ButtonTransform = button.transform; j.ButtonCollider = Box(buttonBase, 0.02f);
+			j.LidAnimator = Anim(lid, "JewsergiOpen", "JewsergiClose"); j.colTransform = col.transform;
+			j.liquidStream = stream.GetComponent<LiquidStream>(); j.cW = cup.cw; j.jsCup = cup;
+			j.ShakeParticle = Boot.Add<ParticleSystem>(machine);
 		});
 		Boot.Activate(root);
 	}

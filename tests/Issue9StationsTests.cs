@@ -34,4 +34,70 @@ public class Issue9StationsTests : Stage
 		Assert.False(purifier.cW.IsFilling());
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void JuicerMixesTheIngredientsIntoTheCup()
+	{
+		OnPlate(0, Blueprint("Strawberry", new Color(1f, 0f, 0f, 1f), 0.02f), f => f.Salty = 0.6f);
+		OnPlate(0, Blueprint("Blueberry", new Color(0f, 0f, 1f, 1f), 0.02f));
+		Load("Jewsergi", 0);
+		var juicer = JewsergiJojulja.Instance;
+		Assert.True(juicer.LidAnimator.IsPlaying("JewsergiOpen"));
+		Host.Run(2.2f);
+		var ingredients = EumsikJojulja.Instance.tableFood.Select(f => f.Object).ToList();
+		Assert.Equal(2, ingredients.Count);
+
+		Tap(Screen(juicer.ButtonCollider));
+		Host.Run(0.6f);
+		Assert.Equal(JewsergiJojulja.State.Mixing, juicer.state);
+		Assert.Equal(0.6f, Loop("JewsergiLoop").volume);
+		Assert.True(juicer.liquidStream.running);
+		Host.Run(1f);
+		Assert.NotEqual(Quaternion.identity, juicer.JuiceMachineShakePart.localRotation);
+		Assert.True(juicer.cW.IsFilling());
+		Host.Run(1.1f);
+
+		var average = new Color(0.5f, 0f, 0.5f, 1f);
+		Assert.Equal(JewsergiJojulja.State.Default, juicer.state);
+		Assert.Equal(average, juicer.curColor);
+		Assert.Equal(0.3f, juicer.jsCup.Instance.Salty, 3);
+		Assert.True(juicer.cW.IsFilled());
+		Assert.True(juicer.cW.GetColor().g < 0.5f);
+		Assert.Empty(EumsikJojulja.Instance.tableFood);
+		Assert.All(ingredients, f => Assert.True(f == null));
+		Assert.True(juicer.LidAnimator.IsPlaying("JewsergiOpen"));
+		Assert.False(juicer.liquidStream.running);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void JuicerMixesNothingWithoutIngredientsOrWithTheCupTakenOut()
+	{
+		OnPlate(0, Blueprint("Strawberry", Color.red, 0.02f));
+		Load("Jewsergi", 0);
+		var juicer = JewsergiJojulja.Instance;
+		var button = Screen(juicer.ButtonCollider);
+
+		Tap(button);
+		Host.Run(0.7f);
+		Assert.Equal(JewsergiJojulja.State.Default, juicer.state);
+		Host.Run(1.5f);
+		Assert.Single(EumsikJojulja.Instance.tableFood);
+
+		// A second finger (the right button) holds the cup out of the juicer while the first presses.
+		Host.mousePosition = Screen(juicer.jsCup);
+		Host.mouseButtons[1] = true;
+		Host.Step();
+		Assert.False(juicer.jsCup.isInJewSergi);
+		Press(button);
+		Release();
+		Host.mouseButtons[1] = false;
+		Host.Run(0.7f);
+
+		Assert.Equal(JewsergiJojulja.State.Default, juicer.state);
+		Assert.Equal(0f, Loop("JewsergiLoop").volume);
+		Assert.False(juicer.cW.IsFilled());
+		Assert.Single(EumsikJojulja.Instance.tableFood);
+		Assert.Empty(Host.Errors);
+	}
 }
