@@ -270,10 +270,20 @@ public class TulController : Singleton<TulController> {
     }
 
     public IEnumerator ZubStart() {
+        // Update starts this on every frame the lever is down; only a start from rest mixes.
+        if (state != State.Default)
+            yield break;
+        state = State.Mixing;
         yield return null;
     }
 
     private IEnumerator ZubEnd() {
+        // The mixed portion of batter comes out as a filled mould at the finish point, and back is
+        // allowed again.
+        zubGiMixture.StartEmptyFilling();
+        SetCurrentTul((Instantiate(tulObj, tulFinishPos.transform.position, tulFinishPos.transform.rotation) as GameObject).GetComponent<Tul>());
+        currentTul.FillFinished();
+        Singleton<GiguJojulja>.Instance.isBackAllowed = true;
         yield return null;
     }
 

@@ -186,6 +186,8 @@ public static class Issue9Scene
 
 		Host.RegisterScene("Jungsugi", Purifier);
 		Host.RegisterScene("Jewsergi", Juicer);
+		Host.RegisterScene("Tul", MouldLever);
+		Batter = true;
 		Host.Step(3);
 		SceneLoader.Instance.currentScene = SceneLoader.SceneList.Jubang;
 	}
@@ -381,6 +383,33 @@ public static class Issue9Scene
 			j.LidAnimator = Anim(lid, "JewsergiOpen", "JewsergiClose"); j.colTransform = col.transform;
 			j.liquidStream = stream.GetComponent<LiquidStream>(); j.cW = cup.cw; j.jsCup = cup;
 			j.ShakeParticle = Boot.Add<ParticleSystem>(machine);
+		});
+		Boot.Activate(root);
+	}
+
+	/// <summary>Whether the mould lever's scene starts with its batter container filled.</summary>
+	public static bool Batter;
+
+	static void MouldLever()
+	{
+		var root = Tool("Tul", g => g.isBackBtnLimit = true);
+		var rack = Part("TulItemHolder", root.transform, Table + new Vector3(-0.08f, 0f, 0f));
+		var bowl = Part("ZubGi", root.transform, Table + new Vector3(0f, 0.05f, 0f));
+		var rotor = Part("ZubGiRotation", bowl.transform, bowl.transform.position);
+		var mixture = Part("Mixture", bowl.transform, bowl.transform.position);
+		Boot.Add<MeshRenderer>(mixture);
+		var leverBase = Part("LeverBase", root.transform, At(950f, 450f, 0.5f));
+		var lever = Part("Lever", leverBase.transform, leverBase.transform.position);
+		var finish = Part("TulFinishPos", root.transform, Table + new Vector3(0f, 0f, 0.05f));
+		var upGroup = Part("TulUpGroup", root.transform, bowl.transform.position);
+		var mould = Prefab("Mould");
+		Box(mould, 0.02f);
+		Boot.Add<Tul>(mould);
+		Boot.Add<TulController>(root, t =>
+		{
+			t.TulItemHolder = rack; t.Button = lever; t.ButtonCollider = Box(leverBase, 0.03f); t.zubGiRotation = rotor;
+			t.zubGiMixture = Boot.Add<ZubGiMixture>(mixture, z => z.isFilled = Batter);
+			t.tulFinishPos = finish; t.tulObj = mould; t.tulUpGroup = upGroup;
 		});
 		Boot.Activate(root);
 	}

@@ -100,4 +100,58 @@ public class Issue9StationsTests : Stage
 		Assert.Single(EumsikJojulja.Instance.tableFood);
 		Assert.Empty(Host.Errors);
 	}
+
+	static float Angle(float a) { return a > 180f ? a - 360f : a; }
+
+	[Fact]
+	public void MouldLeverTurnsAndMakesAMouldFromTheBatter()
+	{
+		Load("Tul");
+		var machine = TulController.Instance;
+		var lever = machine.Button.transform;
+		var start = Screen(machine.ButtonCollider);
+		Host.Run(1f);
+		Assert.Equal(-20f, Angle(lever.localEulerAngles.z), 0);
+
+		Press(start);
+		Move(start + new Vector2(0f, -250f), 2);
+		Assert.Equal(16f, Angle(lever.localEulerAngles.z), 1);
+		Assert.Equal(TulController.State.Mixing, machine.state);
+		Assert.False(GiguJojulja.Instance.isBackAllowed);
+		Move(start + new Vector2(-300f, -400f), 2);
+		Assert.Equal(52f, Angle(lever.localEulerAngles.z), 1);
+		Release();
+		Host.Run(0.5f);
+		Assert.False(GiguJojulja.Instance.isBackAllowed);
+		Assert.Empty(Host.Live<Tul>());
+		Host.Run(0.7f);
+
+		Assert.Equal(TulController.State.Default, machine.state);
+		Assert.True(GiguJojulja.Instance.isBackAllowed);
+		var made = Assert.Single(Host.Live<Tul>());
+		Assert.Equal(machine.tulFinishPos.transform.position, made.transform.position);
+		Assert.False(made.isInZubGi);
+		Assert.True(machine.tulfillfinished);
+		Assert.Equal(-20f, Angle(lever.localEulerAngles.z), 0);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void AnEmptyMouldLeverOnlySpins()
+	{
+		Batter = false;
+		Load("Tul");
+		var machine = TulController.Instance;
+		var start = Screen(machine.ButtonCollider);
+		Press(start);
+		Move(start + new Vector2(0f, -250f), 2);
+		Release();
+		Host.Run(1.5f);
+
+		Assert.NotEqual(0f, machine.zubGiRotation.transform.localEulerAngles.y);
+		Assert.Equal(TulController.State.Default, machine.state);
+		Assert.True(GiguJojulja.Instance.isBackAllowed);
+		Assert.Empty(Host.Live<Tul>());
+		Assert.Empty(Host.Errors);
+	}
 }
