@@ -39,7 +39,7 @@ public class CuttingLine : MonoBehaviour
 	void Update()
 	{
 		if (touch == null) return;
-		if (touch.State == MTouchState.Begin)
+		if (touch.State == MTouchState.Press)
 		{
 			firstTouch = touch.ScreenPositionAtDepthOnCameraPlane(0.2f);
 
@@ -85,7 +85,7 @@ public class CuttingLine : MonoBehaviour
 				{
 					break;
 				}
-				if (t.State == MTouchState.Begin)
+				if (t.State == MTouchState.Press)
 				{
 					touch = t;
 					break;

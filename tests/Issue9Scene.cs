@@ -187,6 +187,7 @@ public static class Issue9Scene
 		Host.RegisterScene("Jungsugi", Purifier);
 		Host.RegisterScene("Jewsergi", Juicer);
 		Host.RegisterScene("Tul", MouldLever);
+		Host.RegisterScene("Doma", CuttingBoard);
 		Batter = true;
 		Host.Step(3);
 		SceneLoader.Instance.currentScene = SceneLoader.SceneList.Jubang;
@@ -411,6 +412,18 @@ public static class Issue9Scene
 			t.zubGiMixture = Boot.Add<ZubGiMixture>(mixture, z => z.isFilled = Batter);
 			t.tulFinishPos = finish; t.tulObj = mould; t.tulUpGroup = upGroup;
 		});
+		Boot.Activate(root);
+	}
+
+	static void CuttingBoard()
+	{
+		var root = Tool("Doma");
+		var board = Part("Doma", root.transform, Table);
+		var line = Part("CuttingLine", root.transform, Table);
+		Boot.Add<LineRenderer>(line);
+		Boot.Add<CuttingLine>(line);
+		var limit = Part("LimitParticle", root.transform, Table);
+		Boot.Add<CalJojulja>(root, c => { c.domaTransform = board.transform; c.limitParticle = Boot.Add<ParticleSystem>(limit); });
 		Boot.Activate(root);
 	}
 }

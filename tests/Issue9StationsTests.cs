@@ -154,4 +154,74 @@ public class Issue9StationsTests : Stage
 		Assert.Empty(Host.Live<Tul>());
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void CuttingBoardCutsTheFoodInTwoAlongTheSwipe()
+	{
+		var apple = OnPlate(0, Blueprint("Apple", new Color(0f, 1f, 0f, 1f), 0.02f));
+		Load("Doma", 0);
+		Host.Step();
+		var food = apple.Object;
+		Vector3 at = food.transform.position;
+		var centre = Screen(food);
+		var line = Host.Live<LineRenderer>().Single();
+
+		// A nearly level swipe from left of the food to right of it.
+		Press(centre + new Vector2(-150f, 20f));
+		Move(centre, 2);
+		Assert.NotEqual(Vector3.zero, line.positions[0]);
+		Assert.True((Cam.ScreenToWorldPoint(new Vector3(centre.x, centre.y, 0.2f)) - line.positions[1]).magnitude < 1e-4f);
+		Move(centre + new Vector2(150f, -20f), 2);
+		Release();
+		Host.Step(3);
+
+		Assert.True(food == null);
+		var pieces = EumsikJojulja.Instance.activeFood.Where(f => f.Sliced).ToList();
+		Assert.Equal(2, pieces.Count);
+		Vector3 a = pieces[0].Object.transform.position, b = pieces[1].Object.transform.position;
+		Assert.True(((a + b) / 2f - at).magnitude < 1e-4f);
+		Assert.True(Mathf.Abs((a - b).normalized.y) > 0.9f);
+		Vector3 half = pieces[0].DisplayMesh.bounds.size;
+		Assert.True((half - pieces[1].DisplayMesh.bounds.size).magnitude < 1e-5f);
+		Assert.True(half.y < 0.6f * apple.DisplayMesh.bounds.size.y);
+		Assert.True(ParticleHub.Instance.domaCutparticle.GetComponent<ParticleSystem>().isPlaying);
+		Assert.Equal(Vector3.zero, line.positions[1]);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void CuttingBoardCutsNothingOnAShortSwipeOrWithMoreThanFiveItems()
+	{
+		var apple = Blueprint("Apple", new Color(0f, 1f, 0f, 1f), 0.02f);
+		OnPlate(0, apple);
+		for (int i = 0; i < 5; i++) OnPlate(1, apple);
+		Load("Doma", 0);
+		Host.Step();
+		var food = EumsikJojulja.Instance.tableFood[0].Object;
+		Vector3 at = food.transform.position;
+		var centre = Screen(food);
+
+		// About 0.036 long at the cut depth: across the food, but not longer than 0.05.
+		Press(centre + new Vector2(-60f, 0f));
+		Move(centre + new Vector2(60f, 0f), 2);
+		Release();
+		Host.Step(3);
+		Assert.Equal(at, food.transform.position);
+		Assert.DoesNotContain(EumsikJojulja.Instance.activeFood, f => f.Sliced);
+
+		// The board opened again with five more: six items on the table.
+		Load("Doma", 1);
+		Host.Step();
+		var cutter = Host.Live<CalJojulja>().Single();
+		Assert.Equal(6, EumsikJojulja.Instance.tableFood.Count);
+		Press(centre + new Vector2(-150f, 0f));
+		Move(centre + new Vector2(150f, 0f), 2);
+		Release();
+		Assert.True(cutter.limitParticle.isPlaying);
+		Host.Run(1.1f);
+		Assert.False(cutter.limitParticle.isPlaying);
+		Assert.Equal(6, EumsikJojulja.Instance.tableFood.Count);
+		Assert.DoesNotContain(EumsikJojulja.Instance.activeFood, f => f.Sliced);
+		Assert.Empty(Host.Errors);
+	}
 }
