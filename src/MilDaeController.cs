@@ -190,6 +190,7 @@ public class MilDaeController : Singleton<MilDaeController>
         yield return new WaitForSeconds(1f);
         // Raises the lever to 40 degrees, ready for the press step.
         SetStickJjikgae();
+        SetJjikgaeStickPushReady();
         if (Singleton<BottomSunbanJojulja>.Instance.IsClosed)
         {
             Singleton<BottomSunbanJojulja>.Instance.Open();
@@ -275,6 +276,8 @@ public class MilDaeController : Singleton<MilDaeController>
 
             curLqdInst.Object.trans.position = Singleton<GiguJojulja>.Instance.spawnPos.position;
             curLqdInst.Object.drag.ReleaseTouch(false);
+            // The imported dough is the liquid the pin spreads and the press stamps.
+            liquid = curLqdInst.Object.gameObject;
         }
     }
 }

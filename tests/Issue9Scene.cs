@@ -188,6 +188,7 @@ public static class Issue9Scene
 		Host.RegisterScene("Jewsergi", Juicer);
 		Host.RegisterScene("Tul", MouldLever);
 		Host.RegisterScene("Doma", CuttingBoard);
+		Host.RegisterScene("Mildae", RollingPin);
 		Batter = true;
 		Host.Step(3);
 		SceneLoader.Instance.currentScene = SceneLoader.SceneList.Jubang;
@@ -247,6 +248,7 @@ public static class Issue9Scene
 			foreach (FieldInfo f in typeof(EumsikJojulja).GetFields())
 				if (f.FieldType == typeof(Material)) f.SetValue(e, Mat(f.Name));
 			e.FoodPrefab = FoodPrefab;
+			e.defaultMixtureTex = new Texture2D(1, 1) { name = "Mixture" };
 			e.TrayFoodScale = e.JubangTableFoodScale = 1f;
 		});
 	}
@@ -424,6 +426,32 @@ public static class Issue9Scene
 		Boot.Add<CuttingLine>(line);
 		var limit = Part("LimitParticle", root.transform, Table);
 		Boot.Add<CalJojulja>(root, c => { c.domaTransform = board.transform; c.limitParticle = Boot.Add<ParticleSystem>(limit); });
+		Boot.Activate(root);
+	}
+
+	static void RollingPin()
+	{
+		var dough = Prefab("Dough");
+		Box(dough, 0.005f);
+		Boot.Add<MeshRenderer>(Prefab("DoughMesh", dough.transform));
+		Boot.Add<Animator>(dough);
+		Boot.Add<LiquidFoodGameObject>(dough);
+		Boot.Add<LiquidDrag>(dough);
+		var root = Tool("Mildae", g => g.liquid = dough);
+		var pin = Part("Pin", root.transform, Table + new Vector3(0.05f, 0.03f, 0f));
+		var stickInit = Part("StickInit", root.transform, pin.transform.position);
+		var stickOut = Part("StickOut", root.transform, Table + new Vector3(0.12f, 0.03f, 0f));
+		Box(pin, 0.02f);
+		var stick = Boot.Add<MildaeStickController>(pin, s => { s.stickInit = stickInit.transform; s.stickOut = stickOut.transform; });
+		var leverBase = Part("LeverBase", root.transform, At(1000f, 600f, 0.5f));
+		var lever = Part("JjikgaeStick", leverBase.transform, leverBase.transform.position);
+		var centre = Part("RotateCenter", leverBase.transform, leverBase.transform.position);
+		var rack = Part("TulItemHolder", root.transform, Table);
+		Boot.Add<MilDaeController>(root, m =>
+		{
+			m.TulItemHolder = rack; m.stick = stick; m.JjikgaeStick = lever; m.rotateCenter = centre; m.rotCollider = Box(leverBase, 0.03f);
+			m.jjikgaeBread = Blueprint("MildaeBread", new Color(0.9f, 0.7f, 0.4f, 1f), 0.02f);
+		});
 		Boot.Activate(root);
 	}
 }

@@ -224,4 +224,44 @@ public class Issue9StationsTests : Stage
 		Assert.DoesNotContain(EumsikJojulja.Instance.activeFood, f => f.Sliced);
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void RollingPinSpreadsTheDoughAndThePressStampsTheBread()
+	{
+		LiquidOnPlate(0, new Color(0.8f, 0.6f, 0.3f, 1f));
+		Load("Mildae", 0);
+		var press = MilDaeController.Instance;
+		var dough = press.liquid.GetComponent<Animator>();
+		var at = Screen(press.stick);
+
+		Press(at);
+		for (int i = 1; i <= 6; i++) Move(at + new Vector2(0f, i % 2 * -60f), 3);
+		Assert.True(dough.Bools["spreading"]);
+		Assert.True(dough.enabled);
+		Assert.True(Played("dough"));
+		Assert.True(BottomSunbanJojulja.Instance.IsClosed);
+		dough.state = "spreadIdle"; // the host's animation: the spreading clip has reached its end
+		Host.Step();
+		Release();
+		Host.Run(1.2f);
+		Assert.False(BottomSunbanJojulja.Instance.IsClosed);
+
+		var lever = Screen(press.rotCollider);
+		Press(lever);
+		Move(lever + new Vector2(-400f, -250f), 2);
+		Release();
+		Assert.True(Played("lever"));
+		Assert.True(dough.Bools["outting"]);
+		var bread = EumsikJojulja.Instance.tableFood.Single(f => f.isMildaeFood);
+		Assert.True(bread.isMixed);
+		Assert.Equal(GiguJojulja.Instance.tool.position, bread.Object.transform.position);
+		Assert.Same(EumsikJojulja.Instance.defaultMixtureTex, bread.frontMaterial.GetTexture("_MainTex"));
+		Assert.NotEmpty(EumsikJojulja.Instance.tableLiquidFood);
+		Host.Run(1.1f);
+		Assert.Empty(EumsikJojulja.Instance.tableLiquidFood);
+		Host.Run(1f);
+		Assert.True(press.liquid == null);
+		Assert.Single(EumsikJojulja.Instance.tableFood);
+		Assert.Empty(Host.Errors);
+	}
 }
