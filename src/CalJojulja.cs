@@ -53,6 +53,8 @@ public class CalJojulja : MonoBehaviour
 
     void OnDestroy()
     {
+        if (Singleton<TouchSystem>.Instance != null)
+            Singleton<TouchSystem>.Instance.RemoveTouchDelegate(OnTouch);
     }
 
 

@@ -143,7 +143,7 @@ public static class Issue9Scene
 		Boot.Add<Camera>(trayCam, c => c.fieldOfView = 23f);
 		Boot.Add<SunbanCamera>(trayCam);
 		var guiCam = Part("GUI Camera", null, new Vector3(100f, 0f, 0f));
-		Boot.Add<Camera>(guiCam);
+		Boot.Add<Camera>(guiCam, c => c.nearClipPlane = 0.01f);
 		Boot.Add<GUICamera>(guiCam);
 		var touch = Part("TouchSystem", null, Vector3.zero);
 		Boot.Add<TouchSystem>(touch, t => t.MainCamera = Cam);
@@ -189,6 +189,8 @@ public static class Issue9Scene
 		Host.RegisterScene("Tul", MouldLever);
 		Host.RegisterScene("Doma", CuttingBoard);
 		Host.RegisterScene("Mildae", RollingPin);
+		Host.RegisterScene("Molding", Moulding);
+		Host.RegisterScene("Refriger", Chiller);
 		Batter = true;
 		Host.Step(3);
 		SceneLoader.Instance.currentScene = SceneLoader.SceneList.Jubang;
@@ -203,7 +205,7 @@ public static class Issue9Scene
 		pending[typeof(GuiJojulja)] = ui;
 		GameObject Button<T>(string name, float x) where T : Component
 		{
-			var b = Part(name, ui.transform, new Vector3(100f + x, 0.2f, 1f));
+			var b = Part(name, ui.transform, new Vector3(100f + x, 0.15f, 1f));
 			b.SetActive(false);
 			var p = Part("trayP", b.transform, b.transform.position);
 			Anim(p, "buttonAnim");
@@ -233,12 +235,45 @@ public static class Issue9Scene
 	}
 
 	public static GameObject FoodPrefab;
+	public static readonly string[] Shapes = { "Round", "Heart", "Star" };
+	public static readonly GameObject[] Moulds = new GameObject[3];
+
+	/// <summary>A mould of a shape: its filling (hidden until poured) with a joint and the skinned chocolate.</summary>
+	static GameObject Mould(GameObject go, int shape)
+	{
+		Box(go, 0.02f);
+		var filling = new GameObject("Filling");
+		filling.transform.SetParent(go.transform, false);
+		filling.SetActive(false);
+		var joint = new GameObject("Joint");
+		joint.transform.SetParent(filling.transform, false);
+		var mesh = new GameObject("Chocolate");
+		mesh.transform.SetParent(filling.transform, false);
+		Boot.Add<SkinnedMeshRenderer>(mesh);
+		Boot.Add<BbangTul>(filling, b => { b.upperJoints = new System.Collections.Generic.List<GameObject> { joint }; b.startCv = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 10f)); });
+		Boot.Add<Tul>(go, t => { t.tulIdx = shape; t.chocoInstance = Blueprint("Chocolate" + Shapes[shape], new Color(0.4f, 0.2f, 0.1f, 1f), 0.002f); });
+		return go;
+	}
+
+	/// <summary>The liquid prefab a tool spawns for a liquid from the tray.</summary>
+	static GameObject LiquidPrefab(string name)
+	{
+		var liquid = Prefab(name);
+		Box(liquid, 0.005f);
+		Boot.Add<MeshRenderer>(Prefab(name + "Mesh", liquid.transform));
+		Boot.Add<LiquidFoodGameObject>(liquid);
+		Boot.Add<LiquidDrag>(liquid);
+		return liquid;
+	}
+
+	public static Vector2 GuiScreen(Component c) { return GUICamera.Instance.getCam().WorldToScreenPoint(c.transform.position); }
 
 	static void Food()
 	{
 		var root = Part("EumsikJojulja", null, Vector3.zero);
 		pending[typeof(EumsikJojulja)] = root;
 		FoodPrefab = Prefab("Food");
+		for (int i = 0; i < Shapes.Length; i++) Moulds[i] = Mould(Prefab(Shapes[i] + "Mould"), i);
 		Boot.Add<MeshCollider>(FoodPrefab);
 		Boot.Add<Rigidbody>(FoodPrefab);
 		Boot.Add<EumsikMulchae>(FoodPrefab);
@@ -249,6 +284,11 @@ public static class Issue9Scene
 				if (f.FieldType == typeof(Material)) f.SetValue(e, Mat(f.Name));
 			e.FoodPrefab = FoodPrefab;
 			e.defaultMixtureTex = new Texture2D(1, 1) { name = "Mixture" };
+			e.tulPrint = Blueprint("ChocolateTray", new Color(0.4f, 0.2f, 0.1f, 1f), 0.006f, b => b.isChocoTul = true);
+			e.tulIdx = new System.Collections.Generic.List<int> { 0, 0, 0, 0, 0, 0 };
+			e.tulFilled = new System.Collections.Generic.List<bool> { false, false, false, false, false, false };
+			e.tulMat = Enumerable.Range(0, 6).Select(i => Mat("Slot" + i)).ToList();
+			e.tultray = Moulds.ToList();
 			e.TrayFoodScale = e.JubangTableFoodScale = 1f;
 		});
 	}
@@ -287,7 +327,7 @@ public static class Issue9Scene
 		{
 			s.TrayShelf = shelf.transform; s.TrayShelfGeo = geo.transform; s.PlateHolder = holder.transform; s.TrayStuffHolder = stuff.transform;
 			s.TrayItem = item.transform; s.TrayItem43 = item43.transform; s.TrayCollider = collider;
-			s.TrayButtonCollider = Box(Part("TrayButtonCollider", null, new Vector3(100.2f, 0.3f, 1f)), 0.01f);
+			s.TrayButtonCollider = pending[typeof(GuiJojulja)].GetComponent<GuiJojulja>().trayRootButton.GetComponent<Collider>();
 			s.PlatePrefab = plate; s.TrayFoodPrefab = trayFood; s.TrayTulFoodPrefab = tulFood; s.TrayLiquidFoodPrefab = trayLiquid;
 			s.TrayLiquid = liquidMesh; s.TrayMixtureMesh = liquidMesh; s.TrayLayer = TrayLayer; s.camScrollY = 0f; s.depthLen = 0.4f;
 		});
@@ -303,6 +343,14 @@ public static class Issue9Scene
 		var shelf = Part("TrayShelf", root.transform, root.transform.position);
 		Transform P(string name) { return Part(name, shelf.transform, root.transform.position).transform; }
 		BottomItems = P("TulItems");
+		for (int i = 1; i <= 2; i++)
+		{
+			var slot = Part("Slot" + i, BottomItems, At(480f + 160f * i, 60f, 0.42f));
+			var item = Part(Shapes[i] + "Item", slot.transform, slot.transform.position);
+			Box(item, 0.02f);
+			int shape = i;
+			Boot.Add<BottomTrayItem>(item, b => { b.Tul = Moulds[shape]; b.isExItem = shape == 2; });
+		}
 		var collider = Box(root, 1f);
 		collider.size = new Vector3(0.4f, 0.03f, 0.005f);
 		Boot.Add<BottomSunbanJojulja>(root, b =>
@@ -310,7 +358,7 @@ public static class Issue9Scene
 			b.TrayShelf = shelf.transform; b.TrayShelfGeo = P("TrayShelfGeo"); b.PlateHolder = P("PlateHolder");
 			b.TrayItem = P("TrayItem"); b.TrayItem43 = P("TrayItem43"); b.MildaeTrayItem = P("MildaeTrayItem"); b.MildaeTrayItem43 = P("MildaeTrayItem43");
 			b.tulItems = BottomItems.gameObject; b.pippingItems = P("PippingItems").gameObject;
-			b.TrayCollider = collider; b.TrayButtonCollider = Box(Part("BottomButtonCollider", null, new Vector3(100.4f, 0.3f, 1f)), 0.01f);
+			b.TrayCollider = collider; b.TrayButtonCollider = pending[typeof(GuiJojulja)].GetComponent<GuiJojulja>().trayBottomButton.GetComponent<Collider>();
 			b.camScrollY = 0f; b.depthLen = 0.42f;
 		});
 	}
@@ -431,12 +479,8 @@ public static class Issue9Scene
 
 	static void RollingPin()
 	{
-		var dough = Prefab("Dough");
-		Box(dough, 0.005f);
-		Boot.Add<MeshRenderer>(Prefab("DoughMesh", dough.transform));
+		var dough = LiquidPrefab("Dough");
 		Boot.Add<Animator>(dough);
-		Boot.Add<LiquidFoodGameObject>(dough);
-		Boot.Add<LiquidDrag>(dough);
 		var root = Tool("Mildae", g => g.liquid = dough);
 		var pin = Part("Pin", root.transform, Table + new Vector3(0.05f, 0.03f, 0f));
 		var stickInit = Part("StickInit", root.transform, pin.transform.position);
@@ -451,6 +495,60 @@ public static class Issue9Scene
 		{
 			m.TulItemHolder = rack; m.stick = stick; m.JjikgaeStick = lever; m.rotateCenter = centre; m.rotCollider = Box(leverBase, 0.03f);
 			m.jjikgaeBread = Blueprint("MildaeBread", new Color(0.9f, 0.7f, 0.4f, 1f), 0.02f);
+		});
+		Boot.Activate(root);
+	}
+
+	static void Moulding()
+	{
+		var root = Tool("Molding", g => g.liquid = LiquidPrefab("MeltedChocolate"));
+		var rail = Part("Rail", root.transform, Table);
+		var tray = Part("MouldTray", rail.transform, Table);
+		Box(tray, 1f).size = new Vector3(0.08f, 0.01f, 0.08f);
+		var holders = new Transform[6];
+		for (int i = 0; i < 6; i++)
+		{
+			var holder = Part("Holder" + "ABCDEF"[i], tray.transform, Table + new Vector3(i % 2 * 0.03f - 0.015f, 0.006f, 0.025f - i / 2 * 0.025f));
+			Box(holder, 1f, HolderLayer).size = new Vector3(0.02f, 0.002f, 0.02f);
+			Mould(Part("RoundMould", holder.transform, holder.transform.position), 0);
+			holders[i] = holder.transform;
+		}
+		var leverBase = Part("LeverBase", root.transform, At(1050f, 600f, 0.5f));
+		var lever = Part("Lever", leverBase.transform, leverBase.transform.position);
+		var header = Part("LeverHeader", lever.transform, leverBase.transform.position);
+		var bowl = Part("Bowl", root.transform, Table + new Vector3(0f, 0.08f, 0.05f));
+		Boot.Add<SkinnedMeshRenderer>(bowl);
+		var streams = Part("Streams", root.transform, bowl.transform.position);
+		GameObject Stream(string name) { var s = Part(name, streams.transform, streams.transform.position); Boot.Add<MeshRenderer>(s); return s; }
+		var mainTul = Boot.Add<MoldingMainTul>(tray, m =>
+		{
+			m.holderA = holders[0]; m.holderB = holders[1]; m.holderC = holders[2]; m.holderD = holders[3]; m.holderE = holders[4]; m.holderF = holders[5];
+		});
+		Boot.Add<MoldingJojulja>(root, m =>
+		{
+			m.joyStick = lever; m.joyStickHeader = header; m.JoyStickCollider = Box(leverBase, 0.03f); m.ButtonCollider = m.JoyStickCollider;
+			m.zubGiMixture = Boot.Add<ZubGiMixture>(bowl); m.mainTul = mainTul;
+			m.rayA = m.rayB = streams.transform; m.fLqdA = Stream("StreamA"); m.fLqdB = Stream("StreamB");
+		});
+		Boot.Activate(root);
+	}
+
+	static void Chiller()
+	{
+		var root = Tool("Refriger");
+		var door = Part("Door", root.transform, At(250f, 500f, 0.5f));
+		var leverBase = Part("LeverBase", root.transform, At(1050f, 350f, 0.5f));
+		var lever = Part("Lever", leverBase.transform, leverBase.transform.position);
+		var header = Part("LeverHeader", lever.transform, leverBase.transform.position);
+		var thermoBase = Part("ThermometerBase", root.transform, At(1100f, 600f, 0.5f));
+		var thermometer = Part("Thermometer", thermoBase.transform, thermoBase.transform.position);
+		var glass = Part("Glass", root.transform, Table);
+		Boot.Add<MeshRenderer>(glass);
+		GameObject Hand(string name) { var h = Prefab(name); Boot.Add<MeshRenderer>(h); return h; }
+		Boot.Add<RefrigerController>(root, r =>
+		{
+			r.joyStick = lever; r.joyStickHeader = header; r.JoyStickCollider = Box(leverBase, 0.03f); r.CloseCollider = Box(door, 0.04f);
+			r.theroeometer = thermometer; r.refrigerGlass = glass; r.leftHand = Hand("LeftHand"); r.rightHand = Hand("RightHand");
 		});
 		Boot.Activate(root);
 	}

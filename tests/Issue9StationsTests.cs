@@ -264,4 +264,187 @@ public class Issue9StationsTests : Stage
 		Assert.Single(EumsikJojulja.Instance.tableFood);
 		Assert.Empty(Host.Errors);
 	}
+
+	static readonly Color Chocolate = new Color(0.4f, 0.2f, 0.1f, 1f);
+
+	static void PullLever(Collider lever, float dy)
+	{
+		var at = Screen(lever);
+		Press(at);
+		Move(at + new Vector2(0f, dy), 2);
+		Release();
+	}
+
+	/// <summary>In the mould station with melted chocolate: the heart shape onto holder A, then three pours.</summary>
+	static void ShapeAndPour()
+	{
+		var moulding = MoldingJojulja.Instance;
+		Tap(GuiScreen(GuiJojulja.Instance.trayBottomButton.transform));
+		Host.Run(0.5f);
+		var heart = Screen(BottomItems.GetComponentsInChildren<BottomTrayItem>()[0]);
+		Press(heart);
+		Move(heart + new Vector2(0f, 5f), 8);
+		Move(Screen(moulding.mainTul.holderA), 3);
+		Release();
+		Tap(new Vector2(200f, 650f));
+		for (int i = 0; i < 3; i++)
+		{
+			PullLever(moulding.JoyStickCollider, -240f);
+			Host.Run(1.2f);
+		}
+		Host.Run(1f);
+	}
+
+	/// <summary>Drags the filled mould tray onto the serving tray; returns the plate it went to.</summary>
+	static int MouldsToTray()
+	{
+		var tray = MoldingJojulja.Instance.mainTul;
+		Press(Screen(tray));
+		Move(new Vector2(500f, 200f), 3);
+		Move(new Vector2(450f, 50f), 5);
+		Release();
+		Host.Step();
+		var plates = SunbanJojulja.Instance.getPlates();
+		return plates.FindIndex(p => p.GetTrayFoods().Any(f => f.isTulFood));
+	}
+
+	[Fact]
+	public void ChocolateMouldsAreShapedFilledAndSentToTheTray()
+	{
+		LiquidOnPlate(0, Chocolate);
+		Load("Molding", 0);
+		Host.Run(0.7f);
+		var moulding = MoldingJojulja.Instance;
+		var tray = moulding.mainTul;
+		Assert.True(moulding.zubGiMixture.IsFilled());
+		Assert.Equal(MoldingMainTul.State.ReadyMolding, tray.state);
+
+		ShapeAndPour();
+
+		Assert.Equal(1, tray.holderA.GetChild(0).GetComponent<Tul>().tulIdx);
+		Assert.Equal(1, tray.holderA.childCount);
+		var holders = new[] { tray.holderA, tray.holderB, tray.holderC, tray.holderD, tray.holderE, tray.holderF };
+		Assert.All(holders, h => Assert.True(h.GetChild(0).GetChild(0).gameObject.activeSelf));
+		Assert.Equal(Chocolate, EumsikJojulja.Instance.MixtureMaterial.color);
+		Assert.Empty(EumsikJojulja.Instance.tableLiquidFood);
+		Assert.Equal(MoldingMainTul.State.Default, tray.state);
+		Assert.True(tray.enableDrag);
+
+		int plate = MouldsToTray();
+		Assert.NotEqual(-1, plate);
+		Assert.False(tray.gameObject.activeSelf);
+		Assert.Equal(new[] { 1, 0, 0, 0, 0, 0 }, EumsikJojulja.Instance.tulIdx);
+		Assert.All(EumsikJojulja.Instance.tulFilled, Assert.True);
+		Assert.Empty(EumsikJojulja.Instance.tableFood);
+		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>The filled moulds made in the mould station, carried on the tray into the chiller.</summary>
+	static EumsikGakChae MouldsInChiller()
+	{
+		LiquidOnPlate(0, Chocolate);
+		Load("Molding", 0);
+		Host.Run(0.7f);
+		ShapeAndPour();
+		Load("Refriger", MouldsToTray());
+		return EumsikJojulja.Instance.tableFood.Single();
+	}
+
+	[Fact]
+	public void ChillerChillsTheMouldsAndShakingDropsTheChocolates()
+	{
+		var moulds = MouldsInChiller();
+		var chiller = RefrigerController.Instance;
+		Assert.True(moulds.isTulFood);
+		Assert.Equal(GiguJojulja.Instance.spawnPos.position, moulds.Object.transform.position);
+
+		Tap(Screen(chiller.CloseCollider));
+		Assert.True(chiller.isClosed);
+		Host.Run(1.5f);
+		Assert.True(chiller.isClosed);
+		Assert.Equal(0.2f, Loop("refriCooling").volume, 5);
+		Host.Run(0.6f);
+		Assert.False(chiller.isClosed);
+		Assert.True(chiller.isCookFinished);
+		Assert.True(Played("refriFinished"));
+		Host.Run(1.3f);
+		var shaker = moulds.Object.GetComponent<MainTulShaker>();
+		Assert.NotNull(shaker);
+		Assert.True(Played("shakingAlert"));
+
+		var tray = moulds.Object;
+		Press(Screen(tray));
+		for (int i = 0; i < 20; i++) Move(new Vector2(i % 2 == 0 ? 300f : 980f, 400f));
+		Release();
+		var chocolates = EumsikJojulja.Instance.tableFood.Where(f => f.isChocolateFood).ToList();
+		Assert.Equal(6, chocolates.Count);
+		Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, chocolates.Select(c => c.chocoIdx).OrderBy(i => i));
+		Assert.Equal(1, chocolates.Count(c => c.OriginBlueprint == Moulds[1].GetComponent<Tul>().chocoInstance));
+		Host.Run(1.1f);
+		Assert.True(tray == null);
+		Assert.Equal(6, EumsikJojulja.Instance.tableFood.Count);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TiltingThePhoneAlsoShakesOutTheChocolates()
+	{
+		var moulds = MouldsInChiller();
+		Tap(Screen(RefrigerController.Instance.CloseCollider));
+		Host.Run(3.5f);
+		Assert.NotNull(moulds.Object.GetComponent<MainTulShaker>());
+		Assert.Single(GuiJojulja.Instance.GetComponentsInChildren<Transform>(), t => t.name == "ShakerHint(Clone)");
+
+		for (int i = 0; i < 20; i++) { Host.acceleration = new Vector3(i % 2 == 0 ? 3f : -3f, 0f, 0f); Host.Step(); }
+		Host.acceleration = Vector3.zero;
+		Host.Run(1.1f);
+		Assert.Equal(6, EumsikJojulja.Instance.tableFood.Count(f => f.isChocolateFood));
+		Assert.DoesNotContain(GuiJojulja.Instance.GetComponentsInChildren<Transform>(), t => t.name == "ShakerHint(Clone)");
+		Assert.True(moulds.Object == null);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ChillerClosesOnlyOverTableFoodByDoorOrLever()
+	{
+		Load("Refriger");
+		var chiller = RefrigerController.Instance;
+		Tap(Screen(chiller.CloseCollider));
+		Assert.True(Played("FridgeOpen"));
+		Host.Run(0.5f);
+		Assert.False(chiller.isClosed);
+
+		OnPlate(0, Blueprint("Cake", new Color(1f, 1f, 1f, 1f), 0.02f));
+		Load("Refriger", 0);
+		chiller = RefrigerController.Instance;
+		Host.Run(0.5f);
+		PullLever(chiller.JoyStickCollider, 220f);
+		Assert.True(chiller.isClosed);
+		Host.Run(2.1f);
+		Assert.False(chiller.isClosed);
+		Assert.True(chiller.isCookFinished);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ALockedMouldShapeOpensTheShop()
+	{
+		Load("Molding");
+		var holderA = MoldingJojulja.Instance.mainTul.holderA;
+		Tap(GuiScreen(GuiJojulja.Instance.trayBottomButton.transform));
+		Host.Run(0.5f);
+		var star = BottomItems.GetComponentsInChildren<BottomTrayItem>()[1];
+		Assert.NotNull(star.playBtn);
+		Assert.False(GuiJojulja.Instance.shop.activeSelf);
+
+		Press(Screen(star));
+		Move(Screen(star) + new Vector2(0f, 5f), 8);
+		Move(Screen(holderA), 3);
+		Release();
+
+		Assert.True(GuiJojulja.Instance.isShopOpen);
+		Assert.True(GuiJojulja.Instance.shop.activeSelf);
+		Assert.Equal(0, holderA.GetChild(0).GetComponent<Tul>().tulIdx);
+		Assert.Empty(Host.Errors);
+	}
 }
