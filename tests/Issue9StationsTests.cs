@@ -22,16 +22,14 @@ public class Issue9StationsTests : Stage
 
 		Tap(button);
 		Host.Run(0.5f);
-		Assert.True(purifier.liquidStream.running);
-		Assert.True(purifier.cW.IsFilling());
+		Assert.True(purifier.liquidStream.running && purifier.cW.IsFilling());
 		Assert.Equal(JungsugiJojulja.State.Filling, purifier.state);
 		Assert.True(Played("FlowLiquid"));
 		Host.Run(1f);
 		Assert.True(purifier.cW.IsFilled());
 
 		Tap(button);
-		Assert.False(purifier.liquidStream.running);
-		Assert.False(purifier.cW.IsFilling());
+		Assert.False(purifier.liquidStream.running || purifier.cW.IsFilling());
 		Assert.Empty(Host.Errors);
 	}
 
@@ -51,22 +49,18 @@ public class Issue9StationsTests : Stage
 		Host.Run(0.6f);
 		Assert.Equal(JewsergiJojulja.State.Mixing, juicer.state);
 		Assert.Equal(0.6f, Loop("JewsergiLoop").volume);
-		Assert.True(juicer.liquidStream.running);
-		Host.Run(1f);
+		Assert.True(juicer.liquidStream.running && juicer.cW.IsFilling());
 		Assert.NotEqual(Quaternion.identity, juicer.JuiceMachineShakePart.localRotation);
-		Assert.True(juicer.cW.IsFilling());
-		Host.Run(1.1f);
+		Host.Run(2.1f);
 
-		var average = new Color(0.5f, 0f, 0.5f, 1f);
 		Assert.Equal(JewsergiJojulja.State.Default, juicer.state);
-		Assert.Equal(average, juicer.curColor);
+		Assert.Equal(new Color(0.5f, 0f, 0.5f, 1f), juicer.curColor);
 		Assert.Equal(0.3f, juicer.jsCup.Instance.Salty, 3);
 		Assert.True(juicer.cW.IsFilled());
 		Assert.True(juicer.cW.GetColor().g < 0.5f);
 		Assert.Empty(EumsikJojulja.Instance.tableFood);
 		Assert.All(ingredients, f => Assert.True(f == null));
-		Assert.True(juicer.LidAnimator.IsPlaying("JewsergiOpen"));
-		Assert.False(juicer.liquidStream.running);
+		Assert.True(juicer.LidAnimator.IsPlaying("JewsergiOpen") && !juicer.liquidStream.running);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -130,8 +124,7 @@ public class Issue9StationsTests : Stage
 		Assert.True(GiguJojulja.Instance.isBackAllowed);
 		var made = Assert.Single(Host.Live<Tul>());
 		Assert.Equal(machine.tulFinishPos.transform.position, made.transform.position);
-		Assert.False(made.isInZubGi);
-		Assert.True(machine.tulfillfinished);
+		Assert.True(!made.isInZubGi && machine.tulfillfinished);
 		Assert.Equal(-20f, Angle(lever.localEulerAngles.z), 0);
 		Assert.Empty(Host.Errors);
 	}
@@ -236,9 +229,7 @@ public class Issue9StationsTests : Stage
 
 		Press(at);
 		for (int i = 1; i <= 6; i++) Move(at + new Vector2(0f, i % 2 * -60f), 3);
-		Assert.True(dough.Bools["spreading"]);
-		Assert.True(dough.enabled);
-		Assert.True(Played("dough"));
+		Assert.True(dough.Bools["spreading"] && dough.enabled && Played("dough"));
 		Assert.True(BottomSunbanJojulja.Instance.IsClosed);
 		dough.state = "spreadIdle"; // the host's animation: the spreading clip has reached its end
 		Host.Step();
@@ -250,8 +241,7 @@ public class Issue9StationsTests : Stage
 		Press(lever);
 		Move(lever + new Vector2(-400f, -250f), 2);
 		Release();
-		Assert.True(Played("lever"));
-		Assert.True(dough.Bools["outting"]);
+		Assert.True(Played("lever") && dough.Bools["outting"]);
 		var bread = EumsikJojulja.Instance.tableFood.Single(f => f.isMildaeFood);
 		Assert.True(bread.isMixed);
 		Assert.Equal(GiguJojulja.Instance.tool.position, bread.Object.transform.position);
@@ -265,8 +255,6 @@ public class Issue9StationsTests : Stage
 		Assert.Empty(Host.Errors);
 	}
 
-	static readonly Color Chocolate = new Color(0.4f, 0.2f, 0.1f, 1f);
-
 	static void PullLever(Collider lever, float dy)
 	{
 		var at = Screen(lever);
@@ -275,7 +263,7 @@ public class Issue9StationsTests : Stage
 		Release();
 	}
 
-	/// <summary>In the mould station with melted chocolate: the heart shape onto holder A, then three pours.</summary>
+	// In the mould station with melted chocolate: the heart shape onto holder A, then three pours.
 	static void ShapeAndPour()
 	{
 		var moulding = MoldingJojulja.Instance;
@@ -295,7 +283,7 @@ public class Issue9StationsTests : Stage
 		Host.Run(1f);
 	}
 
-	/// <summary>Drags the filled mould tray onto the serving tray; returns the plate it went to.</summary>
+	// Drags the filled mould tray onto the serving tray; returns the plate it went to.
 	static int MouldsToTray()
 	{
 		var tray = MoldingJojulja.Instance.mainTul;
@@ -304,8 +292,7 @@ public class Issue9StationsTests : Stage
 		Move(new Vector2(450f, 50f), 5);
 		Release();
 		Host.Step();
-		var plates = SunbanJojulja.Instance.getPlates();
-		return plates.FindIndex(p => p.GetTrayFoods().Any(f => f.isTulFood));
+		return SunbanJojulja.Instance.getPlates().FindIndex(p => p.GetTrayFoods().Any(f => f.isTulFood));
 	}
 
 	[Fact]
@@ -339,7 +326,7 @@ public class Issue9StationsTests : Stage
 		Assert.Empty(Host.Errors);
 	}
 
-	/// <summary>The filled moulds made in the mould station, carried on the tray into the chiller.</summary>
+	// The filled moulds made in the mould station, carried on the tray into the chiller.
 	static EumsikGakChae MouldsInChiller()
 	{
 		LiquidOnPlate(0, Chocolate);
@@ -364,12 +351,9 @@ public class Issue9StationsTests : Stage
 		Assert.True(chiller.isClosed);
 		Assert.Equal(0.2f, Loop("refriCooling").volume, 5);
 		Host.Run(0.6f);
-		Assert.False(chiller.isClosed);
-		Assert.True(chiller.isCookFinished);
-		Assert.True(Played("refriFinished"));
+		Assert.True(!chiller.isClosed && chiller.isCookFinished && Played("refriFinished"));
 		Host.Run(1.3f);
-		var shaker = moulds.Object.GetComponent<MainTulShaker>();
-		Assert.NotNull(shaker);
+		Assert.NotNull(moulds.Object.GetComponent<MainTulShaker>());
 		Assert.True(Played("shakingAlert"));
 
 		var tray = moulds.Object;
@@ -421,8 +405,7 @@ public class Issue9StationsTests : Stage
 		PullLever(chiller.JoyStickCollider, 220f);
 		Assert.True(chiller.isClosed);
 		Host.Run(2.1f);
-		Assert.False(chiller.isClosed);
-		Assert.True(chiller.isCookFinished);
+		Assert.True(!chiller.isClosed && chiller.isCookFinished);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -442,8 +425,7 @@ public class Issue9StationsTests : Stage
 		Move(Screen(holderA), 3);
 		Release();
 
-		Assert.True(GuiJojulja.Instance.isShopOpen);
-		Assert.True(GuiJojulja.Instance.shop.activeSelf);
+		Assert.True(GuiJojulja.Instance.isShopOpen && GuiJojulja.Instance.shop.activeSelf);
 		Assert.Equal(0, holderA.GetChild(0).GetComponent<Tul>().tulIdx);
 		Assert.Empty(Host.Errors);
 	}
