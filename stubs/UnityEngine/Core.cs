@@ -81,7 +81,6 @@ namespace UnityEngine
 			copy.transform.localRotation = go.transform.localRotation;
 			copy.transform.localScale = go.transform.localScale;
 			if (parent == null) { copy.transform.position = go.transform.position; copy.transform.rotation = go.transform.rotation; }
-			// CopyTree has placed the transforms; copying their fields would put back the original's parent.
 			foreach (var pair in map) if (pair.Key is Component c && !(c is Transform)) Cloner.CopyFields(c, (Component)pair.Value, map);
 			copy.Awaken();
 			return map[original];

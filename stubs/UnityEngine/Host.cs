@@ -85,14 +85,10 @@ namespace UnityEngine
 			deltaTime = FrameTime;
 			time += FrameTime;
 			Each("FixedUpdate");
-			// Behaviours made by a Start are started in the same pass, before any Update, as in Unity.
-			for (bool more = true; more; )
-			{
-				more = false;
-				foreach (var c in Behaviours()) if (!c.started && !c.destroyed && c.IsEnabled && c.go.activeInHierarchy) { c.started = true; more = true; Messages.Send(c, "Start"); }
-			}
+			StartPending();
 			Each("Update");
 			Resume(false);
+			StartPending();
 			Each("LateUpdate");
 			Each("OnGUI");
 			Resume(true);
@@ -100,6 +96,16 @@ namespace UnityEngine
 			keysDown.Clear();
 			DestroyDue();
 			if (pendingScene != null) { string s = pendingScene; pendingScene = null; LoadNow(s, false); }
+		}
+
+		/// <summary>Start for the behaviours not started yet, those made meanwhile too, so none misses the frame's next pass.</summary>
+		static void StartPending()
+		{
+			for (bool any = true; any;)
+			{
+				any = false;
+				foreach (var c in Behaviours()) if (!c.started && !c.destroyed && c.IsEnabled && c.go.activeInHierarchy) { c.started = any = true; Messages.Send(c, "Start"); }
+			}
 		}
 
 		static List<MonoBehaviour> Behaviours()
