@@ -85,7 +85,12 @@ namespace UnityEngine
 			deltaTime = FrameTime;
 			time += FrameTime;
 			Each("FixedUpdate");
-			foreach (var c in Behaviours()) if (!c.started && !c.destroyed && c.IsEnabled && c.go.activeInHierarchy) { c.started = true; Messages.Send(c, "Start"); }
+			// Objects made during a Start are started too before Update, as Unity does.
+			for (bool again = true; again; )
+			{
+				again = false;
+				foreach (var c in Behaviours()) if (!c.started && !c.destroyed && c.IsEnabled && c.go.activeInHierarchy) { c.started = again = true; Messages.Send(c, "Start"); }
+			}
 			Each("Update");
 			Resume(false);
 			Each("LateUpdate");
