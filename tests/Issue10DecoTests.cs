@@ -42,4 +42,47 @@ public class Issue10DecoTests : Issue10Scene
 		Assert.True(Deg(Turntable.transform.localRotation, Quaternion.Euler(0, 180, 0)) < 1);
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void GlazingPress_PushedOntoTheHolderStampsThePatternDraggedFromTheToppingTrayAfterTwoSeconds()
+	{
+		var stars = Tex("stars");
+		BottomTrayTopingItem item = null;
+		Kitchen(ToppingCam, () => item = TrayItem<BottomTrayTopingItem>(TopA, 0.3f, i => { i.isPattern = true; i.targetTex = stars; }, 1));
+		Load("Toping", ToppingScene);
+		Drag(Screen(item.gameObject), Screen(PatternCol));
+		Assert.Same(stars, Stamp.curTex);
+		Assert.Same(stars, Stamp.patternGeo.transform.GetChild(0).GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+
+		var rest = StampGeo.transform.position;
+		Press(Screen(StampGeo));
+		Move(Screen(new Vector3(3.055f, 0.3f, -2.62f)), 3);
+		Release();
+		Assert.True(StampGeo.transform.position.y < 0.31f);
+		Host.Run(1.2f);
+		Assert.True(Played("glazerPressure"));
+		Assert.Null(StampedDonut.GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+		Host.Run(0.9f);
+		Assert.Same(stars, StampedDonut.GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+		Assert.True((StampGeo.transform.position - rest).magnitude < 0.001f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void GlazingButton_TogglesTheCameraBetweenItsTwoViews()
+	{
+		Kitchen(Vector3.zero);
+		Load("Glazing", GlazingScene);
+		var button = GuiJojulja.Instance.glazingButton;
+		Tap(Gui(button));
+		Assert.False(Glazer.isCamPosA);
+		Assert.True(button.transform.GetChild(2).GetComponent<Animation>().IsPlaying("buttonAnimGlazing"));
+		Host.Run(1);
+		Assert.Equal(0.05f, Cam.transform.position.x, 3);
+		Tap(Gui(button));
+		Host.Run(1);
+		Assert.True(Glazer.isCamPosA);
+		Assert.Equal(0f, Cam.transform.position.x, 3);
+		Assert.Empty(Host.Errors);
+	}
 }

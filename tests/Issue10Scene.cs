@@ -127,7 +127,7 @@ public abstract class Issue10Scene : Stage
 		TrayCam = Add<Camera>(tc, c => c.fieldOfView = 23);
 		Add<SunbanCamera>(tc, s => s.Cam = TrayCam);
 		var gc = Obj("GUICamera", Ui, new Vector3(100, 0, 0));
-		GuiCam = Add<Camera>(gc);
+		GuiCam = Add<Camera>(gc, c => c.nearClipPlane = 0.01f);
 		Add<GUICamera>(gc, g => g.Cam = GuiCam);
 		Add<GiguLoader>(Obj("GiguLoader", Ui, Vector3.zero), l => l.currentScene = "JuBang");
 		var fade = Boot.Fade(Obj("Fade", Ui, new Vector3(-60, 0, 0)));
