@@ -85,4 +85,61 @@ public class Issue10DecoTests : Issue10Scene
 		Assert.Equal(0f, Cam.transform.position.x, 3);
 		Assert.Empty(Host.Errors);
 	}
+
+	// ---- 2. topping ----
+
+	[Fact]
+	public void Topping_JoystickPastEightyFiveAndEachCandyPressDownStrokeDropTenCandies()
+	{
+		Kitchen(ToppingCam);
+		Load("Toping", ToppingScene);
+		var stick = Screen(Stick);
+		Press(stick);
+		Move(new Vector2(stick.x, 100), 3);
+		Assert.True(Played("candyFalling"));
+		var candies = Foods(Toping.candyHolder);
+		Assert.Equal(10, candies.Count);
+		Assert.All(candies, c => Assert.Same(Candy, c.Instance.OriginBlueprint));
+		Move(new Vector2(stick.x, 90), 3);
+		Release();
+		Host.Run(1);
+		Assert.Equal(10, Foods(Toping.candyHolder).Count);
+
+		var press = Screen(CandyGeo);
+		Press(press);
+		Move(press + new Vector2(0, 20));
+		Move(press - new Vector2(0, 20), 2);
+		candies = Foods(Toping.candyHolder).Where(c => c.Instance.OriginBlueprint == PressCandy).ToList();
+		Assert.Equal(10, candies.Count);
+		Assert.All(candies, c => Assert.Equal(new Color(0, 1, 0, 1), c.Instance.frontMaterial.GetColor("_Color")));
+		Move(press - new Vector2(0, 40), 3);
+		Release();
+		Assert.Equal(20, Foods(Toping.candyHolder).Count);
+		Assert.Empty(EumsikJojulja.Instance.tableFood);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Topping_PackDraggedOntoTheMachineChangesTheCandies()
+	{
+		var caramel = Print("Caramel", 0.002f, true);
+		var pack = Tex("caramel");
+		BottomTrayTopingItem item = null;
+		Kitchen(ToppingCam, () => item = TrayItem<BottomTrayTopingItem>(TopA, 0.4f, i =>
+		{
+			i.isToping = true; i.spawnCandyBluePrint = caramel; i.targetTex = pack; i.targetColorList = new List<Color> { Color.red };
+		}, 2));
+		Load("Toping", ToppingScene);
+		Drag(Screen(item.gameObject), Screen(PackCol));
+		Assert.Same(pack, CandyPress.topPackObj.GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+		var press = Screen(CandyGeo);
+		Press(press);
+		Move(press + new Vector2(0, 20));
+		Move(press - new Vector2(0, 20), 2);
+		Release();
+		var candies = Foods(Toping.candyHolder);
+		Assert.Equal(10, candies.Count);
+		Assert.All(candies, c => { Assert.Same(caramel, c.Instance.OriginBlueprint); Assert.Equal(Color.red, c.Instance.frontMaterial.GetColor("_Color")); });
+		Assert.Empty(Host.Errors);
+	}
 }

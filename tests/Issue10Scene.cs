@@ -77,7 +77,9 @@ public abstract class Issue10Scene : Stage
 	protected static EumsikBoksa Print(string name, float size, bool candy = false)
 	{
 		var mesh = Box(new Vector3(-size, -size, -size), new Vector3(size, 0, size));
-		return Host.CreateAsset<EumsikBoksa>(b => { b.name = name; b.DisplayMesh = mesh; b.HullMesh = mesh; b.Scale = 1; b.ColMeshSCale = 1; b.isDecoCandy = candy; });
+		Host.RegisterResource(name, Tex(name));
+		var look = Host.CreateAsset<ProxyTexture>(t => t.DefaultResTexture = name);
+		return Host.CreateAsset<EumsikBoksa>(b => { b.name = name; b.DisplayMesh = mesh; b.HullMesh = mesh; b.Texture = look; b.Scale = 1; b.ColMeshSCale = 1; b.isDecoCandy = candy; });
 	}
 
 	protected static Texture Tex(string name) { return new Texture2D(2, 2) { name = name }; }
