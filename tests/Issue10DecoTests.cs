@@ -142,4 +142,73 @@ public class Issue10DecoTests : Issue10Scene
 		Assert.All(candies, c => { Assert.Same(caramel, c.Instance.OriginBlueprint); Assert.Equal(Color.red, c.Instance.frontMaterial.GetColor("_Color")); });
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void TrayTabs_OpenTheirSetSwitchToAnotherAfterClosingAndCloseOnTheirOwnTab()
+	{
+		Kitchen(DecoCam);
+		Load("Deco", DecoScene);
+		var trays = new (MonoBehaviour tray, List<GameObject> tabs, Transform[] sets)[]
+		{
+			(BottomTopingSunbanJojulja.Instance, GuiJojulja.Instance.trayBottomTopingButton, new[] { TopA, TopB }),
+			(BottomDecoSunbanJojulja.Instance, GuiJojulja.Instance.trayBottomDecoButton, new[] { DecoA, DecoB, DecoC }),
+		};
+		foreach (var (tray, tabs, sets) in trays)
+		{
+			bool Closed() => tray is BottomDecoSunbanJojulja d ? d.IsClosed : ((BottomTopingSunbanJojulja)tray).IsClosed;
+			int last = sets.Length - 1;
+			Tap(Gui(tabs[last]));
+			Assert.False(Closed());
+			Assert.False(BackBtn.activeSelf);
+			Assert.True(Played("TrayOpen"));
+			Assert.True(tabs[last].transform.GetChild(2).GetComponent<Animation>().IsPlaying("buttonAnimDeco"));
+			Assert.Equal(new[] { last }, Enumerable.Range(0, sets.Length).Where(i => sets[i].gameObject.activeSelf));
+			Tap(Gui(tabs[0]));
+			Assert.True(Closed());
+			Host.Run(0.4f);
+			Assert.False(Closed());
+			Assert.Equal(new[] { 0 }, Enumerable.Range(0, sets.Length).Where(i => sets[i].gameObject.activeSelf));
+			Tap(Gui(tabs[0]));
+			Assert.True(Closed());
+			Assert.True(BackBtn.activeSelf);
+		}
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void LockedItems_CarryAPlayButtonAndDoNotApplyUntilTheAdUnlocksThem()
+	{
+		var hearts = Tex("hearts");
+		BottomTrayBoxItem box = null;
+		BottomTrayParticleItem powder = null;
+		BottomTrayTopingItem pattern = null;
+		Kitchen(DecoCam, () =>
+		{
+			box = TrayItem<BottomTrayBoxItem>(DecoA, 0.3f, b => { b.boxTexture = hearts; b.isExItem = true; b.ExItemNum = 2; }, 2);
+			powder = TrayItem<BottomTrayParticleItem>(DecoA, 0.5f, p => { p.targetColor = Color.red; p.isExItem = true; p.ExItemNum = 1; }, 1);
+			pattern = TrayItem<BottomTrayTopingItem>(TopA, 0.7f, p => { p.isPattern = true; p.isExItem = true; p.ExItemNum = 3; }, 1);
+		});
+		Load("Deco", DecoScene);
+		foreach (var item in new Component[] { box, powder, pattern })
+		{
+			Assert.Equal(2, item.transform.parent.childCount);
+			Assert.Same(item.gameObject, item.transform.parent.GetChild(1).GetComponent<PlayAdsButton>().curObj);
+		}
+		Drag(Screen(box.gameObject), Screen(BoxArea));
+		Assert.Same(box.gameObject, GuiJojulja.Instance.curSelectedItem);
+		Assert.Null(Togo.transform.GetChild(0).GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+		Drag(Screen(powder.gameObject), Screen(ShakerGeo));
+		Assert.Equal(Color.white, Shaker.targetColor);
+
+		Advertisement.Ready = true;
+		Advertisement.Result = ShowResult.Finished;
+		try { Tap(Screen(box.gameObject)); }
+		finally { Advertisement.Ready = false; Advertisement.Result = ShowResult.Failed; }
+		Host.Step();
+		Assert.Equal(1, box.transform.parent.childCount);
+		Assert.True(LocalDataController.Instance.ExDecoBoxPossible(2));
+		Drag(Screen(box.gameObject), Screen(BoxArea));
+		Assert.Same(hearts, Togo.transform.GetChild(0).GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+		Assert.Empty(Host.Errors);
+	}
 }

@@ -396,13 +396,12 @@ public abstract class Issue10Scene : Stage
 
 	protected DecoDishJojulja Dish;
 	protected ShakerPressure Shaker;
-	protected GameObject ShakerGeo, DishButton, Powder, TogoLid, BoxArea, BoxCloser;
+	protected GameObject ShakerGeo, DishButton, Powder, TogoLid, BoxArea, BoxCloser, DishFood;
 	protected TogoBox Togo;
 	protected Vector3 DishTop;
-	protected EumsikBoksa DishPrint;
 
 	/// <summary>The deco dish, camera at (4.65, 0.4, -3.1): the shaker (clamped to x 4.62-4.69, y 0.40-0.46 at z -2.7) over a
-	/// powder surface, its button, the dish food that DecoTableEumsikSpawner puts out, the to-go box and its close button.</summary>
+	/// powder surface, its button, the food on the dish, the to-go box and its close button.</summary>
 	protected void DecoScene()
 	{
 		var root = Root("Deco");
@@ -437,8 +436,8 @@ public abstract class Issue10Scene : Stage
 			d.ShakerTool = tool; d.shakerPressure = Shaker; d.decoPressureA = pA; d.decoPressureB = pB;
 			d.togoBox = box; d.boxCollider = BoxArea.GetComponent<Collider>(); d.rotCollider = d.boxCollider;
 		});
-		DishPrint = Print("Dish", 0.0015f);
-		Add<DecoTableEumsikSpawner>(Obj("DishSpawner", t, DishTop), s => s.decoEumsik = DishPrint);
+		// The imported donut on the dish, a decoObj surface 0.04 wide with its top at DishTop.
+		DishFood = Obj("DishFood", center.transform, new Vector3(0, -0.01f, 0), new Vector3(0.04f, 0.02f, 0.04f), 15);
 		BoxCloser = Obj("BoxCloseBtn", t, new Vector3(100, -0.06f, 0.3f), new Vector3(0.02f, 0.02f, 0.001f));
 		Add<BoxCloseBtn>(BoxCloser);
 		Boot.Activate(root);

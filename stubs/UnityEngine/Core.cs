@@ -104,7 +104,8 @@ namespace UnityEngine
 		{
 			if (cache.TryGetValue(type, out var list)) return list;
 			var fields = new List<FieldInfo>();
-			for (Type t = type; t != null && t != typeof(Object) && t != typeof(Component); t = t.BaseType)
+			// A Transform's parent and pose are set by CopyTree and Clone, not copied from the original.
+			for (Type t = type; t != null && t != typeof(Object) && t != typeof(Component) && t != typeof(Transform); t = t.BaseType)
 			{
 				bool engine = t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
