@@ -211,4 +211,89 @@ public class Issue10DecoTests : Issue10Scene
 		Assert.Same(hearts, Togo.transform.GetChild(0).GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
 		Assert.Empty(Host.Errors);
 	}
+
+	// ---- 4. deco dish ----
+
+	[Fact]
+	public void DecoDish_ButtonRaisesTheShakerAndEachShakePowdersTheSurfaceInTheChosenColour()
+	{
+		BottomTrayParticleItem red = null;
+		Kitchen(DecoCam, () => red = TrayItem<BottomTrayParticleItem>(DecoA, 0.3f, p => p.targetColor = Color.red, 1));
+		Load("Deco", DecoScene);
+		Drag(Screen(red.gameObject), Screen(ShakerGeo));
+		Assert.Equal(Color.red, Shaker.targetColor);
+		Assert.Equal(Color.red, Shaker.particleSystem.startColor);
+
+		Tap(Screen(DishButton));
+		Host.Run(1.5f);
+		Assert.True(Dish.isButtonPshd);
+		Assert.True(Deg(Dish.ShakerTool.transform.localRotation, Quaternion.identity) < 0.1f);
+		Assert.Equal(255, VertexColor(Powder, 4).g);
+		var at = Screen(ShakerGeo);
+		Press(at);
+		for (int i = 0; i < 3; i++) { Move(at + new Vector2(0, 20)); Move(at - new Vector2(0, 20)); }
+		Host.Step();
+		Assert.Equal(15, Shaker.particleSystem.particleCount);
+		Assert.True(Played("pepper"));
+		var tint = VertexColor(Powder, 4);
+		Assert.True(tint.r == 255 && tint.g < 235 && tint.g == tint.b && tint.a > 0);
+		Assert.Equal(Blank.g, VertexColor(Powder, 0).g);
+		Release();
+
+		Tap(Screen(DishButton));
+		Host.Run(1.5f);
+		Assert.False(Dish.isButtonPshd);
+		Assert.Null(ShakerGeo.GetComponent<FSBodyComponent>());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void DecoTray_ItemsStickToTheFoodTheyAreDroppedOnAndASauceDropsASauceFoodThatSticks()
+	{
+		var sauce = Print("Sauce", 0.001f);
+		BottomTrayDecoItem sprinkle = null;
+		BottomTraySauceItem bottle = null;
+		Kitchen(DecoCam, () =>
+		{
+			sprinkle = TrayItem<BottomTrayDecoItem>(DecoA, 0.3f, d => { d.decoPrefab = Obj("Sprinkle", Prefabs, Vector3.zero); d.targetScale = 0.5f; });
+			bottle = TrayItem<BottomTraySauceItem>(DecoA, 0.5f, b => { b.spawnBluePrint = sauce; b.targetScale = 0.5f; });
+		});
+		Load("Deco", DecoScene);
+		Drag(Screen(sprinkle.gameObject), Screen(DishTop));
+		var stuck = DishFood.transform.GetChild(0);
+		Assert.Equal("Sprinkle(Clone)", stuck.name);
+		Assert.True((stuck.position - DishTop).magnitude < 0.002f);
+
+		Drag(Screen(bottle.gameObject), Screen(DishTop));
+		Host.Step(2);
+		var food = DishFood.GetComponentsInChildren<EumsikMulchae>(true).Single();
+		Assert.Same(sauce, food.Instance.OriginBlueprint);
+		Assert.Null(food.GetComponent<Rigidbody>());
+		Assert.DoesNotContain(food.Instance, EumsikJojulja.Instance.tableFood);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void DecoDish_BoxSkinDressesTheToGoBox_CloseButtonShutsItAndReleaseReopensIt()
+	{
+		var hearts = Tex("hearts");
+		BottomTrayBoxItem skin = null;
+		Kitchen(DecoCam, () => skin = TrayItem<BottomTrayBoxItem>(DecoA, 0.3f, b => b.boxTexture = hearts, 2));
+		Load("Deco", DecoScene);
+		Host.Run(1);
+		Assert.True(Togo.isOpen);
+		Assert.True(Deg(TogoLid.transform.localRotation, Quaternion.identity) > 10);
+		Drag(Screen(skin.gameObject), Screen(BoxArea));
+		for (int i = 0; i < 5; i++) Assert.Same(hearts, Togo.transform.GetChild(i).GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+		Assert.Same(hearts, EumsikJojulja.Instance.curTogoBoxTexture);
+
+		Press(Gui(BoxCloser));
+		Assert.False(Togo.isOpen);
+		Assert.True(Deg(TogoLid.transform.localRotation, Quaternion.identity) < 0.01f);
+		Release();
+		Assert.True(Togo.isOpen);
+		Host.Run(1);
+		Assert.True(Deg(TogoLid.transform.localRotation, Quaternion.identity) > 10);
+		Assert.Empty(Host.Errors);
+	}
 }

@@ -419,7 +419,7 @@ public abstract class Issue10Scene : Stage
 		var anchor = Obj("Anchor", t, new Vector3(4.655f, 0.47f, z));
 		var pA = Add<DecoPressure>(Obj("PressureA", t, Vector3.zero), d => { d.targetA = ShakerGeo; d.targetB = anchor; });
 		var pB = Add<DecoPressure>(Obj("PressureB", t, Vector3.zero), d => { d.targetA = ShakerGeo; d.targetB = anchor; d.inverse = true; });
-		Shaker = Add<ShakerPressure>(Obj("Shaker", t, Vector3.zero), s =>
+		Shaker = Add<ShakerPressure>(ShakerGeo, s =>
 		{
 			s.pressureGeo = ShakerGeo; s.particleSystem = s.burstParticleSystem = ps; s.ShakeEmitRate = 5; s.targetColor = Color.white;
 			s.powderGeo = Add<MeshRenderer>(Obj("PowderGeo", tool.transform, Vector3.zero)).gameObject; s.pepper = Boot.Sound("pepper");
