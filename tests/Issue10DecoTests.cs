@@ -52,7 +52,7 @@ public class Issue10DecoTests : Issue10Scene
 		Load("Toping", ToppingScene);
 		Drag(Screen(item.gameObject), Screen(PatternCol));
 		Assert.Same(stars, Stamp.curTex);
-		Assert.Same(stars, Stamp.patternGeo.transform.GetChild(0).GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+		Assert.Same(stars, MainTex(Stamp.patternGeo.transform.GetChild(0)));
 
 		var rest = StampGeo.transform.position;
 		Press(Screen(StampGeo));
@@ -61,9 +61,9 @@ public class Issue10DecoTests : Issue10Scene
 		Assert.True(StampGeo.transform.position.y < 0.31f);
 		Host.Run(1.2f);
 		Assert.True(Played("glazerPressure"));
-		Assert.Null(StampedDonut.GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+		Assert.Null(MainTex(StampedDonut));
 		Host.Run(0.9f);
-		Assert.Same(stars, StampedDonut.GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+		Assert.Same(stars, MainTex(StampedDonut));
 		Assert.True((StampGeo.transform.position - rest).magnitude < 0.001f);
 		Assert.Empty(Host.Errors);
 	}
@@ -131,7 +131,7 @@ public class Issue10DecoTests : Issue10Scene
 		}, 2));
 		Load("Toping", ToppingScene);
 		Drag(Screen(item.gameObject), Screen(PackCol));
-		Assert.Same(pack, CandyPress.topPackObj.GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+		Assert.Same(pack, MainTex(CandyPress.topPackObj));
 		var press = Screen(CandyGeo);
 		Press(press);
 		Move(press + new Vector2(0, 20));
@@ -143,72 +143,79 @@ public class Issue10DecoTests : Issue10Scene
 		Assert.Empty(Host.Errors);
 	}
 
+	// ---- 3. piping and cream ----
+
 	[Fact]
-	public void TrayTabs_OpenTheirSetSwitchToAnotherAfterClosingAndCloseOnTheirOwnTab()
+	public void Piping_ButtonsMoveTheRailASlot_HeldBagPipesATubeAlongTheDrag_SwipeTurnsThePlate()
 	{
-		Kitchen(DecoCam);
-		Load("Deco", DecoScene);
-		var trays = new (MonoBehaviour tray, List<GameObject> tabs, Transform[] sets)[]
-		{
-			(BottomTopingSunbanJojulja.Instance, GuiJojulja.Instance.trayBottomTopingButton, new[] { TopA, TopB }),
-			(BottomDecoSunbanJojulja.Instance, GuiJojulja.Instance.trayBottomDecoButton, new[] { DecoA, DecoB, DecoC }),
-		};
-		foreach (var (tray, tabs, sets) in trays)
-		{
-			bool Closed() => tray is BottomDecoSunbanJojulja d ? d.IsClosed : ((BottomTopingSunbanJojulja)tray).IsClosed;
-			int last = sets.Length - 1;
-			Tap(Gui(tabs[last]));
-			Assert.False(Closed());
-			Assert.False(BackBtn.activeSelf);
-			Assert.True(Played("TrayOpen"));
-			Assert.True(tabs[last].transform.GetChild(2).GetComponent<Animation>().IsPlaying("buttonAnimDeco"));
-			Assert.Equal(new[] { last }, Enumerable.Range(0, sets.Length).Where(i => sets[i].gameObject.activeSelf));
-			Tap(Gui(tabs[0]));
-			Assert.True(Closed());
-			Host.Run(0.4f);
-			Assert.False(Closed());
-			Assert.Equal(new[] { 0 }, Enumerable.Range(0, sets.Length).Where(i => sets[i].gameObject.activeSelf));
-			Tap(Gui(tabs[0]));
-			Assert.True(Closed());
-			Assert.True(BackBtn.activeSelf);
-		}
+		Kitchen(Vector3.zero);
+		Load("Pipping", PipingScene);
+		Tap(Screen(ButtonA));
+		Assert.True(Played("DeepFryerButtonClick"));
+		Host.Run(2);
+		Assert.Equal(0.15f, Rail.transform.localPosition.z, 3);
+		Assert.Same(Rail.transform.GetChild(1).GetChild(0).gameObject, Piping.rotateCenter);
+		Tap(Screen(ButtonB));
+		Host.Run(2);
+		Assert.Equal(0f, Rail.transform.localPosition.z, 3);
+
+		Vector3 a = new Vector3(-0.03f, -0.1f, 0.99f), b = new Vector3(0.03f, -0.1f, 0.99f);
+		Press(Screen(Pipper.gameObject));
+		Move(Screen(a), 5);
+		for (int i = 1; i <= 10; i++) Move(Screen(Vector3.Lerp(a, b, i / 10f)));
+		Move(Screen(b), 3);
+		Release();
+		var tube = PlateTop.GetComponentInChildren<MeshFilter>();
+		Assert.Equal(Pipper.color, tube.GetComponent<MeshRenderer>().material.GetColor("_Color"));
+		var points = tube.sharedMesh.vertices;
+		Assert.True(points.Length >= 5 * 4 * 4);
+		Assert.True(points.Min(p => p.x) < -0.02f && points.Max(p => p.x) > 0.02f);
+		Assert.All(points, p => Assert.True(Mathf.Abs(p.y + 0.097f) < 0.01f && Mathf.Abs(p.z - 0.99f) < 0.01f));
+
+		var plate = Rail.transform.GetChild(0);
+		Vector2 center = Screen(plate.position), from = Screen(RotArea), dir = (from - center).normalized;
+		Press(from);
+		for (int i = 1; i <= 10; i++) Move(from + new Vector2(-dir.y, dir.x) * 6 * i);
+		Release();
+		Host.Run(1);
+		Assert.True(plate.forward.x < -0.05f);
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
-	public void LockedItems_CarryAPlayButtonAndDoNotApplyUntilTheAdUnlocksThem()
+	public void PipingBag_TakesTheColourDraggedFromTheTrayAndStartsANewTubeInIt()
 	{
-		var hearts = Tex("hearts");
-		BottomTrayBoxItem box = null;
-		BottomTrayParticleItem powder = null;
-		BottomTrayTopingItem pattern = null;
-		Kitchen(DecoCam, () =>
+		var pink = new Color(1, 0.4f, 0.7f, 1);
+		BottomTrayPippingItem item = null;
+		Kitchen(Vector3.zero, () => item = TrayItem<BottomTrayPippingItem>(PipItems, 0.3f, p =>
 		{
-			box = TrayItem<BottomTrayBoxItem>(DecoA, 0.3f, b => { b.boxTexture = hearts; b.isExItem = true; b.ExItemNum = 2; }, 2);
-			powder = TrayItem<BottomTrayParticleItem>(DecoA, 0.5f, p => { p.targetColor = Color.red; p.isExItem = true; p.ExItemNum = 1; }, 1);
-			pattern = TrayItem<BottomTrayTopingItem>(TopA, 0.7f, p => { p.isPattern = true; p.isExItem = true; p.ExItemNum = 3; }, 1);
-		});
-		Load("Deco", DecoScene);
-		foreach (var item in new Component[] { box, powder, pattern })
-		{
-			Assert.Equal(2, item.transform.parent.childCount);
-			Assert.Same(item.gameObject, item.transform.parent.GetChild(1).GetComponent<PlayAdsButton>().curObj);
-		}
-		Drag(Screen(box.gameObject), Screen(BoxArea));
-		Assert.Same(box.gameObject, GuiJojulja.Instance.curSelectedItem);
-		Assert.Null(Togo.transform.GetChild(0).GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
-		Drag(Screen(powder.gameObject), Screen(ShakerGeo));
-		Assert.Equal(Color.white, Shaker.targetColor);
+			p.color = pink; p.idx = 2; p.readMeshVertexObject = p.gameObject; p.pippingHolder = p.gameObject;
+		}));
+		Load("Pipping", PipingScene);
+		Drag(Screen(item.gameObject), Screen(Pipper.gameObject));
+		Assert.Equal(pink, Pipper.color);
+		Assert.Equal(pink, Pipper.GetComponent<MeshRenderer>().material.color);
+		Assert.Equal(2, Pipper.nextIdx);
+		Drag(Screen(Pipper.gameObject), Screen(new Vector3(0, -0.1f, 1)));
+		Assert.Equal(2, Pipper.curIdx);
+		Assert.Equal(pink, PlateTop.GetComponentInChildren<MeshRenderer>().material.GetColor("_Color"));
+		Assert.Empty(Host.Errors);
+	}
 
-		Advertisement.Ready = true;
-		Advertisement.Result = ShowResult.Finished;
-		try { Tap(Screen(box.gameObject)); }
-		finally { Advertisement.Ready = false; Advertisement.Result = ShowResult.Failed; }
-		Host.Step();
-		Assert.Equal(1, box.transform.parent.childCount);
-		Assert.True(LocalDataController.Instance.ExDecoBoxPossible(2));
-		Drag(Screen(box.gameObject), Screen(BoxArea));
-		Assert.Same(hearts, Togo.transform.GetChild(0).GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+	[Fact]
+	public void CreamItem_HeldOverADecoCreamSurfacePaintsItsVertexColours()
+	{
+		BottomTrayCream cream = null;
+		Kitchen(DecoCam, () => cream = TrayItem<BottomTrayCream>(DecoA, 0.3f, c => { c.pippingHolder = c.gameObject; c.pippingColor = Color.black; }));
+		Load("Deco", DecoScene);
+		var vertex = Screen(Powder.transform.TransformPoint(new Vector3(0, 0, 0.02f)));
+		Press(Screen(cream.gameObject));
+		Move(Screen(cream.gameObject), 8);
+		Move(vertex, 10);
+		Assert.Equal(new Color32(0, 0, 0, 255), VertexColor(Powder, 4));
+		Assert.Equal(Blank, VertexColor(Powder, 0));
+		Assert.True(Played("pipping"));
+		Release();
 		Assert.Empty(Host.Errors);
 	}
 
@@ -284,7 +291,7 @@ public class Issue10DecoTests : Issue10Scene
 		Assert.True(Togo.isOpen);
 		Assert.True(Deg(TogoLid.transform.localRotation, Quaternion.identity) > 10);
 		Drag(Screen(skin.gameObject), Screen(BoxArea));
-		for (int i = 0; i < 5; i++) Assert.Same(hearts, Togo.transform.GetChild(i).GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+		for (int i = 0; i < 5; i++) Assert.Same(hearts, MainTex(Togo.transform.GetChild(i)));
 		Assert.Same(hearts, EumsikJojulja.Instance.curTogoBoxTexture);
 
 		Press(Gui(BoxCloser));
@@ -294,6 +301,77 @@ public class Issue10DecoTests : Issue10Scene
 		Assert.True(Togo.isOpen);
 		Host.Run(1);
 		Assert.True(Deg(TogoLid.transform.localRotation, Quaternion.identity) > 10);
+		Assert.Empty(Host.Errors);
+	}
+
+	// ---- rules the trays share: tabs, locked items ----
+
+	[Fact]
+	public void TrayTabs_OpenTheirSetSwitchToAnotherAfterClosingAndCloseOnTheirOwnTab()
+	{
+		Kitchen(DecoCam);
+		Load("Deco", DecoScene);
+		var trays = new (MonoBehaviour tray, List<GameObject> tabs, Transform[] sets)[]
+		{
+			(BottomTopingSunbanJojulja.Instance, GuiJojulja.Instance.trayBottomTopingButton, new[] { TopA, TopB }),
+			(BottomDecoSunbanJojulja.Instance, GuiJojulja.Instance.trayBottomDecoButton, new[] { DecoA, DecoB, DecoC }),
+		};
+		foreach (var (tray, tabs, sets) in trays)
+		{
+			bool Closed() => tray is BottomDecoSunbanJojulja d ? d.IsClosed : ((BottomTopingSunbanJojulja)tray).IsClosed;
+			int last = sets.Length - 1;
+			Tap(Gui(tabs[last]));
+			Assert.False(Closed());
+			Assert.False(BackBtn.activeSelf);
+			Assert.True(Played("TrayOpen"));
+			Assert.True(tabs[last].transform.GetChild(2).GetComponent<Animation>().IsPlaying("buttonAnimDeco"));
+			Assert.Equal(new[] { last }, Enumerable.Range(0, sets.Length).Where(i => sets[i].gameObject.activeSelf));
+			Tap(Gui(tabs[0]));
+			Assert.True(Closed());
+			Host.Run(0.4f);
+			Assert.False(Closed());
+			Assert.Equal(new[] { 0 }, Enumerable.Range(0, sets.Length).Where(i => sets[i].gameObject.activeSelf));
+			Tap(Gui(tabs[0]));
+			Assert.True(Closed());
+			Assert.True(BackBtn.activeSelf);
+		}
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void LockedItems_CarryAPlayButtonAndDoNotApplyUntilTheAdUnlocksThem()
+	{
+		var hearts = Tex("hearts");
+		BottomTrayBoxItem box = null;
+		BottomTrayParticleItem powder = null;
+		BottomTrayTopingItem pattern = null;
+		Kitchen(DecoCam, () =>
+		{
+			box = TrayItem<BottomTrayBoxItem>(DecoA, 0.3f, b => { b.boxTexture = hearts; b.isExItem = true; b.ExItemNum = 2; }, 2);
+			powder = TrayItem<BottomTrayParticleItem>(DecoA, 0.5f, p => { p.targetColor = Color.red; p.isExItem = true; p.ExItemNum = 1; }, 1);
+			pattern = TrayItem<BottomTrayTopingItem>(TopA, 0.7f, p => { p.isPattern = true; p.isExItem = true; p.ExItemNum = 3; }, 1);
+		});
+		Load("Deco", DecoScene);
+		foreach (var item in new Component[] { box, powder, pattern })
+		{
+			Assert.Equal(2, item.transform.parent.childCount);
+			Assert.Same(item.gameObject, item.transform.parent.GetChild(1).GetComponent<PlayAdsButton>().curObj);
+		}
+		Drag(Screen(box.gameObject), Screen(BoxArea));
+		Assert.Same(box.gameObject, GuiJojulja.Instance.curSelectedItem);
+		Assert.Null(MainTex(Togo.transform.GetChild(0)));
+		Drag(Screen(powder.gameObject), Screen(ShakerGeo));
+		Assert.Equal(Color.white, Shaker.targetColor);
+
+		Advertisement.Ready = true;
+		Advertisement.Result = ShowResult.Finished;
+		try { Tap(Screen(box.gameObject)); }
+		finally { Advertisement.Ready = false; Advertisement.Result = ShowResult.Failed; }
+		Host.Step();
+		Assert.Equal(1, box.transform.parent.childCount);
+		Assert.True(LocalDataController.Instance.ExDecoBoxPossible(2));
+		Drag(Screen(box.gameObject), Screen(BoxArea));
+		Assert.Same(hearts, MainTex(Togo.transform.GetChild(0)));
 		Assert.Empty(Host.Errors);
 	}
 }
