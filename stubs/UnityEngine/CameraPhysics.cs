@@ -234,8 +234,8 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2);
-		public const int AllLayers = -1;
+		internal const int DefaultRaycastLayers = ~(1 << 2);
+		internal const int AllLayers = -1;
 
 		static List<RaycastHit> Cast(Ray ray, float radius, float maxDistance, int layerMask)
 		{

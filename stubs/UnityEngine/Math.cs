@@ -155,7 +155,7 @@ namespace UnityEngine
 		static float Wrap360(float a) { a = Mathf.Repeat(a, 360f); return a >= 360f ? 0f : a; }
 
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
+		internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 		internal static Quaternion Normalized(Quaternion q)
 		{
 			float m = MathF.Sqrt(Dot(q, q));
@@ -356,9 +356,9 @@ namespace UnityEngine
 	{
 		public const float PI = MathF.PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
-		public const float Deg2Rad = MathF.PI / 180f;
-		public const float Rad2Deg = 180f / MathF.PI;
+		internal const float NegativeInfinity = float.NegativeInfinity;
+		internal const float Deg2Rad = MathF.PI / 180f;
+		internal const float Rad2Deg = 180f / MathF.PI;
 		public static float Abs(float f) => MathF.Abs(f);
 		public static int Abs(int v) => Math.Abs(v);
 		public static float Sin(float f) => MathF.Sin(f);
@@ -382,7 +382,7 @@ namespace UnityEngine
 		public static float Clamp01(float v) => v < 0f ? 0f : (v > 1f ? 1f : v);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float MoveTowards(float current, float target, float maxDelta) => Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
-		public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0f, length);
+		internal static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0f, length);
 		public static float LerpAngle(float a, float b, float t)
 		{
 			float d = Repeat(b - a, 360f);
@@ -478,7 +478,7 @@ namespace UnityEngine
 		public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
 		public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
 		public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
-		public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
+		internal void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
 		public bool Intersects(Bounds b) =>
 			min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
 		public override string ToString() => string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents);
