@@ -35,6 +35,14 @@ public static class Boot
 
 	public static GameObject Activate(GameObject go) { go.SetActive(true); return go; }
 
+	/// <summary>An Animation holding clips of one length under their names.</summary>
+	public static Animation Animation(GameObject go, float length, params string[] clips)
+	{
+		var a = Add<Animation>(go);
+		foreach (var c in clips) a.AddClip(new AnimationClip { name = c, length = length }, c);
+		return a;
+	}
+
 	public static AudioClip Clip(string name, float length) { return new AudioClip { name = name, length = length }; }
 	public static SoriHyogwa Sound(string name) { return Host.CreateAsset<SoriHyogwa>(s => { s.name = name; s.Clips = new[] { Clip(name, 0.5f) }; }); }
 
@@ -91,7 +99,7 @@ public static class Boot
 		var fade = Fade(root);
 		var start = Button("StartButton", null, new Vector3(0, -2, 10));
 		var play = Make("PlayButton", null, new Vector3(0, -2, 10));
-		Add<Animation>(play).AddClip(new AnimationClip { name = "introPlay", length = 0.5f }, "introPlay");
+		Animation(play, 0.5f, "introPlay");
 		Activate(play);
 		var promo = Button("CrossPromotion", null, new Vector3(3, 2, 10));
 		Button("ExitButton", promo.transform, new Vector3(1.5f, 0, -0.5f));

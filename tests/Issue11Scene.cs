@@ -44,16 +44,7 @@ public class Issue11Scene
 	}
 	GameObject Prefab(string name) { return On(Make(name, prefabs)); }
 
-	public static Mesh Cube(float s)
-	{
-		float h = s / 2;
-		var m = new Mesh();
-		m.vertices = new[] { new Vector3(-h, -h, -h), new Vector3(h, -h, -h), new Vector3(h, h, -h), new Vector3(-h, h, -h),
-			new Vector3(-h, -h, h), new Vector3(h, -h, h), new Vector3(h, h, h), new Vector3(-h, h, h) };
-		m.triangles = new[] { 0, 2, 1, 0, 3, 2, 4, 5, 6, 4, 6, 7, 0, 1, 5, 0, 5, 4, 3, 7, 6, 3, 6, 2, 0, 4, 7, 0, 7, 3, 1, 2, 6, 1, 6, 5 };
-		m.RecalculateNormals();
-		return m;
-	}
+	public static Mesh Cube(float s) { return Stage.Cube(s); }
 
 	EumsikBoksa Blueprint(EumsikJongryu type)
 	{

@@ -33,12 +33,7 @@ public class Issue5Scene
 	static GameObject On(GameObject go) { return Boot.Activate(go); }
 	/// <summary>A prefab: active itself, under the inactive holder, so only its copies run.</summary>
 	GameObject Prefab(string name) { var go = new GameObject(name); go.transform.SetParent(Prefabs, false); return go; }
-	static Animation Anim(GameObject go, params string[] clips)
-	{
-		var a = Add<Animation>(go);
-		foreach (var c in clips) a.AddClip(new AnimationClip { name = c, length = 0.4f }, c);
-		return a;
-	}
+	static Animation Anim(GameObject go, params string[] clips) { return Boot.Animation(go, 0.4f, clips); }
 	/// <summary>A pose camera: switched off, SceneLoader only reads its pose and field of view.</summary>
 	static Camera Cam(string name, Vector3 pos, Quaternion rot, float fov)
 	{

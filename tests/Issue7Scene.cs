@@ -25,27 +25,14 @@ public class Issue7Scene
 	public readonly SceneLoader Scenes;
 	public readonly Transform Prefabs;
 
-	public static Mesh Box(float size)
-	{
-		float h = size / 2;
-		var m = new Mesh();
-		m.vertices = new[] { new Vector3(-h, -h, -h), new Vector3(h, -h, -h), new Vector3(h, h, -h), new Vector3(-h, h, -h),
-			new Vector3(-h, -h, h), new Vector3(h, -h, h), new Vector3(h, h, h), new Vector3(-h, h, h) };
-		m.triangles = new[] { 0, 2, 1, 0, 3, 2, 4, 5, 6, 4, 6, 7, 0, 1, 5, 0, 5, 4, 3, 7, 6, 3, 6, 2, 0, 4, 7, 0, 7, 3, 1, 2, 6, 1, 6, 5 };
-		return m;
-	}
+	public static Mesh Box(float size) { return Stage.Cube(size); }
 
 	static GameObject Make(string name, Transform parent = null, Vector3 pos = default(Vector3)) { return Boot.Make(name, parent, pos); }
 	static T Add<T>(GameObject go, System.Action<T> set = null) where T : Component { return Boot.Add(go, set); }
 	static BoxCollider Box(GameObject go, Vector3 size) { return Add<BoxCollider>(go, b => b.size = size); }
 	/// <summary>A prefab: active itself under the inactive prefab holder, so only its copies run.</summary>
 	GameObject Prefab(string name) { var go = Make(name, Prefabs); go.SetActive(true); return go; }
-	static Animation Anim(GameObject go, params string[] clips)
-	{
-		var a = Add<Animation>(go);
-		foreach (var c in clips) a.AddClip(new AnimationClip { name = c, length = 0.3f }, c);
-		return a;
-	}
+	static Animation Anim(GameObject go, params string[] clips) { return Boot.Animation(go, 0.3f, clips); }
 
 	public JewsergiCup Cup;
 	readonly GameObject liquid;
@@ -159,8 +146,7 @@ public class Issue7Scene
 		{
 			c.FoodEvaluation = Host.CreateAsset<JuingongEumsikPyungga>(e => e.Chocolate = 3f);
 		});
-		var reactions = Add<Animation>(customer);
-		foreach (var c in new[] { "idle", "eat_like", "eat_dislike" }) reactions.AddClip(new AnimationClip { name = c, length = 1.5f }, c);
+		Boot.Animation(customer, 1.5f, "idle", "eat_like", "eat_dislike");
 		var inner = Make("Inner", customer.transform); inner.SetActive(true);
 		var outer = Make("Outer", customer.transform); outer.SetActive(true);
 		Lip = Add<JuingongLip>(customer, l => { l.InnerCollider = Box(inner, new Vector3(0.12f, 0.12f, 0.05f)); l.OuterCollider = Box(outer, new Vector3(0.3f, 0.3f, 0.05f)); l.mouth = inner.transform; });

@@ -102,12 +102,7 @@ public static class Issue9Scene
 	public static bool Played(string clip) { return Host.Live<AudioSource>().Any(a => a.isPlaying && a.clip?.name == clip); }
 	public static AudioSource Loop(string clip) { return Host.Live<AudioSource>().FirstOrDefault(a => a.isPlaying && a.loop && a.clip?.name == clip); }
 
-	static Animation Anim(GameObject go, params string[] clips)
-	{
-		var a = Boot.Add<Animation>(go);
-		foreach (string c in clips) a.AddClip(new AnimationClip { name = c, length = 0.5f }, c);
-		return a;
-	}
+	static Animation Anim(GameObject go, params string[] clips) { return Boot.Animation(go, 0.5f, clips); }
 
 	/// <summary>Builds what stays loaded under the tools, registers the tool scenes, and runs a few frames.</summary>
 	public static void Kitchen()

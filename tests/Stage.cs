@@ -34,5 +34,17 @@ public abstract class Stage : IDisposable
 	protected static void Move(Vector2 screen, int frames = 1) { Host.mousePosition = screen; Host.Step(frames); }
 	protected static void Release() { Host.mouseButtons[0] = false; Host.Step(); }
 	protected static void Tap(Vector2 screen) { Press(screen); Release(); }
+	/// <summary>A cube mesh with normals, centred on its origin.</summary>
+	public static Mesh Cube(float size)
+	{
+		float h = size / 2;
+		var m = new Mesh();
+		m.vertices = new[] { new Vector3(-h, -h, -h), new Vector3(h, -h, -h), new Vector3(h, h, -h), new Vector3(-h, h, -h),
+			new Vector3(-h, -h, h), new Vector3(h, -h, h), new Vector3(h, h, h), new Vector3(-h, h, h) };
+		m.triangles = new[] { 0, 2, 1, 0, 3, 2, 4, 5, 6, 4, 6, 7, 0, 1, 5, 0, 5, 4, 3, 7, 6, 3, 6, 2, 0, 4, 7, 0, 7, 3, 1, 2, 6, 1, 6, 5 };
+		m.RecalculateNormals();
+		return m;
+	}
+
 	protected static Vector2 ScreenOf(Camera camera, Vector3 world) { return camera.WorldToScreenPoint(world); }
 }
