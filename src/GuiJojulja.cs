@@ -42,6 +42,20 @@ public class GuiJojulja : Singleton<GuiJojulja>
 
     Dictionary<GameObject, Vector3> orgButtonScales = new Dictionary<GameObject, Vector3>();
 
+    void Start()
+    {
+        Singleton<SceneLoader>.Instance.OnSceneLoaded += OnSceneLoaded;
+    }
+
+    /// <summary>
+    /// The dining room's buttons, hidden on the way to the kitchen, come back with the dining room.
+    /// </summary>
+    void OnSceneLoaded()
+    {
+        if (Singleton<SceneLoader>.Instance.currentScene == SceneLoader.SceneList.Sikdang)
+            SetActive(sikdangButtons, true);
+    }
+
     /// <summary>
     /// Puts the buttons back as the kitchen starts: no tool is open, so the back and tray buttons
     /// go, and the plate button that going to the dining room hid comes back.

@@ -80,7 +80,8 @@ public class JubangTableController : Singleton<JubangTableController> {
 			GameObject SPlate;
 			if (jb.GetTrayFoods().Count == 0 && jb.GetTrayLiquids().Count != 0) {
 				LiquidFoodInstance lqd = jb.GetTrayLiquids()[0].Instance;
-				SPlate = Instantiate (PlatePrefab) as GameObject;
+				SPlate = Instantiate (CupPrefab) as GameObject;
+				SPlate.GetComponent<JubangTableCup>().Instance = lqd;
 			} else {
 			SPlate = Instantiate(PlatePrefab) as GameObject;
 			}

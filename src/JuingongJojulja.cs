@@ -4,7 +4,8 @@ using UnityEngine;
 /// The customer in the dining room. What is eaten or drunk is scored with FoodEvaluation and
 /// answered by the score: liked from its Like threshold up (a heart too from Love up), disliked
 /// from its Dislike threshold down, else only chewed. The reaction shows in state and in the
-/// model's clip; while that clip plays, or while drinking, the customer takes no other food.
+/// model's clip; while that clip plays, or while drinking, the customer takes no other food,
+/// but a drink let go on the mouth is drunk all the same.
 /// </summary>
 public class JuingongJojulja : Singleton<JuingongJojulja>
 {
@@ -62,9 +63,12 @@ public class JuingongJojulja : Singleton<JuingongJojulja>
 			Singleton<EumsikJojulja>.Instance.DestroyFoodGameObject(food.Object);
 	}
 
+	/// <summary>
+	/// Taken in any state: the drag that brought the drink has already used it up.
+	/// </summary>
 	public void EatLqd(LiquidFoodInstance lqd)
 	{
-		if (lqd == null || state != State.ToWait)
+		if (lqd == null)
 			return;
 		React(lqd.RootEvaluateFood(FoodEvaluation, false));
 		if (lqd.Object != null)

@@ -59,12 +59,14 @@ public class Issue11DiningTests : Stage
 	}
 
 	[Fact]
-	public void LiquidFromTheDishIsDrunkThroughEatLqdAndDislikedByItsScore()
+	public void LiquidFromTheDishIsDrunkThroughEatLqdEvenWhileBusyAndDislikedByItsScore()
 	{
-		var plate = PlateWith();
+		var plate = PlateWith(s.NewFood(s.Liked));
 		plate.AddLiquidFood(false, s.NewDrink(s.Disliked));
 		Host.Step(2);
 
+		Feed(plate);
+		Assert.Equal(JuingongJojulja.State.Like, s.Customer.state);
 		Feed(plate);
 
 		Assert.Empty(plate.JpLiquidFoods);
@@ -109,7 +111,14 @@ public class Issue11DiningTests : Stage
 	[Fact]
 	public void CupWhoseStrawStaysAtTheMouthIsDrunkAndTheMouthClosesWhenItLeaves()
 	{
-		var cup = s.ServedCup(s.View.plateHolderCenter, s.NewDrink(s.Liked));
+		s.Tray.getPlates()[0].AddLiquidFood(s.NewDrink(s.Liked));
+		Tap(s.GuiCam.WorldToScreenPoint(s.ToKitchen.transform.position));
+		Host.Run(0.6f);
+		var cup = s.Table.JTStuffHolder.GetChild(0).GetComponent<JubangTableCup>();
+		Drag(s.Screen(cup.transform.position), s.Screen(s.Hatch.transform.position));
+		Release();
+		Host.Run(0.8f);
+		Assert.Same(s.View.plateHolderCenter, cup.transform.parent);
 		Host.Run(2.1f);
 		// The cup hangs 0.08 below the finger at depth 1.05, and JuingongLip judges it a seventh of the screen higher.
 		Func<float, Vector2> finger = cupY => s.Screen(new Vector3(0f, cupY + 0.08f, 0.05f)) - new Vector2(0f, Screen.height / 7);

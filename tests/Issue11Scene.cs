@@ -123,13 +123,15 @@ public class Issue11Scene
 		Box(trayFood, Vector3.one); Boot.Add<MeshFilter>(trayFood); Boot.Add<SunbanEumsik>(trayFood);
 		var trayLiquid = Prefab("TrayLiquid");
 		Boot.Add<MeshFilter>(trayLiquid, f => f.sharedMesh = Cube(0.01f));
+		var trayLiquidFood = Prefab("TrayLiquidFood");
+		Box(trayLiquidFood, Vector3.one); Boot.Add<MeshFilter>(trayLiquidFood); Boot.Add<TrayLiquidFood>(trayLiquidFood);
 		Tray = Boot.Add<SunbanJojulja>(trayGo, t =>
 		{
 			t.TrayShelf = Part("Shelf"); t.TrayShelfGeo = Part("ShelfGeo"); t.TrayStuffHolder = Part("Stuff"); t.TempSpotHolder = Part("TempSpots");
 			t.TrayItem = Part("TrayItem"); t.TrayItem43 = Part("TrayItem43");
 			t.PlateHolder = On(Make("TrayPlates", null, new Vector3(20f, 0f, 0f))).transform;
 			t.TrayCollider = trayArea.GetComponent<Collider>(); t.TrayButtonCollider = trayButton.GetComponent<Collider>();
-			t.PlatePrefab = trayPlate; t.TrayFoodPrefab = trayFood; t.TrayLiquid = trayLiquid;
+			t.PlatePrefab = trayPlate; t.TrayFoodPrefab = trayFood; t.TrayLiquidFoodPrefab = trayLiquidFood; t.TrayLiquid = trayLiquid;
 			t.camScrollY = 0f; t.depthLen = 0.5f;
 		});
 		On(trayGo);
@@ -147,7 +149,7 @@ public class Issue11Scene
 		Table = Boot.Add<JubangTableController>(tableGo, t =>
 		{
 			t.JTStuffHolder = On(Make("JTStuff", null, new Vector3(10f, 0.25f, -0.2f))).transform;
-			t.PlatePrefab = plate; t.JpFoodPrefab = jpFood; t.JpLiquidPrefab = jpLiquid;
+			t.PlatePrefab = plate; t.JpFoodPrefab = jpFood; t.JpLiquidPrefab = jpLiquid; t.CupPrefab = CupPrefab(Prefab("Cup"));
 		});
 		On(tableGo);
 		var ani = Make("HatchAni");
@@ -238,14 +240,17 @@ public class Issue11Scene
 		return plate;
 	}
 
-	/// <summary>A drink served in a cup with a straw. Nothing in the game hands the cup its liquid, so the host does.</summary>
-	public JubangTableCup ServedCup(Transform holder, LiquidFoodInstance drink)
+	/// <summary>The cup prefab (JubangTableController.CupPrefab) built on go: a kitchen plate marked as a cup, with its water and straw.</summary>
+	public static GameObject CupPrefab(GameObject go)
 	{
-		var go = Box(Make("Cup", holder), new Vector3(0.05f, 0.1f, 0.05f));
+		Box(go, new Vector3(0.05f, 0.1f, 0.05f));
+		Boot.Add<JubangPlate>(go, p => { p.JpFoods = new List<JubangPlateFood>(); p.JpLiquidFoods = new List<JubangLiquidFood>(); });
+		Boot.Add<JubangPlateDrag>(go, d => d.isCup = true); Boot.Add<JubangPlateButton>(go);
+		Boot.Add<Animation>(go).AddClip(new AnimationClip { name = "jubangcup", length = 0.8f }, "jubangcup");
 		var water = On(Make("Water", go.transform));
 		Boot.Add<SkinnedMeshRenderer>(water, r => r.sharedMesh = new Mesh());
 		var straw = On(Make("Straw", go.transform));
-		var cup = Boot.Add<JubangTableCup>(go, c => c.Instance = drink);
+		var cup = Boot.Add<JubangTableCup>(go);
 		cup.cw = Boot.Add<JubangTableCupWater>(water, w => { w.topBone = On(Make("Top", water.transform)).transform; w.jsCup = cup; });
 		Boot.Add<JubangTableCupStraw>(straw, st =>
 		{
@@ -253,8 +258,7 @@ public class Issue11Scene
 			st.midJoint = On(Make("Mid", straw.transform, new Vector3(0f, 0.08f, 0f))).transform;
 			st.topJoint = On(Make("TopJoint", straw.transform, new Vector3(0f, 0.1f, 0f))).transform;
 		});
-		On(go);
-		return cup;
+		return go;
 	}
 
 	/// <summary>A tool scene as GiguLoader builds it: only its settings matter to the tray's shaker.</summary>

@@ -144,13 +144,16 @@ public class Issue5Scene
 		Table = Add<JubangTableController>(table, t =>
 		{
 			t.JTStuffHolder = On(Make("JTStuffHolder", table.transform, new Vector3(10.2f, -0.5f, 4))).transform;
-			t.PlatePrefab = jplate; t.JpLiquidPrefab = jliquid; t.CheckHint = hint;
+			t.PlatePrefab = jplate; t.JpLiquidPrefab = jliquid; t.CheckHint = hint; t.CupPrefab = Issue11Scene.CupPrefab(Prefab("Cup"));
 		});
 		On(table);
 		Add<JubangViewRootController>(On(Make("JubangViewRoot")), r => r.giguTargetColor = Color.red);
 
 		// The dining room: the customer and the serving tray with its holders.
 		Add<JuingongJojulja>(On(Make("Juingong")));
+		var mouth = Make("Mouth", null, new Vector3(0, 0, 3));
+		Add<JuingongLip>(mouth, l => { l.mouth = mouth.transform; l.InnerCollider = l.OuterCollider = Box(mouth, 0.05f); });
+		On(mouth);
 		var view = Make("JuingongView", null, new Vector3(0, -0.6f, 3));
 		var bread = Make("BreadBubble");
 		Add<BubbleButton>(bread);

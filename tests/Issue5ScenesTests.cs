@@ -44,6 +44,12 @@ public class Issue5ScenesTests : Stage
 		Assert.Equal(0f, s.FadeAlpha(s.Fade), 3);
 		Assert.Equal(1, loaded);
 		Assert.Equal(1, AdmobService.InterstitialLoads);
+
+		Serve(1);
+		Assert.Equal(SceneLoader.SceneList.Sikdang, s.Loader.currentScene);
+		Assert.True(s.ShareButton.activeSelf && s.KitchenButton.gameObject.activeSelf);
+		ToKitchen();
+		Assert.Equal(SceneLoader.SceneList.Jubang, s.Loader.currentScene);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -95,7 +101,7 @@ public class Issue5ScenesTests : Stage
 		var plate = s.KitchenPlates()[1];
 		Drag(s.OnGame(plate), s.OnGame(s.PanButton));
 		Assert.True(Issue5Scene.Playing("PlateOnGigu"));
-		Assert.True(plate.GetComponent<Animation>().IsPlaying("jubangplate"));
+		Assert.True(plate.GetComponent<Animation>().IsPlaying("jubangcup"));
 		var eumsik = EumsikJojulja.Instance;
 		for (int i = 0; i < 100 && eumsik.tableLiquidFood.Count == 0; i++) Host.Step();
 		Assert.Equal(1, s.Gigu.autoFoodImport);
