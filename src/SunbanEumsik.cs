@@ -207,6 +207,10 @@ public class SunbanEumsik : MonoBehaviour
                         {
                             if (Singleton<GiguJojulja>.Instance.AllowCan) {this.Spot.SpawnCanFood(this, this.touch);}
                         }
+                        else if (this.Instance.OriginBlueprint.isPack)
+                        {
+                            this.Spot.SpawnPackFood(this, this.touch);
+                        }
                         else
                         {
                             this.Spot.SpawnFood(this, this.touch);

@@ -274,6 +274,7 @@ public class TulController : Singleton<TulController> {
         if (state != State.Default)
             yield break;
         state = State.Mixing;
+        zubTime = 0f;
         yield return null;
     }
 

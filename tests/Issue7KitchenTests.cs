@@ -136,7 +136,7 @@ public class Issue7KitchenTests : Stage
 	void LoadTool(string scene = "Gigu") { s.Loader.Load(scene); Host.Step(2); }
 
 	[Fact]
-	public void TheTrayButtonOpensAndClosesTheTrayAndAFoodGoesOnAPlateAndBackIntoTheWorld()
+	public void TheTrayButtonOpensAndClosesTheTrayAndAFoodGoesOnAPlateAndBackIntoTheWorldAndAPackLeavesAsAPack()
 	{
 		Scene();
 		LoadTool();
@@ -169,6 +169,13 @@ public class Issue7KitchenTests : Stage
 		var back = Assert.Single(Host.Live<EumsikMulchae>());
 		Assert.Equal(new[] { back.Instance }, s.Foods.tableFood);
 		Assert.Same(back, Host.Live<TouchSystem>().Single().GetLastActiveTouch().Single().UserData);
+		Release();
+		var flour = s.Foods.CreateFoodInstance(s.Flour);
+		s.Tray.getPlates()[0].AddFood(flour);
+		Press(s.Screen(PlatePos(0)));
+		Host.Run(0.2f);
+		Drag(PlatePos(0), PlatePos(0) + new Vector3(0, 0.06f, 0), 6);
+		Assert.Same(flour.packedObject, Assert.Single(Host.Live<PackedFoodGameObject>()));
 		Release();
 
 		Tap(TrayButton);

@@ -9,7 +9,7 @@ public class Issue7Scene
 {
 	public const int TrayLayer = 10, JTLayer = 12;
 	public readonly Camera Game, Gui;
-	public readonly EumsikBoksa Choco;
+	public readonly EumsikBoksa Choco, Flour;
 	public readonly EumsikJojulja Foods;
 	public readonly NangJangJojulja Fridge;
 	public readonly NangjangEumsikSpawner[] Slots;
@@ -125,19 +125,23 @@ public class Issue7Scene
 		Add<Rigidbody>(foodPrefab);
 		Add<EumsikMulchae>(foodPrefab);
 		Add<EumsikKkulGi>(foodPrefab);
+		var packPrefab = Prefab("Pack");
+		Add<PackedFoodGameObject>(packPrefab); Add<PackFoodDrag>(packPrefab); Add<MeshFilter>(packPrefab); Add<MeshRenderer>(packPrefab); Box(packPrefab, Vector3.one * 0.03f);
 		var foods = Make("EumsikJojulja");
 		Foods = Add<EumsikJojulja>(foods, f =>
 		{
-			f.FoodPrefab = foodPrefab; f.FoodFrontMaterial = new Material((Shader)null); f.Liquid = new Material((Shader)null);
+			f.FoodPrefab = foodPrefab; f.PackPrefab = packPrefab; f.FoodFrontMaterial = new Material((Shader)null); f.Liquid = new Material((Shader)null);
 			f.FridgeFoodScale = f.TrayFoodScale = f.JubangTableFoodScale = 1f; f.BaseLiftOffset = 0f;
 		});
 		Boot.Activate(foods);
-		Choco = Host.CreateAsset<EumsikBoksa>(b =>
+		EumsikBoksa Blueprint(string name, bool pack) => Host.CreateAsset<EumsikBoksa>(b =>
 		{
-			b.name = "Choco"; b.DisplayMesh = Box(0.03f); b.HullMesh = Box(0.03f); b.Scale = b.ColMeshSCale = b.trayScale = b.JubangScale = b.SikdangScale = 1f;
+			b.name = name; b.isPack = pack; b.DisplayMesh = Box(0.03f); b.HullMesh = Box(0.03f); b.Scale = b.ColMeshSCale = b.trayScale = b.JubangScale = b.SikdangScale = 1f;
 			b.SikdangColMeshScale = Vector3.one; b.Type = EumsikJongryu.CHOCOLATE;
 			b.Texture = Host.CreateAsset<ProxyTexture>(t => t.DefaultResTexture = "choco");
 		});
+		Choco = Blueprint("Choco", false);
+		Flour = Blueprint("Flour", true);
 		Host.RegisterResource("choco", new Texture2D(2, 2) { name = "choco" });
 
 		// The dining room's customer: its mouth at the upper left of the view.

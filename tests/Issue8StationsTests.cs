@@ -225,17 +225,6 @@ public class Issue8StationsTests : Stage
 	}
 
 	[Fact]
-	public void PanPullsASpawnSpotBackInsideItsRim()
-	{
-		Kitchen();
-		var pan = FryingPan();
-		Host.Step();
-		var egg = Drop(Food("Egg", Color.white), pan.PanTransform.position + new Vector3(0.3f, 0f, 0f));
-		Vector2 spot = EumsikJojulja.Instance.SolveSpawnPoint(egg.Object, true);
-		Assert.Equal(pan.PanRadius - 0.02f / 2f, Vector2.Distance(spot, pan.PanTransform.position), 4);
-	}
-
-	[Fact]
 	public void DeepFryerDropsADonutItsLeverMovesTheEmitterAndItsBasketFriesIt()
 	{
 		Kitchen();

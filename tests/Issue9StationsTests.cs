@@ -98,7 +98,7 @@ public class Issue9StationsTests : Stage
 	static float Angle(float a) { return a > 180f ? a - 360f : a; }
 
 	[Fact]
-	public void MouldLeverTurnsAndMakesAMouldFromTheBatter()
+	public void MouldLeverTurnsAndMakesAMouldFromTheBatterEachSecondItIsHeld()
 	{
 		Load("Tul");
 		var machine = TulController.Instance;
@@ -112,19 +112,25 @@ public class Issue9StationsTests : Stage
 		Assert.Equal(16f, Angle(lever.localEulerAngles.z), 1);
 		Assert.Equal(TulController.State.Mixing, machine.state);
 		Assert.False(GiguJojulja.Instance.isBackAllowed);
-		Move(start + new Vector2(-300f, -400f), 2);
-		Assert.Equal(52f, Angle(lever.localEulerAngles.z), 1);
-		Release();
 		Host.Run(0.5f);
-		Assert.False(GiguJojulja.Instance.isBackAllowed);
 		Assert.Empty(Host.Live<Tul>());
-		Host.Run(0.7f);
-
-		Assert.Equal(TulController.State.Default, machine.state);
-		Assert.True(GiguJojulja.Instance.isBackAllowed);
+		Host.Run(0.6f);
 		var made = Assert.Single(Host.Live<Tul>());
 		Assert.Equal(machine.tulFinishPos.transform.position, made.transform.position);
 		Assert.True(!made.isInZubGi && machine.tulfillfinished);
+		// Held down, the lever mixes the next portion for its own second.
+		Host.Run(0.8f);
+		Assert.Single(Host.Live<Tul>());
+		Host.Run(0.2f);
+		Assert.Equal(2, Host.Live<Tul>().Count());
+		Move(start + new Vector2(-300f, -400f), 2);
+		Assert.Equal(52f, Angle(lever.localEulerAngles.z), 1);
+		Release();
+		Host.Run(1.2f);
+
+		Assert.Equal(TulController.State.Default, machine.state);
+		Assert.True(GiguJojulja.Instance.isBackAllowed);
+		Assert.Equal(3, Host.Live<Tul>().Count());
 		Assert.Equal(-20f, Angle(lever.localEulerAngles.z), 0);
 		Assert.Empty(Host.Errors);
 	}
