@@ -62,7 +62,7 @@ public class JuingongViewJojulja : Singleton<JuingongViewJojulja>
         int dishCounter = 0;
         if (plateHolderA.childCount != 0 )
         {
-            if (plateHolderA.GetChild(0).GetComponent<JubangPlate>() != null)
+            if (plateHolderA.GetChild(0).GetComponent<JubangTableCup>() == null)
             {
                 if (plateHolderA.GetChild(0).GetComponent<JubangPlate>().JpFoods.Count > 0 || plateHolderA.GetChild(0).GetComponent<JubangPlate>().JpLiquidFoods.Count > 0)
                 {
@@ -78,7 +78,7 @@ public class JuingongViewJojulja : Singleton<JuingongViewJojulja>
 
         if (plateHolderB.childCount != 0)
         {
-            if (plateHolderB.GetChild(0).GetComponent<JubangPlate>() != null)
+            if (plateHolderB.GetChild(0).GetComponent<JubangTableCup>() == null)
             {
                 if (plateHolderB.GetChild(0).GetComponent<JubangPlate>().JpFoods.Count > 0 || plateHolderB.GetChild(0).GetComponent<JubangPlate>().JpLiquidFoods.Count > 0)
                 {
@@ -94,7 +94,7 @@ public class JuingongViewJojulja : Singleton<JuingongViewJojulja>
 
         if (plateHolderCenter.childCount != 0)
         {
-            if (plateHolderCenter.GetChild(0).GetComponent<JubangPlate>() != null)
+            if (plateHolderCenter.GetChild(0).GetComponent<JubangTableCup>() == null)
             {
                 if (plateHolderCenter.GetChild(0).GetComponent<JubangPlate>().JpFoods.Count > 0 || plateHolderCenter.GetChild(0).GetComponent<JubangPlate>().JpLiquidFoods.Count > 0)
                 {

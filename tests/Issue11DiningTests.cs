@@ -109,7 +109,7 @@ public class Issue11DiningTests : Stage
 	}
 
 	[Fact]
-	public void CupWhoseStrawStaysAtTheMouthIsDrunkAndTheMouthClosesWhenItLeaves()
+	public void CupWhoseStrawStaysAtTheMouthIsDrunkTheMouthClosesWhenItLeavesAndTheMealEndsOnceItIsEmpty()
 	{
 		s.Tray.getPlates()[0].AddLiquidFood(s.NewDrink(s.Liked));
 		Tap(s.GuiCam.WorldToScreenPoint(s.ToKitchen.transform.position));
@@ -137,6 +137,16 @@ public class Issue11DiningTests : Stage
 		Host.Run(0.3f);
 		Assert.Equal(level, cup.cw.curHeight);
 		Release();
+		Host.Run(1f);
+		Assert.Equal(0, AdmobService.InterstitialShows);
+
+		Drag(s.Screen(cup.transform.position), finger(0.23f));
+		Host.Run(4f);
+		Assert.True(cup.cw.IsDrinkFinished());
+		Release();
+		Host.Run(3f);
+		Assert.Equal(0, s.View.plateHolderCenter.childCount);
+		Assert.Equal(1, AdmobService.InterstitialShows);
 		Assert.Empty(Host.Errors);
 	}
 
