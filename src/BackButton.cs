@@ -22,6 +22,8 @@ public class BackButton : MonoBehaviour {
 
 	bool isInJubang;
 
+	private bool isLeaving;
+
 
 	public void Start()
 	{
@@ -73,6 +75,11 @@ public class BackButton : MonoBehaviour {
         }
 	}
 
+	void OnEnable()
+	{
+		isLeaving = false;
+	}
+
 
 	public void OnTouch(List<MTouch> touches)
 	{
@@ -112,6 +119,11 @@ public class BackButton : MonoBehaviour {
 
 	public void OnRelease()
 	{
+        if (isLeaving)
+        {
+            return;
+        }
+
         // Can foods are cleared only when the melting manager exists and table liquid food is
         // present.
         if (Singleton<MeltingJojulja>.Instance != null)
@@ -147,12 +159,13 @@ public class BackButton : MonoBehaviour {
             Singleton<EumsikJojulja>.Instance.tulIdx[4] = _curMainTul.holderE.GetChild(0).GetComponent<Tul>().tulIdx;
             Singleton<EumsikJojulja>.Instance.tulIdx[5] = _curMainTul.holderF.GetChild(0).GetComponent<Tul>().tulIdx;
 
-            // Only five materials are stored; holder F's material is not copied into tulMat.
+            // Six materials are stored, one per holder A to F.
             Singleton<EumsikJojulja>.Instance.tulMat[0] = _curMainTul.holderA.transform.GetChild(0).transform.GetChild(0).GetChild(1).GetComponent<SkinnedMeshRenderer>().material;
             Singleton<EumsikJojulja>.Instance.tulMat[1] = _curMainTul.holderB.transform.GetChild(0).transform.GetChild(0).GetChild(1).GetComponent<SkinnedMeshRenderer>().material;
             Singleton<EumsikJojulja>.Instance.tulMat[2] = _curMainTul.holderC.transform.GetChild(0).transform.GetChild(0).GetChild(1).GetComponent<SkinnedMeshRenderer>().material;
             Singleton<EumsikJojulja>.Instance.tulMat[3] = _curMainTul.holderD.transform.GetChild(0).transform.GetChild(0).GetChild(1).GetComponent<SkinnedMeshRenderer>().material;
             Singleton<EumsikJojulja>.Instance.tulMat[4] = _curMainTul.holderE.transform.GetChild(0).transform.GetChild(0).GetChild(1).GetComponent<SkinnedMeshRenderer>().material;
+            Singleton<EumsikJojulja>.Instance.tulMat[5] = _curMainTul.holderF.transform.GetChild(0).transform.GetChild(0).GetChild(1).GetComponent<SkinnedMeshRenderer>().material;
             Debug.Log("dddd  "+ _curMainTul.holderE.transform.GetChild(0).transform.GetChild(0).GetChild(1).GetComponent<SkinnedMeshRenderer>().material.color);
 
             // tulFilled is only set true here, never reset, so slots filled earlier stay true.
@@ -206,6 +219,7 @@ public class BackButton : MonoBehaviour {
         // The scene change only happens when JuingongViewJojulja exists; the saved tool data above
         // is written either way.
         if (Singleton<JuingongViewJojulja>.Instance != null) { 
+        isLeaving = true;
         StartCoroutine(ClickBtn());
             Singleton<SoriJojulja>.Instance.PlayEffect(AlvafenSoriJungsim.Instance.ToolBackButton);
         }

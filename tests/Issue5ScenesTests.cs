@@ -90,6 +90,9 @@ public class Issue5ScenesTests : Stage
 		Tap(s.OnGame(s.PanButton));
 		Host.Step(2);
 		Assert.Equal(2, loaded);
+		Tap(s.OnGui(s.Back.gameObject));
+		Host.Run(0.5f);
+		Assert.Equal(2, destroyed);
 		Assert.Empty(Host.Errors);
 	}
 
