@@ -286,6 +286,10 @@ public class BottomSunbanJojulja :  Singleton<BottomSunbanJojulja>
 
                     scrollLastPos = Vector3.zero;
                 }
+                else
+                {
+                    scrollTouch = null;
+                }
             }
             else
             {
