@@ -279,9 +279,9 @@ public class BottomTopingSunbanJojulja : Singleton<BottomTopingSunbanJojulja>
                 {
                     curScrollPos = scrollTouch.ScreenPositionAtDepthOnCameraPlane(dist - 0.03f, Singleton<SunbanCamera>.Instance.Cam);
 
-                    // The sign is reversed against the main tray, and the x-based result goes into
-                    // z negated, so a drag of 0.1 left moves z to -(orgHolder.x - 0.1).
-                    float t = orgHolder.x - (orgScrollPos.x - curScrollPos.x);
+                    // The x-based result goes into z negated, so as on the main tray a drag of 0.1
+                    // left moves z to orgHolder.z + 0.1.
+                    float t = -orgHolder.z - (orgScrollPos.x - curScrollPos.x);
 
                     // 능동 이동
 					Vector3 pos = new Vector3(orgHolder.x, orgHolder.y, -t);
