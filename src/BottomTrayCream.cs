@@ -396,9 +396,9 @@ public class BottomTrayCream : MonoBehaviour
 
         for (int i = 0; i < vertices.Length; i++)
         {
-            // Vertices are scaled by localScale.x alone, which assumes uniform scale; 0.0001
+            // Both points are in the mesh's local frame; 0.0001
             // squared means a 0.01 radius.
-            float distance = (pointOnMeshLocal - vertices[i] * hit.collider.transform.localScale.x).sqrMagnitude;
+            float distance = (pointOnMeshLocal - vertices[i]).sqrMagnitude;
             if (distance < 0.0001f)
             {
                 colors[i].r = color.r;
