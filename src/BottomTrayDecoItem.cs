@@ -55,7 +55,7 @@ public class BottomTrayDecoItem : MonoBehaviour {
 
         trans = transform;
         orgPos = trans.localPosition;
-        orgRot = trans.rotation;
+        orgRot = trans.localRotation;
 
         orgScale = trans.localScale;
         curRot = trans.localRotation;
@@ -281,9 +281,10 @@ public class BottomTrayDecoItem : MonoBehaviour {
                 // turns toward the surface normal and it sits on the hit point.
                 if (Physics.Raycast(ray2, out hit2, Mathf.Infinity, 1 << LayerMask.NameToLayer("decoObj")))
                 {
-                    // Sets world rotation directly, but trans.localRotation is overwritten from
-                    // curRot at the end of this method, so this tilt lasts only until that line.
+                    // Sets world rotation directly and stores the matching local rotation in
+                    // curRot, which is applied at the end of this method.
                     transform.rotation = Quaternion.FromToRotation(new Vector3(0, 0, -1), hit2.normal);
+                    curRot = trans.localRotation;
                     attachPos = hit2.point;
                     currentHit = hit2;
                 }
