@@ -151,7 +151,8 @@ public class BreadFoodDrag : MonoBehaviour
             pinchTouch.Used = true;
             // The pinch base distance mixes a point at depth 0 with one at the tool's ground
             // depth, so it needs a tool to be loaded.
-            this.touchToPinchBaseDistance = Vector2.Distance(firstTouch, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
+            if (Singleton<GiguJojulja>.Instance != null)
+                this.touchToPinchBaseDistance = Vector2.Distance(firstTouch, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
         }
 
         if (OnTouchPressed != null)
