@@ -45,7 +45,7 @@ public class BreadGameObject : MonoBehaviour
     [HideInInspector]
     public float zPosition;
 
-    private Dictionary<int, EumsikGakChae> colliderToFoodInstance;
+    private Dictionary<int, EumsikGakChae> colliderToFoodInstance = new Dictionary<int, EumsikGakChae>();
 
     private Vector3 floatPos;
     private Vector3 floatPosTarget;
@@ -242,8 +242,7 @@ public class BreadGameObject : MonoBehaviour
     public EumsikGakChae FindFoodInstanceForColliderIncludeTrash(Collider coll)
     {
         EumsikGakChae result;
-        // colliderToFoodInstance is never filled here, so calling this before it is assigned
-        // throws.
+        // colliderToFoodInstance is never filled here, so this falls back to Instance.
         if (colliderToFoodInstance.TryGetValue(coll.GetInstanceID(), out result))
         {
             return result;
