@@ -123,13 +123,9 @@ public class CalJojulja : MonoBehaviour
                     // The hit test uses screen positions, while the ray passed to the split uses
                     // the world points.
                     var lstHit = EumsikJojulja.HitTestLine(firstScreenTouch, secondScreenTouch);
-                    // These early returns leave the touch and endpoints set; they are cleared only
-                    // on the next release or over-limit path.
-                    if (lstHit == null)
-                        return;
-                    if (lstHit.Count == 0)
-                        return;
-
+                    // A null or empty hit list slices nothing; the touch and endpoints are still
+                    // cleared below.
+                    if (lstHit != null && lstHit.Count > 0)
                     foreach (EumsikMulchae block in lstHit)
                     {
                         SliceFoodGameObject(block, ray.origin, ray.origin + ray.direction);
