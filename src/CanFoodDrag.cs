@@ -144,12 +144,12 @@ public class CanFoodDrag : MonoBehaviour
             Vector3 dragPos;
             if (isToolFoodDraging == true)
             {   
-                // The tool position is read here before the null check below, so a missing
-                // GiguJojulja fails on this line first.
-                dragPos = (touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0, 0.03f, 0)) ;
-
+                // The tool position is read here after the null check, so a missing
+                // GiguJojulja returns before it is used.
                 if (Singleton<GiguJojulja>.Instance == null)
                     return;
+
+                dragPos = (touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0, 0.03f, 0)) ;
 
                 Vector2 toolPosition = Maegae2.NewY(Singleton<GiguJojulja>.Instance.tool.position);
                 Vector2 tgPosition = Maegae2.NewY(dragPos);
@@ -178,7 +178,7 @@ public class CanFoodDrag : MonoBehaviour
 
 
             Vector3 target = (trans.position + (Vector3)touch.DeltaPosition);
-            Vector3 toolTarget = (touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0, 0.03f, 0));
+            Vector3 toolTarget = (touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.tool.position : trans.position) + new Vector3(0, 0.03f, 0));
 
 
             RaycastHit hit;
