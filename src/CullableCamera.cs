@@ -91,7 +91,7 @@ public class CullableCamera : MonoBehaviour
 		foreach(var frustumPlane in frustumPlanes)
 		{
 			float dist = frustumPlane.GetDistanceToPoint(circlePos);
-			if(dist > Radius && frustumPlane.GetSide(circlePos) == false)
+			if(Mathf.Abs(dist) > Radius && frustumPlane.GetSide(circlePos) == false)
 			{
 				return false;
 			}
