@@ -66,7 +66,7 @@ public class CupWater : Singleton<CupWater>
 		}
 		// top runs from 0 to 1. The bone's local X goes from its rest value to -topLen, and its
 		// scale goes from 1 to 1.43; at 0.5 the scale is 1.215.
-		float h = MathHelperDonut.Remap(top, 0, 1, orgP.y, -topLen);
+		float h = MathHelperDonut.Remap(top, 0, 1, orgP.x, -topLen);
 		float y = MathHelperDonut.Remap(top, 0, 1, 1f, 1.43f);
 		topBone.localPosition = new Vector3(h, topBone.localPosition.y, topBone.localPosition.z);
 		topBone.localScale = new Vector3(y, y, y);
