@@ -168,6 +168,7 @@ public class DecoDishJojulja : Singleton<DecoDishJojulja>
 		}
 		if (EumsikJojulja != null) {
 			EumsikJojulja.OnFoodGameObjectSpawned -= OnFoodGameObjectSpawned;
+			EumsikJojulja.OnComputeFoodSpawnPosition -= ComputeFoodSpawnPosition;
 		}
 
         // Reset the camera so it is not left offset after this object goes.
@@ -224,7 +225,7 @@ public class DecoDishJojulja : Singleton<DecoDishJojulja>
                 // Each overlap proposes nextpos moved along the center-to-center direction by half
                 // the sum of the larger x/y sizes. Example: sizes 0.04 and 0.06 give 0.05.
                 // Identical centers give a zero direction and so no push.
-                velDirection = nextpos + (fgoAabb.center - faabb.center).normalized *
+                velDirection += nextpos + (fgoAabb.center - faabb.center).normalized *
                               (Mathf.Max(faabb.size.x, faabb.size.y) + Mathf.Max(fgoAabb.size.x, fgoAabb.size.y)) * 0.5f;
 
                 numSnaps += 1;
