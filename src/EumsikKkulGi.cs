@@ -200,8 +200,11 @@ public class EumsikKkulGi : MonoBehaviour
 			this.pinchTouch = touch;
 			this.pinchTouch.Used = true;
 			// Base distance between the touch projected at depth 0 and at GroundDepth; this needs
-			// GiguJojulja, so a second touch with no tool present would throw here.
-			this.touchToPinchBaseDistance = Vector2.Distance(vector, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
+			// GiguJojulja, so it is only computed when the tool is present.
+			if (Singleton<GiguJojulja>.Instance != null)
+			{
+				this.touchToPinchBaseDistance = Vector2.Distance(vector, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
+			}
 		}
 		if (OnTouchPressed != null)
 		{
