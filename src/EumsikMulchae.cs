@@ -51,7 +51,7 @@ public class EumsikMulchae : MonoBehaviour
 	[HideInInspector]
 	public float zPosition;
 
-	private Dictionary<int, EumsikGakChae> colliderToFoodInstance;
+	private Dictionary<int, EumsikGakChae> colliderToFoodInstance = new Dictionary<int, EumsikGakChae>();
 
 	private Vector3 floatPos;
 
