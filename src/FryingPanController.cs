@@ -209,15 +209,15 @@ public class FryingPanController : Singleton<FryingPanController>
 				
 				if (aabb.Intersects(aabb2))
 				{
-					// Each overlap sets offs to a push along the line between box centres, half
-					// the sum of their largest extents; offs is overwritten, not summed.
-					offs=p+((aabb.center-aabb2.center).normalized*((Mathf.Max(aabb2.size.x,aabb2.size.y)+Mathf.Max(aabb.size.x,aabb.size.y))*0.5f));
+					// Each overlap adds to offs a push along the line between box centres, half
+					// the sum of their largest extents; pushes are summed.
+					offs+=((aabb.center-aabb2.center).normalized*((Mathf.Max(aabb2.size.x,aabb2.size.y)+Mathf.Max(aabb.size.x,aabb.size.y))*0.5f));
 					colliderCount++;
 				}
 			}
 			
-			// The last push is divided by the overlap count, so two overlaps move it half as far.
-			if (colliderCount>0) p=offs/colliderCount;
+			// The summed push is averaged over the overlap count and added to the position.
+			if (colliderCount>0) p=p+offs/colliderCount;
 			else break;
 		}
         
@@ -252,8 +252,8 @@ public class FryingPanController : Singleton<FryingPanController>
 		//active foods
 		foreach(var eo in EumsikJojulja.activeFood)
 		{
-			// A null object stops the whole pass for this frame, not just that entry.
-			if (eo.Object==null) return;
+			// A null object skips just that entry.
+			if (eo.Object==null) continue;
 			// Only food within 0.1 units above the pan surface, or lower, cooks.
 			if (eo.Object.transform.position.y < PanTransform.position.y + 0.1f)
 				eo.RootApplyToolEffect(preCookingDuration, CookingEffect);
