@@ -136,7 +136,7 @@ public class GameCamera : Singleton<GameCamera>
         
         // Distance along the ray from the near plane to the plane's z, given a camera looking
         // along +z.
-        float scDist = projectionPlane.z - (trans.position.z - cam.nearClipPlane);
+        float scDist = projectionPlane.z - (trans.position.z + cam.nearClipPlane);
         
         return cam.ScreenPointToRay(screenPos).GetPoint(scDist);
     }
