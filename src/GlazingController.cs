@@ -252,10 +252,9 @@ public class GlazingController : Singleton<GlazingController>
             {
                 Vector2 basePoint = (Vector2)Singleton<GameCamera>.Instance.getCam().WorldToScreenPoint(joyStickHeader.transform.position);
 
-                // Only the start Y is scaled by 1.5, so the result depends on where on screen the
-                // press began, not just the drag length. Example: start 300, now 100 gives 100 -
-                // 450 = -350.
-                touchDeltaDist = joystickTouch.Position.y - firstPrePos.y * 1.5f;
+                // The vertical drag length is scaled by 1.5, so the result depends only on how far
+                // the press has moved. Example: start 300, now 100 gives (100 - 300) * 1.5 = -300.
+                touchDeltaDist = (joystickTouch.Position.y - firstPrePos.y) * 1.5f;
                 Vector2 move = joystickTouch.Position - prePos;
                 Vector2 moveDir = move.normalized;
                 // Maps -200..-650 onto -20..-65 degrees of lever tilt; -350 becomes -35.
@@ -311,7 +310,7 @@ public class GlazingController : Singleton<GlazingController>
             {
                 Vector2 basePoint = (Vector2)Singleton<GameCamera>.Instance.getCam().WorldToScreenPoint(joyStickBHeader.transform.position);
 
-                touchDeltaDist = joystickBTouch.Position.y - firstPrePosB.y * 1.5f;
+                touchDeltaDist = (joystickBTouch.Position.y - firstPrePosB.y) * 1.5f;
                 Vector2 move = joystickBTouch.Position - prePosB;
                 Vector2 moveDir = move.normalized;
                 // Lever B mirrors lever A with positive angles, so the same drag tilts it the

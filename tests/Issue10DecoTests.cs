@@ -35,7 +35,7 @@ public class Issue10DecoTests : Issue10Scene
 			var at = Screen(lever);
 			Press(at);
 			Assert.True(Played("glazerLever"));
-			Move(new Vector2(at.x, 100), 5);
+			Move(at - new Vector2(0, 330), 5);
 			Release();
 			Host.Run(2);
 		}
@@ -95,12 +95,12 @@ public class Issue10DecoTests : Issue10Scene
 		Load("Toping", ToppingScene);
 		var stick = Screen(Stick);
 		Press(stick);
-		Move(new Vector2(stick.x, 100), 3);
+		Move(stick - new Vector2(0, 340), 3);
 		Assert.True(Played("candyFalling"));
 		var candies = Foods(Toping.candyHolder);
 		Assert.Equal(10, candies.Count);
 		Assert.All(candies, c => Assert.Same(Candy, c.Instance.OriginBlueprint));
-		Move(new Vector2(stick.x, 90), 3);
+		Move(stick - new Vector2(0, 350), 3);
 		Release();
 		Host.Run(1);
 		Assert.Equal(10, Foods(Toping.candyHolder).Count);
