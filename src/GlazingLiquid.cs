@@ -86,7 +86,7 @@ public class GlazingLiquid : MonoBehaviour
 
         // Fill level 0..1 moves the top bone's X from its original X to -topLen and scales it from
         // 1 to topScale.
-        float topBoneP = MathHelperDonut.Remap(top, 0f, 1f, orgP.y, -topLen);
+        float topBoneP = MathHelperDonut.Remap(top, 0f, 1f, orgP.x, -topLen);
         float topBoneS = MathHelperDonut.Remap(top, 0f, 1f, 1f, topScale);
 
         topBone.localPosition = new Vector3(topBoneP, topBone.localPosition.y, topBone.localPosition.z);
@@ -199,6 +199,8 @@ public class GlazingLiquid : MonoBehaviour
         mesh.normals = normals;
 
         magTemp *= 0.95f;
+
+        currentColor = Color.Lerp(currentColor, colorTarget, Time.deltaTime);
 
         if(Singleton<EumsikJojulja>.Instance.tableLiquidFood.Count == 1)
         {
