@@ -193,8 +193,8 @@ public class GlazingPressure : MonoBehaviour {
 	/// <summary>
 	/// A ray cast upward from rayPointA looks for a GlazingHolder; if several are hit, the last one
 	/// in the array is used. The tool only moves onto the holder when the holder's first child has
-	/// children, and the pattern is applied 2 seconds later. If no holder is hit, nothing here
-	/// resets isPressed.
+	/// children, and the pattern is applied 2 seconds later. If no holder is hit, the tool is
+	/// simply returned to rest.
 	/// </summary>
 	IEnumerator GlazingPressureCo() {
 		RaycastHit[] hits = Physics.RaycastAll(Singleton<TopingController>.Instance.rayPointA.transform.position, Vector3.up, 1.0f);
@@ -212,17 +212,18 @@ public class GlazingPressure : MonoBehaviour {
 				yield return new WaitForSeconds(1.0f);
 				Singleton<SoriJojulja>.Instance.PlayEffect(Singleton<AlvafenSoriJungsim>.Instance.glazerPressure, 2.0f, -1.0f);
 				yield return new WaitForSeconds(1.0f);
-				if (holder.transform.GetChild(0).GetChild(0).GetChild(0) != null) {
+				if (holder.transform.GetChild(0).GetChild(0).childCount != 0) {
 					holder.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<MeshRenderer>().material.SetTexture("_MainTex", curTex);
 				}
 
 			}
 
-			// The reset also runs for a holder with no product, which simply returns the tool.
-			mouseJoint.WorldAnchorB = originTarget;
-			lineRootJoint.WorldAnchorB = originLineHolderTarget;
-			isPressed = false;
 		}
+
+		// The reset also runs for a holder with no product, or with no holder, which simply returns the tool.
+		mouseJoint.WorldAnchorB = originTarget;
+		lineRootJoint.WorldAnchorB = originLineHolderTarget;
+		isPressed = false;
 
 
 		yield return null;

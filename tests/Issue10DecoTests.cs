@@ -55,6 +55,16 @@ public class Issue10DecoTests : Issue10Scene
 		Assert.Same(stars, MainTex(Stamp.patternGeo.transform.GetChild(0)));
 
 		var rest = StampGeo.transform.position;
+		// Pushed down with no holder under it, the press goes back to rest.
+		var holder = Host.Live<GlazingHolder>().Single().gameObject;
+		holder.SetActive(false);
+		Press(Screen(StampGeo));
+		Move(Screen(new Vector3(3.055f, 0.3f, -2.62f)), 3);
+		Release();
+		Host.Run(0.5f);
+		Assert.True((StampGeo.transform.position - rest).magnitude < 0.001f);
+		holder.SetActive(true);
+
 		Press(Screen(StampGeo));
 		Move(Screen(new Vector3(3.055f, 0.3f, -2.62f)), 3);
 		Release();
