@@ -67,6 +67,7 @@ public class GradeUI : Singleton<GradeUI> {
 				curGradeIdxVal = 0;
 			} else { 
 				if (curGradeIdxVal != 0) {
+					curGradeIdxVal = 0;
 					StartCoroutine(upgradeEffectOnCo());
 				}
 				curGradeIdxVal = 0;
@@ -87,6 +88,7 @@ public class GradeUI : Singleton<GradeUI> {
 				curGradeIdxVal = 1;
 			} else { 
 				if (curGradeIdxVal != 1) {
+					curGradeIdxVal = 1;
 					StartCoroutine(upgradeEffectOnCo());
 				}
 				curGradeIdxVal = 1;
@@ -107,6 +109,7 @@ public class GradeUI : Singleton<GradeUI> {
 				curGradeIdxVal = 2;
 			} else { 
 				if (curGradeIdxVal != 2) {
+					curGradeIdxVal = 2;
 					StartCoroutine(upgradeEffectOnCo());
 				}
 				curGradeIdxVal = 2;
@@ -128,6 +131,7 @@ public class GradeUI : Singleton<GradeUI> {
 				curGradeIdxVal = 3;
 			} else { 
 				if (curGradeIdxVal != 3) {
+					curGradeIdxVal = 3;
 					StartCoroutine(upgradeEffectOnCo());
 				}
 				curGradeIdxVal = 3;
