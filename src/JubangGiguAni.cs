@@ -23,6 +23,7 @@ public class JubangGiguAni : MonoBehaviour {
         if (giguAni!=null) {
             AddClip(giguAni);
         }
+        AddClip(giguAniIdle);
     }
 
     public void PlayAnimation() {
