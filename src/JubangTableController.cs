@@ -64,6 +64,7 @@ public class JubangTableController : Singleton<JubangTableController> {
 		foreach (JubangPlate jb in templist) {
 			Destroy (jb.gameObject);
 		}
+		plates.RemoveAll (p => p == null || nPlates.Contains (p));
 		// Clearing empties the same list the loop walked, because templist is not a copy.
 		nPlates.Clear ();
 	}
