@@ -90,6 +90,7 @@ public class JubangTableCupStraw : Singleton<JubangTableCupStraw>
 		else
 		{
 			targetPos = origPos;
+			drinkTime = 0;
 			// Stop and mouth-close are sent once per sip, only if a sip had really begun.
 			if (isDrinkingForReal)
 			{
