@@ -77,7 +77,7 @@ public class JubangTableCupWater : MonoBehaviour
         
         // Level 1 moves the top bone to -topLen (-0.07) and scales it 1.43; level 0 gives the rest
         // height and scale 1.
-        float currentDistance = MathHelperDonut.Remap(top, 0, 1, orgP.y, -topLen);
+        float currentDistance = MathHelperDonut.Remap(top, 0, 1, orgP.x, -topLen);
             float scaleValue = MathHelperDonut.Remap(top, 0, 1, 1.0f, 1.43f);
 
             topBone.localPosition = new Vector3(currentDistance, topBone.localPosition.y, topBone.localPosition.z);
@@ -179,6 +179,7 @@ public class JubangTableCupWater : MonoBehaviour
     public void UpdateColor(Color currentColor)
     {
         colorTarget = currentColor;
+        this.currentColor = colorTarget;
     }
 
     public Color GetColor()
