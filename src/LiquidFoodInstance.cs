@@ -492,7 +492,7 @@ public class LiquidFoodInstance
         points.Add(new Vector3(min.x, max.y, min.z));
         points.Add(new Vector3(max.x, max.y, min.z));
         points.Add(new Vector3(max.x, min.y, min.z));
-        points.Add(max);
+        points.Add(new Vector3(min.x, min.y, max.z));
         points.Add(new Vector3(min.x, max.y, max.z));
         points.Add(new Vector3(max.x, max.y, max.z));
         points.Add(new Vector3(max.x, min.y, max.z));
