@@ -88,8 +88,8 @@ public class MTouch {
 	}
 
 	public Vector3 ScreenPositionAtDepthOnCameraPlane(float depth, Camera cam) {
-		Vector3 forward = MainCamera.transform.forward;
-		Vector3 origin = MainCamera.transform.position;
+		Vector3 forward = cam.transform.forward;
+		Vector3 origin = cam.transform.position;
 		Plane plane = new Plane(forward, origin + forward * depth);
 		return PointOnPlane(plane, cam.ScreenPointToRay(Position));
 	}
