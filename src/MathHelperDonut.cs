@@ -18,8 +18,9 @@ public static class MathHelperDonut
 	}
     public static void FromMatrix4x4(this Transform transform, Matrix4x4 matrix)
     {
-        transform.localScale = matrix.GetScale();
-        transform.rotation = matrix.GetRotation();
+        var scale = matrix.GetScale();
+        transform.localScale = scale;
+        transform.rotation = (matrix * Matrix4x4.Scale(new Vector3(1f / scale.x, 1f / scale.y, 1f / scale.z))).GetRotation();
         transform.position = matrix.GetPosition();
     }
     /// <summary>
@@ -43,13 +44,13 @@ public static class MathHelperDonut
         return new Vector3(x, y, z);
     }
     /// <summary>
-    /// Scale is the length of each matrix row.
+    /// Scale is the length of each matrix column.
     /// </summary>
     public static Vector3 GetScale(this Matrix4x4 m)
     {
-        var x = Mathf.Sqrt(m.m00 * m.m00 + m.m01 * m.m01 + m.m02 * m.m02);
-        var y = Mathf.Sqrt(m.m10 * m.m10 + m.m11 * m.m11 + m.m12 * m.m12);
-        var z = Mathf.Sqrt(m.m20 * m.m20 + m.m21 * m.m21 + m.m22 * m.m22);
+        var x = Mathf.Sqrt(m.m00 * m.m00 + m.m10 * m.m10 + m.m20 * m.m20);
+        var y = Mathf.Sqrt(m.m01 * m.m01 + m.m11 * m.m11 + m.m21 * m.m21);
+        var z = Mathf.Sqrt(m.m02 * m.m02 + m.m12 * m.m12 + m.m22 * m.m22);
         return new Vector3(x, y, z);
     }
     /// <summary>
