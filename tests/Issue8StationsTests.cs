@@ -176,6 +176,10 @@ public class Issue8StationsTests : Stage
 		Assert.Equal(0.5f, melter.meltingMotorAudio.Source.volume, 3);
 		Release();
 		Assert.False(melter.isRotaing);
+		// A second press melts again into the same bowl, which stays on the table once.
+		Tap(At(melter.buttonCol));
+		Host.Run(1f);
+		Assert.Equal(new[] { bowl.Instance }, EumsikJojulja.Instance.tableLiquidFood);
 		Assert.Empty(Host.Errors);
 	}
 
