@@ -98,9 +98,10 @@ public class MildaeStickController : MonoBehaviour {
                 {
                     CurAnim.enabled = false;
                 }
-                // Fires every frame while the state is spreadIdle and the pin is held.
-                if (CurAnim.GetCurrentAnimatorStateInfo(0).IsName("spreadIdle")) {
+                // Fires once when the state reaches spreadIdle while the pin is held.
+                if (!spreadFinished && CurAnim.GetCurrentAnimatorStateInfo(0).IsName("spreadIdle")) {
                     spreadFinished = true;
+                    enableDrag = false;
                     CurAnim.enabled = true;
                     Singleton<MilDaeController>.Instance.OnMixtureSpreadComplete();
                 }
