@@ -144,6 +144,8 @@ public class MilkWater : Singleton<MilkWater>
             bowlTempPos = Singleton<MixerController>.Instance.mxBowl.transform.position;
         magTemp *= 0.95f;
 
+        currentColor = Color.Lerp(currentColor, colorTarget, Time.deltaTime);
+
         // The colour is pushed only when exactly one liquid sits on the table.
         if (Singleton<EumsikJojulja>.Instance.tableLiquidFood.Count == 1)
         {
