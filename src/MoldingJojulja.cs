@@ -126,6 +126,7 @@ public class MoldingJojulja : Singleton<MoldingJojulja> {
         eInst.tulMat[2] = mT.holderC.transform.GetChild(0).transform.GetChild(0).GetChild(1).GetComponent<SkinnedMeshRenderer>().material;
         eInst.tulMat[3] = mT.holderD.transform.GetChild(0).transform.GetChild(0).GetChild(1).GetComponent<SkinnedMeshRenderer>().material;
         eInst.tulMat[4] = mT.holderE.transform.GetChild(0).transform.GetChild(0).GetChild(1).GetComponent<SkinnedMeshRenderer>().material;
+        eInst.tulMat[5] = mT.holderF.transform.GetChild(0).transform.GetChild(0).GetChild(1).GetComponent<SkinnedMeshRenderer>().material;
         Debug.Log("dddd  "+ mT.holderE.transform.GetChild(0).transform.GetChild(0).GetChild(1).GetComponent<SkinnedMeshRenderer>().material.color);
         // y counts the filled moulds. Table food is added only when at least one mould was filled,
         // so an empty tray adds nothing.
@@ -279,8 +280,9 @@ public class MoldingJojulja : Singleton<MoldingJojulja> {
 
 
         // Pulling past -85 degrees pours once. isRotGeoMoved blocks more pours until the lever
-        // comes back above -3 degrees, so one long pull fills only one pair of moulds.
-        if(JoyStickRot<-85 && !isRotGeoMoved)
+        // comes back above -3 degrees, and fLqdOn while a pour runs, so one long pull fills only
+        // one pair of moulds.
+        if(JoyStickRot<-85 && !isRotGeoMoved && !fLqdOn)
         {
 
             // The next pair depends on the current state. ReadyMolding pours A/B, MoldingA pours

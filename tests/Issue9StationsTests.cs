@@ -281,7 +281,15 @@ public class Issue9StationsTests : Stage
 		Move(Screen(moulding.mainTul.holderA), 3);
 		Release();
 		Tap(new Vector2(200f, 650f));
-		for (int i = 0; i < 3; i++)
+		// The first pull is let back and pulled again while its pair is still pouring.
+		var lever = Screen(moulding.JoyStickCollider);
+		Press(lever);
+		Move(lever + new Vector2(0f, -240f), 2);
+		Move(lever, 2);
+		Move(lever + new Vector2(0f, -240f), 2);
+		Release();
+		Host.Run(1.2f);
+		for (int i = 0; i < 2; i++)
 		{
 			PullLever(moulding.JoyStickCollider, -240f);
 			Host.Run(1.2f);
