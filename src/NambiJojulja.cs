@@ -125,9 +125,8 @@ public class NambiJojulja : Singleton<NambiJojulja>
 		{
 			if (activeFood.Object == null)
 			{
-				// return, not continue: one destroyed object stops the effect for every later item
-				// this frame, liquids included.
-				return;
+				// Skip a destroyed object and keep applying the effect to the remaining items.
+				continue;
 			}
 			Vector3 position = activeFood.Object.transform.position;
 			// Solids count within 1 unit above the tool; liquids only within 0.1.
@@ -141,7 +140,7 @@ public class NambiJojulja : Singleton<NambiJojulja>
 		{
 			if (tableLiquidFood.Object == null)
 			{
-				return;
+				continue;
 			}
 			Vector3 position2 = tableLiquidFood.Object.transform.position;
 			if (position2.y < tool.position.y + 0.1f)
