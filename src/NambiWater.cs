@@ -93,6 +93,7 @@ public class NambiWater : MonoBehaviour
 	public void UpdateColor(Color currentColor)
 	{
 		colorTarget = currentColor;
+		this.currentColor = currentColor;
 	}
 
 	public Color GetColor()
