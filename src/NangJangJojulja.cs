@@ -395,7 +395,7 @@ public class NangJangJojulja : Singleton<NangJangJojulja>
 				onFrigdeClosed();
 			}
 		}
-		else
+		else if (num >= 0.1f)
 		{
 			wasOpen = true;
 		}
