@@ -122,6 +122,7 @@ public class ObeunJojulja : Singleton<ObeunJojulja> {
 			}else{
 				
 				Singleton<SoriJojulja>.Instance.StopAllEffects();
+				StopCoroutine("Close");
 				StartCoroutine("Open");
 				if(Singleton<EumsikJojulja>.Instance.GetTableFood().Count>0)
 					StartCoroutine("FinishRigid");
@@ -169,6 +170,8 @@ public class ObeunJojulja : Singleton<ObeunJojulja> {
 	
 	void CookFinised() {
 		StartCoroutine("Open");
+		if(Singleton<EumsikJojulja>.Instance.GetTableFood().Count>0)
+			StartCoroutine("FinishRigid");
 		
 		CookingTime = 0;
 	}

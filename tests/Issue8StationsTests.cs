@@ -343,6 +343,7 @@ public class Issue8StationsTests : Stage
 		Assert.InRange(bread.DisplayMesh.vertices[7].x, 0.0145f, 0.0151f);
 		Host.Run(0.5f);
 		Assert.InRange(oven.Hatch.localEulerAngles.y, 70f, 78.5f);
+		Assert.Equal(RigidbodyConstraints.None, bread.Object.GetComponent<Rigidbody>().constraints);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -370,6 +371,14 @@ public class Issue8StationsTests : Stage
 		Assert.Equal(baked, bread.Baked);
 		Assert.InRange(baked, 0.2f, 0.35f);
 		Assert.Equal(RigidbodyConstraints.None, bread.Object.GetComponent<Rigidbody>().constraints);
+
+		// A second tap while the hatch is still closing opens it for good.
+		Tap(At(oven.HatchCollider));
+		Host.Run(0.7f);
+		Tap(At(oven.HatchCollider));
+		Host.Run(1.5f);
+		Assert.False(oven.isClosed);
+		Assert.Equal(baked, bread.Baked);
 		Assert.Empty(Host.Errors);
 	}
 }
