@@ -193,8 +193,9 @@ public class ObeunWater : MonoBehaviour {
         var color = this.colorTarget;
 
         // Baked acts as the 0..1 blend weight: 0 keeps the liquid colour, 1 gives
-        // LiquidBakedColor.
+        // LiquidBakedColor's RGB; alpha is kept so a fade is not undone.
         color = Color.Lerp(color, this.lqdFgo.Instance.LiquidBakedColor, this.lqdFgo.Instance.Baked);
+        color.a = this.colorTarget.a;
 
         this.colorTarget = color;
     }
