@@ -41,6 +41,10 @@ public class ParentsLockKeypadKey : MonoBehaviour
     /// </summary>
     public void OnTouch( System.Collections.Generic.List< MTouch > touches )
     {
+        // The touch system may still call this after the key has been destroyed.
+        if( this == null || col == null )
+            return;
+        
         if( touch == null )
         {
             touch = TouchSystem.FilterTouch( MTouchState.Press, TouchFilter );
