@@ -135,7 +135,8 @@ public class ShakerPressure : MonoBehaviour
             {
                 Singleton<SoriJojulja>.Instance.PlayEffect(Singleton<AlvafenSoriJungsim>.Instance.glazerGlazing, 2f, -1f);
                 // On release the anchor returns to the origin so the shaker springs back.
-                mouseJoint.WorldAnchorB = originTarget;
+                if (mouseJoint != null)
+                    mouseJoint.WorldAnchorB = originTarget;
             }
             touch = null;
         }
