@@ -40,12 +40,15 @@ public class SseuRaeGiButton : MonoBehaviour {
 				if(t.State == MTouchState.Release)
 				{
 					// The dragged plate comes from the touch's UserData; a touch without a
-					// JubangPlate would throw here.
+					// JubangPlate clears nothing.
 					JubangPlate jbPlate = touch.UserData as JubangPlate;
-					// Sibling order is taken to match the index of the tray plate in
-					// SunbanJojulja, and both are cleared together.
-					int siblindIdx = jbPlate.transform.GetSiblingIndex();
-					DestroyFood(jbPlate, siblindIdx);
+					if (jbPlate != null)
+					{
+						// Sibling order is taken to match the index of the tray plate in
+						// SunbanJojulja, and both are cleared together.
+						int siblindIdx = jbPlate.transform.GetSiblingIndex();
+						DestroyFood(jbPlate, siblindIdx);
+					}
 					if (isAniPlaying)
 					{
 						jbGiguAni.ani.CrossFadeQueued("trashIdle", 0.12f, QueueMode.PlayNow);
