@@ -35,6 +35,7 @@ public class SunbanHangmok : MonoBehaviour
     private Vector3 orgPos;
     private Quaternion orgRot;
     private Quaternion upsideDownRot;
+    private Quaternion orgParticleRot;
     private Vector3 orgScale;
     private Vector3 lastP;
     private float lastDiff;
@@ -63,6 +64,7 @@ public class SunbanHangmok : MonoBehaviour
         // only when the parent has no rotation.
         this.orgRot = this.trans.rotation;
         this.orgScale = this.trans.localScale;
+        this.orgParticleRot = this.particleSystem.transform.localRotation;
         Singleton<TouchSystem>.Instance.AddTouchDelegate(new TouchSystem.OnTouchDelegate(this.OnTouch), TouchWoosun.TRAY_ITEMS);
     }
 
@@ -235,12 +237,11 @@ public class SunbanHangmok : MonoBehaviour
                         atDepth = this.touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.5f + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset, Singleton<SunbanCamera>.Instance.getCam());
                     }
                     
-                    Quaternion localRotation2 = this.particleSystem.transform.localRotation;
+                    Quaternion localRotation2 = this.orgParticleRot;
                     Vector3 eulerAngles = localRotation2.eulerAngles;
-                    // The tilt offset is added to the particle emitter's current x angle on every
-                    // frame outside the tray, so the emitter keeps turning further as long as the
-                    // drag lasts.
-                    Quaternion rotation  = Quaternion.Euler(eulerAngles.x + Singleton<GiguJojulja>.Instance.TrayItemParticleOffsetX, this.particleSystem.transform.localRotation.eulerAngles.y, this.particleSystem.transform.localRotation.eulerAngles.z);
+                    // The tilt offset is added to the particle emitter's original x angle, so the
+                    // emitter keeps a fixed tilt as long as the drag lasts.
+                    Quaternion rotation  = Quaternion.Euler(eulerAngles.x + Singleton<GiguJojulja>.Instance.TrayItemParticleOffsetX, eulerAngles.y, eulerAngles.z);
                     this.particleSystem.transform.localRotation = rotation;
                     
                     // shift hangmok to attach status
