@@ -363,7 +363,7 @@ public abstract class SunbanJijum : MonoBehaviour {
 
 		// The first food sits at the centre. Later ones are scattered inside a circle of radius
 		// 0.01 in local units, so a stack doesn't overlap exactly.
-		float yDev = (TrayFoods.Count > 0) ? 0.01f : 0;
+		float yDev = (TrayFoods != null && TrayFoods.Count > 0) ? 0.01f : 0;
 		// Reseeding with randomSeed makes the scatter repeat for the same seed and sibling index.
 		// Because this sets UnityEngine.Random globally, other code drawing random values after
 		// this call gets the seeded sequence.
@@ -656,7 +656,7 @@ public abstract class SunbanJijum : MonoBehaviour {
 		// Only the first liquid makes a TrayLiquidFood. Later liquids are folded into
 		// TrayLiquidFoods[0] by colour alone, and the incoming instance's mesh and other state are
 		// dropped.
-		if (TrayLiquidFoods.Count == 0) // Create new TrayLiquidFood
+		if (TrayLiquidFoods == null || TrayLiquidFoods.Count == 0) // Create new TrayLiquidFood
 		{
 			GameObject lObb = Instantiate(SunbanJojulja.Instance.TrayLiquidFoodPrefab, transform.position, transform.rotation) as GameObject;
 			sb = lObb.GetComponent<TrayLiquidFood>();
