@@ -739,6 +739,12 @@ public class SunbanJojulja : Singleton<SunbanJojulja>
 				ReleaseMopldingTulTouch();
 			}
 
+			if (foodTouch.UserData is Tul)
+			{
+				ReleaseTulTouch();
+			}
+
+			bool liquidDropped = activeLiquid != null;
 			if (activeLiquid != null)
 			{
 				SunbanJijum spot2 = FindClosestAvailablePlateForLiquid(activeLiquid.transform.position);
@@ -752,7 +758,7 @@ public class SunbanJojulja : Singleton<SunbanJojulja>
 
 			// foodTouch is kept when none of these apply, so a release that carried nothing leaves
 			// the touch held.
-			if (selFgoGrp.Count > 1 || selFgoGrp.Count == 1 || foodTouch.UserData is JewsergiCup || foodTouch.UserData is Tul || foodTouch.UserData is MixerBowlController || foodTouch.UserData is MoldingMainTul || activeLiquid != null)
+			if (selFgoGrp.Count > 1 || selFgoGrp.Count == 1 || foodTouch.UserData is JewsergiCup || foodTouch.UserData is Tul || foodTouch.UserData is MixerBowlController || foodTouch.UserData is MoldingMainTul || liquidDropped)
 			{
 				foodTouch = null;
 			}
