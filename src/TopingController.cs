@@ -77,9 +77,8 @@ public class TopingController : Singleton<TopingController>
 
 		#endregion
 
-		// localRotation.y is a quaternion component, not an angle in degrees, yet it seeds a value
-		// later used as an Euler angle.
-		glOriginRotY = glCurRotY = glTargetRotY = glazingRotGeo.transform.localRotation.y;
+		// localEulerAngles.y is an angle in degrees, matching its later use as an Euler angle.
+		glOriginRotY = glCurRotY = glTargetRotY = glazingRotGeo.transform.localEulerAngles.y;
         slideCurYPos = slideOriginYPos = glazingSlideGeo.transform.localPosition.y;
     }
 
