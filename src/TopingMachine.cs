@@ -95,9 +95,8 @@ public class TopingMachine : MonoBehaviour
             {
                 Vector2 joySpinePoint = Singleton<GameCamera>.Instance.getCam().WorldToScreenPoint(joyStickHeader.transform.position);
 
-                // The start height is scaled by 1.5 before subtracting, so the resulting angle
-                // depends on where the press began as well as on the drag.
-                touchDeltaDist = joystickTouch.Position.y - (firstPrePos.y * 1.5f);
+                // The delta is the vertical drag measured from where the press began, scaled by 1.5.
+                touchDeltaDist = (joystickTouch.Position.y - firstPrePos.y) * 1.5f;
                 Vector2 joyDir = (joystickTouch.Position - prePos).normalized;
                 // A delta between -300 and -500 maps to 0 to 90 degrees.
                 float tempRot = MathHelperDonut.Remap(touchDeltaDist, -300f, -500f, 0f, 90f);
