@@ -255,7 +255,7 @@ public class TuigimgiController : Singleton<TuigimgiController>
 
 				Vector2 ScreenPoint = Singleton<GameCamera>.Instance.getCam().WorldToScreenPoint(joyStickHeader.transform.position);
 
-				touchDeltaDist = joystickTouch.Position.y - firstPrePos.y*1.5f;
+				touchDeltaDist = (joystickTouch.Position.y - firstPrePos.y)*1.5f;
 				Vector2 dirB = (joystickTouch.Position - prePos).normalized;
 
 				float joystickRot = MathHelperDonut.Remap(touchDeltaDist, -300, 100, 30, -30);
