@@ -55,6 +55,10 @@ public class Tul : MonoBehaviour {
     /// </summary>
     public bool isInZubGi = true;
 
+    void Awake() {
+        trans = transform;
+    }
+
     void Start() {
 
 
