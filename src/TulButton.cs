@@ -62,6 +62,9 @@ public class TulButton : MonoBehaviour {
     }
 
     public void OnTouch(List<MTouch> touches) {
+        if (this == null) {
+            return;
+        }
         if (touch == null) {
             touch = TouchSystem.FilterTouch(MTouchState.Press, TouchFilter, false);
 
