@@ -89,9 +89,8 @@ public class TulController : Singleton<TulController> {
         // With no touch the lever eases back to -20 degrees.
         JjikgaeStickTargetRot = -20f;
 
-        // This reads the quaternion's y component, not an Euler angle, yet later it is used as a Y
-        // angle in degrees.
-        originUpGroupRotY = tulUpGroup.transform.localRotation.y;
+        // The upper group's starting Y angle in degrees.
+        originUpGroupRotY = tulUpGroup.transform.localEulerAngles.y;
         targetUpGroupRotY = originUpGroupRotY;
         curUpGroupRotY = originUpGroupRotY;
 
