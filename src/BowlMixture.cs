@@ -66,9 +66,9 @@ public class BowlMixture : Singleton<BowlMixture>
         {
             isFillingStart = true;
         }
-        // Maps fill 0..1 to orgP.y..topLen and writes it into the bone's local x; with orgP.y 0
+        // Maps fill 0..1 to orgP.x..topLen and writes it into the bone's local x; with orgP.x 0
         // and topLen 2, a fill of 0.5 gives 1.
-        float hei = MathHelperDonut.Remap(top, 0, 1, orgP.y, topLen);
+        float hei = MathHelperDonut.Remap(top, 0, 1, orgP.x, topLen);
         topBone.localPosition = new Vector3(hei, topBone.localPosition.y, topBone.localPosition.z);
     }
 
@@ -198,7 +198,7 @@ public class BowlMixture : Singleton<BowlMixture>
     {
         Singleton<EumsikJojulja>.Instance.tableLiquidFood.Clear();
         Singleton<EumsikJojulja>.Instance.tableFood.Clear();
-        // Bone x returns to orgP.x, while FillUp maps from orgP.y.
+        // Bone x returns to orgP.x, where FillUp starts.
         topBone.localPosition = new Vector3(orgP.x, topBone.localPosition.y, topBone.localPosition.z);
         GetComponent<Renderer>().enabled = false;
         isFirstFilling = false;

@@ -60,7 +60,7 @@ public class JubangPlateCupWater : MonoBehaviour
 
         // top runs from 0 (empty) to 1 (full). The bone's local x goes from its rest value to
         // -topLen, so at 0.5 with rest 0 it is -0.035.
-        float JSScale = MathHelperDonut.Remap(top, 0f, 1f, orgP.y, -topLen);
+        float JSScale = MathHelperDonut.Remap(top, 0f, 1f, orgP.x, -topLen);
         // The top surface widens from 1 to 1.43 as the cup fills, so at 0.5 it is 1.215.
         float cupScale = MathHelperDonut.Remap(top, 0f, 1f, 1f, 1.43f);
 
