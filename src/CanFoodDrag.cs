@@ -116,7 +116,8 @@ public class CanFoodDrag : MonoBehaviour
             pinchTouch = touch;
             pinchTouch.Used = true;
 
-            touchToPinchBaseDistance = Vector2.Distance(curPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
+            if (Singleton<GiguJojulja>.Instance != null)
+                touchToPinchBaseDistance = Vector2.Distance(curPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
         }
     }
 

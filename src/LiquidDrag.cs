@@ -116,7 +116,8 @@ public class LiquidDrag : MonoBehaviour {
 
 			// Both points come from the same touch, so this distance is zero unless
 			// toolGroundDepth differs from the tool's ground depth.
-			touchToPinchBaseDistance = Vector2.Distance(pinchTouchPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));//두 터치 사이의 거리를 구함
+			if (Singleton<GiguJojulja>.Instance != null)
+				touchToPinchBaseDistance = Vector2.Distance(pinchTouchPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));//두 터치 사이의 거리를 구함
 		}
 	}
 
@@ -167,9 +168,9 @@ public class LiquidDrag : MonoBehaviour {
 				curDragPos = Vector3.Lerp (curDragPos, newCurDragPos, Time.fixedDeltaTime * 10f);
 			}
 
-			// This dereferences GiguJojulja without a null check. It is reached only when
-			// isToolFoodDraging is false.
-			Vector3 CurrentTouchPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0, 0.03f, 0);
+			// With no GiguJojulja the food's own position stands in for the tool's. It is reached
+			// with a missing tool only when isToolFoodDraging is false.
+			Vector3 CurrentTouchPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.tool.position : trans.position) + new Vector3(0, 0.03f, 0);
 
 			if (!isMixture) {
 				RaycastHit hit;

@@ -103,7 +103,8 @@ public class PackFoodDrag : MonoBehaviour {
 
             pinchTouch = touch;
             pinchTouch.Used = true;
-            touchToPinchBaseDistance = Vector2.Distance(currentPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
+            if (Singleton<GiguJojulja>.Instance != null)
+                touchToPinchBaseDistance = Vector2.Distance(currentPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
         }
     }
 
@@ -125,13 +126,12 @@ public class PackFoodDrag : MonoBehaviour {
             }
 
             if (this.isToolFoodDraging) {
-                var newDragPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0, 0.03f, 0);
-
-                // Checked after Instance has already been used one line above, so a null Instance
-                // fails there first.
+                // Checked before Instance is used, so a missing tool returns here.
                 if (Singleton<GiguJojulja>.Instance == null) {
                     return;
                 }
+
+                var newDragPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0, 0.03f, 0);
 
                 var toolPos = Maegae2.NewY(Singleton<GiguJojulja>.Instance.tool.position);
                 var newPos = Maegae2.NewY(newDragPos);
@@ -157,7 +157,7 @@ public class PackFoodDrag : MonoBehaviour {
                 curDragPos = Vector3.Lerp(curDragPos, newDragPos, Time.fixedDeltaTime * 10);
             }
 
-            var bodyStackPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0, 0.03f, 0);
+            var bodyStackPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.tool.position : trans.position) + new Vector3(0, 0.03f, 0);
             RaycastHit rayHit;
             // A long press needs the finger held within 0.005 units each frame for over a second,
             // off the tray collider; any movement resets the timer.

@@ -105,7 +105,8 @@ public class TulFoodDrag : MonoBehaviour {
 
             pinchTouch.Used = true;
 
-            touchToPinchBaseDistance = Vector2.Distance(touchPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
+            if (Singleton<GiguJojulja>.Instance != null)
+                touchToPinchBaseDistance = Vector2.Distance(touchPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
         }
     }
 
@@ -125,13 +126,12 @@ public class TulFoodDrag : MonoBehaviour {
             }
 
             if(isToolFoodDraging) {
-                // Touch point on the horizontal plane through the tool, raised by 0.03.
-                var touchPosition = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0f, 0.03f, 0f);
-                // This null check runs after the instance has already been dereferenced on the
-                // line above.
+                // This null check runs before the instance is dereferenced.
                 if (Singleton<GiguJojulja>.Instance == null) {
                     return;
                 }
+                // Touch point on the horizontal plane through the tool, raised by 0.03.
+                var touchPosition = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0f, 0.03f, 0f);
 
                 Vector2 ToolXZ = Maegae2.NewY(Singleton<GiguJojulja>.Instance.tool.position);
                 Vector2 curDragPosXZ = Maegae2.NewY(touchPosition);
@@ -157,7 +157,7 @@ public class TulFoodDrag : MonoBehaviour {
                 curDragPos = Vector3.Lerp(curDragPos, touchPosition, Time.fixedDeltaTime * 10f);
             }
 
-            var longPressAreaPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0f, 0.03f, 0f);
+            var longPressAreaPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.tool.position : trans.position) + new Vector3(0f, 0.03f, 0f);
             
             RaycastHit hitInfo;
             // A long press needs the touch to stay within 0.005 of its last position for more than
