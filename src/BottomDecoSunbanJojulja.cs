@@ -218,8 +218,8 @@ public class BottomDecoSunbanJojulja : Singleton<BottomDecoSunbanJojulja> {
 		{
 			float depth = (Singleton<SunbanCamera>.Instance.transform.position - TrayShelfGeo.position).magnitude;
 			
-			// A new scroll touch is taken only while none is active; it may start in any state,
-			// but the origin is recorded only on Press.
+			// A new scroll touch is taken only while none is active, and only on its Press, where
+			// the origin is recorded.
 			if (scrollTouch == null)
 			{
 				scrollTouch = TouchSystem.FilterTouch(TouchFilter, false);
@@ -236,6 +236,10 @@ public class BottomDecoSunbanJojulja : Singleton<BottomDecoSunbanJojulja> {
                         orgHolder = PlateHolder.transform.localPosition;
 						scrollLastPos = Vector3.zero;
                     }
+					else
+					{
+						scrollTouch = null;
+					}
                 }
 			}
             

@@ -272,6 +272,10 @@ public class BottomTopingSunbanJojulja : Singleton<BottomTopingSunbanJojulja>
 
                     scrollLastPos = Vector3.zero;
                 }
+                else
+                {
+                    scrollTouch = null;
+                }
             }
             else
             {
