@@ -93,8 +93,8 @@ public class BottomTraySauceItem : MonoBehaviour
 
         orgPos = trans.localPosition;
         // 원래 회전각 고셩.
-        orgRot = trans.rotation;
-        curRot = trans.rotation;
+        orgRot = trans.localRotation;
+        curRot = trans.localRotation;
         
         orgScale = trans.localScale;
 

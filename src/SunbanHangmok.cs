@@ -62,7 +62,7 @@ public class SunbanHangmok : MonoBehaviour
         this.orgPos = this.trans.localPosition;
         // The world rotation captured here is later written back as localRotation. The two match
         // only when the parent has no rotation.
-        this.orgRot = this.trans.rotation;
+        this.orgRot = this.trans.localRotation;
         this.orgScale = this.trans.localScale;
         this.orgParticleRot = this.particleSystem.transform.localRotation;
         Singleton<TouchSystem>.Instance.AddTouchDelegate(new TouchSystem.OnTouchDelegate(this.OnTouch), TouchWoosun.TRAY_ITEMS);
