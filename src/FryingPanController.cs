@@ -117,6 +117,7 @@ public class FryingPanController : Singleton<FryingPanController>
         if(EumsikJojulja != null)
         {
             EumsikJojulja.OnFoodGameObjectSpawned -= OnFoodGameObjectSpawned;
+            EumsikJojulja.OnComputeFoodSpawnPosition -= ComputeFoodSpawnPosition;
         }		
         // Silences the frying loop and parks the oil-bubble particles at the origin when the pan
         // goes away.
@@ -262,7 +263,7 @@ public class FryingPanController : Singleton<FryingPanController>
 		//table liquid foods
 		foreach(var eo in EumsikJojulja.tableLiquidFood)
 		{
-			if (eo.Object==null) return;
+			if (eo.Object==null) continue;
 			if (eo.Object.transform.position.y < PanTransform.position.y + 0.1f)
 				eo.RootApplyToolEffect(preCookingDuration, CookingEffect);
 		}

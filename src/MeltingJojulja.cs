@@ -181,13 +181,13 @@ public class MeltingJojulja : Singleton<MeltingJojulja>
         // Fraction of CookingDuration for this frame; applied four times over, so effects complete
         // in about a quarter of the duration.
         float pnt = Time.deltaTime / this.CookingDuration;
-        // Walks backwards and stops at the first null entry.
+        // Walks backwards and skips null entries.
         for (int i = this.EumsikJojulja.tableFood.Count; i > 0; i--)
         {
             EumsikGakChae comp = this.EumsikJojulja.tableFood[i - 1];
             if (comp == null)
             {
-                return;
+                continue;
             }
             if (comp.Object.trans.GetComponent<MeltingEumsik>() != null)
             {

@@ -376,9 +376,9 @@ public class TuigimgiController : Singleton<TuigimgiController>
 		
 		float percentage = Time.deltaTime / CookingDuration;
 		foreach (var instance in EumsikJojulja.tableFood) {
-			// A null object ends the whole pass, so foods after it are not fried this frame.
+			// A null object skips just that entry.
 			if(instance.Object == null){
-				return;
+				continue;
 			}
 			// Only food marked released fries. Each food needs the TuigimgiEumsik component, which
 			// OnFoodGameObjectSpawned adds.
