@@ -213,7 +213,8 @@ public class MixerController : Singleton<MixerController>
 
         StartCoroutine(MixerEnd());
 
-        Singleton<EumsikJojulja>.Instance.tableLiquidFood.Add(mxBowl.Instance);
+        if (!Singleton<EumsikJojulja>.Instance.tableLiquidFood.Contains(mxBowl.Instance))
+            Singleton<EumsikJojulja>.Instance.tableLiquidFood.Add(mxBowl.Instance);
 
         // Walks backwards so that, if destroying an entry removes it from tableFood, the indices
         // still to visit stay valid.
