@@ -103,9 +103,9 @@ public class GlazingController : Singleton<GlazingController>
         JoyStickOriginRot = joyStick.transform.localRotation;
         JoyStickBOriginRot = joyStickB.transform.localRotation;
 
-        // localRotation.y is the quaternion component, not an Euler angle, but it seeds the Euler
-        // Y used for the turntable target.
-        glOriginRotY = glCurRotY = glTargetRotY = glazingRotGeo.transform.localRotation.y;
+        // localEulerAngles.y is an angle in degrees, matching its later use as the Euler Y of the
+        // turntable target.
+        glOriginRotY = glCurRotY = glTargetRotY = glazingRotGeo.transform.localEulerAngles.y;
 
         slideCurYPos = slideOriginYPos = glazingSlideGeo.transform.localPosition.y;
 
