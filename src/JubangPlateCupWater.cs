@@ -83,9 +83,8 @@ public class JubangPlateCupWater : MonoBehaviour
 
     public void UpdateColor(Color currentColor)
     {
-        // Only the target is stored here; GetColor returns currentColor, which stays at its start
-        // value.
         colorTarget = currentColor;
+        this.currentColor = currentColor;
     }
 
     public Color GetColor()

@@ -61,8 +61,7 @@ public class SikdangWater : MonoBehaviour {
 
 	private void Update()
 	{
-		// Pushes this liquid's colour back to the food every frame; colorTarget from UpdateColor
-		// is stored but never blended in here.
+		// Pushes this liquid's colour back to the food every frame; UpdateColor sets it at once.
 		lqdFgo.Instance.SetColor (currentColor);
 	}
 
@@ -79,6 +78,7 @@ public class SikdangWater : MonoBehaviour {
 
 	public void UpdateColor(Color currentColor) {
 		colorTarget = currentColor;
+		this.currentColor = currentColor;
 	}
 
 	public Color GetColor() {
