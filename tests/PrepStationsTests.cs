@@ -1,11 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static Issue9Scene;
+using static PrepScene;
 
-public class Issue9StationsTests : Stage
+public class PrepStationsTests : Stage
 {
-	public Issue9StationsTests() { Kitchen(); }
+	public PrepStationsTests() { Kitchen(); }
 
 	static void Load(string scene, int plate = -1) { GiguLoader.Instance.Load(scene, plate); Host.Step(); }
 

@@ -2,16 +2,16 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 7: the fridge, the serving tray, the kitchen table and the food drag, driven by the mouse through TouchSystem.</summary>
-public class Issue7KitchenTests : Stage
+/// <summary>The fridge, the serving tray, the kitchen table and the food drag, driven by the mouse through TouchSystem.</summary>
+public class KitchenTests : Stage
 {
-	Issue7Scene s;
-	void Scene(System.Action beforeStart = null) { s = new Issue7Scene(beforeStart); }
+	KitchenScene s;
+	void Scene(System.Action beforeStart = null) { s = new KitchenScene(beforeStart); }
 	/// <summary>The locked extra food of the fridge's second slot, unlocked.</summary>
 	void UnlockedFridge() { Scene(() => LocalDataController.Instance.SetExFood(1)); }
 
 	static void Near(Vector3 expected, Vector3 actual, float within = 0.005f) { Assert.InRange((actual - expected).magnitude, 0f, within); }
-	static bool Played(string clip) { return Issue7Scene.Played(clip); }
+	static bool Played(string clip) { return KitchenScene.Played(clip); }
 	void Drag(Vector3 from, Vector3 to, int steps = 8)
 	{
 		for (int i = 1; i <= steps; i++) Move(s.Screen(Vector3.Lerp(from, to, (float)i / steps)));
@@ -198,7 +198,7 @@ public class Issue7KitchenTests : Stage
 		Host.Run(0.5f);
 		Drag(cup, PlatePos(1), 5);
 		Host.Step(3);
-		Assert.Equal(Issue7Scene.TrayLayer, s.Cup.gameObject.layer);
+		Assert.Equal(KitchenScene.TrayLayer, s.Cup.gameObject.layer);
 		Release();
 		Assert.All(s.Tray.getPlates(), p => Assert.Empty(p.GetTrayLiquids()));
 
@@ -209,7 +209,7 @@ public class Issue7KitchenTests : Stage
 		Press(s.Screen(s.Cup.transform.position));
 		Drag(s.Cup.transform.position, PlatePos(1), 5);
 		Host.Step(3);
-		Assert.Equal(Issue7Scene.TrayLayer, s.Cup.gameObject.layer);
+		Assert.Equal(KitchenScene.TrayLayer, s.Cup.gameObject.layer);
 		Release();
 		var liquid = Assert.Single(s.Tray.getPlates()[1].GetTrayLiquids());
 		Assert.Same(s.Cup.Instance, liquid.Instance);

@@ -1,4 +1,4 @@
-// The host's part for issue 6: the dining room with its UI as the scene would hold it (one camera serving as game,
+// The host's part for the shop and panels: the dining room with its UI as the scene would hold it (one camera serving as game,
 // GUI and tray camera; save store, sound, customer view, fridge, GUI buttons, panels that start hidden, the shop behind
 // the parents' keypad, ads and share), plus a locked tray item of the deco tool and the glazing tool.
 // Layout: the GUI buttons place themselves 0.3 in front of the camera; panel colliders stand at z = 5.
@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class Issue6Scene
+public class ShopScene
 {
 	public Camera Cam;
 	public GuiJojulja Gui;
@@ -56,9 +56,9 @@ public class Issue6Scene
 	}
 
 	/// <summary>Builds the scene; nothing has started yet (the caller runs the frames).</summary>
-	public static Issue6Scene Build()
+	public static ShopScene Build()
 	{
-		var s = new Issue6Scene();
+		var s = new ShopScene();
 		var cam = s.Make("Main Camera");
 		s.Cam = Boot.Add<Camera>(cam, c => c.nearClipPlane = 0.01f);
 		Boot.Add<GUICamera>(cam);

@@ -1,11 +1,11 @@
-// The host's part for issue 8: the kitchen a tool scene is loaded onto (cameras, TouchSystem, sound, tray, GUI,
+// The host's part for the cooking stations: the kitchen a tool scene is loaded onto (cameras, TouchSystem, sound, tray, GUI,
 // EumsikJojulja) and the tool scenes of the six stations, built as their scenes would hold them.
 // The camera sits at the origin looking along +z; every station stands at S, one unit in front of it and a little below,
 // so that touches projected on the tool's horizontal plane meet it.
 using System;
 using UnityEngine;
 
-public static class Issue8Scene
+public static class CookingScene
 {
 	public static readonly Vector3 S = new Vector3(0f, -0.08f, 1f);
 	public static Camera Cam;

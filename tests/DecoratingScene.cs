@@ -1,11 +1,11 @@
-// Issue 10's host part: the kitchen UI scene (cameras, trays, tabs, sound, food) and the four decorating tool scenes
-// GiguLoader loads on it. Things sit by screen fractions before the game camera (looking +z); presses where their code clamps.
+// The host's part for the decorating stations: the kitchen UI scene (cameras, trays, tabs, sound, food) and the four
+// decorating tool scenes GiguLoader loads on it. Things sit by screen fractions before the game camera (looking +z); presses where their code clamps.
 using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 
-public abstract class Issue10Scene : Stage
+public abstract class DecoratingScene : Stage
 {
 	protected Camera Cam, GuiCam;
 	protected Transform Ui, Prefabs;

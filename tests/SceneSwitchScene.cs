@@ -1,11 +1,11 @@
-// The host's part for issue 5: what the game scene would hold (dining room, kitchen, GUI, tray) and the frying pan's
+// The host's part for the scene switches: what the game scene would hold (dining room, kitchen, GUI, tray) and the frying pan's
 // tool scene, built with the project's components and the fields a scene sets. The dining camera pose is at the
 // origin, the kitchen's at x = 10; GUI buttons stand 0.3 in front of a GUI camera at y = 50.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class Issue5Scene
+public class SceneSwitchScene
 {
 	public const string Pan = "FryingPan", Deco = "GiguDeco";
 	public Camera Game, Gui, SikdangCam, JubangCam;
@@ -56,7 +56,7 @@ public class Issue5Scene
 		return go;
 	}
 
-	public Issue5Scene()
+	public SceneSwitchScene()
 	{
 		Host.layers["tool"] = 9;
 		Host.layers["tray"] = 12;
@@ -144,7 +144,7 @@ public class Issue5Scene
 		Table = Add<JubangTableController>(table, t =>
 		{
 			t.JTStuffHolder = On(Make("JTStuffHolder", table.transform, new Vector3(10.2f, -0.5f, 4))).transform;
-			t.PlatePrefab = jplate; t.JpLiquidPrefab = jliquid; t.CheckHint = hint; t.CupPrefab = Issue11Scene.CupPrefab(Prefab("Cup"));
+			t.PlatePrefab = jplate; t.JpLiquidPrefab = jliquid; t.CheckHint = hint; t.CupPrefab = DiningScene.CupPrefab(Prefab("Cup"));
 		});
 		On(table);
 		Add<JubangViewRootController>(On(Make("JubangViewRoot")), r => r.giguTargetColor = Color.red);

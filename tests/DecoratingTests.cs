@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-public class Issue10DecoTests : Issue10Scene
+public class DecoratingTests : DecoratingScene
 {
 	static readonly Vector3 ToppingCam = new Vector3(3f, 0.34f, -3f), DecoCam = new Vector3(4.65f, 0.4f, -3.1f);
 	static readonly Color32 Blank = new Color32(255, 255, 255, 0);

@@ -2,14 +2,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Issue5ScenesTests : Stage
+public class SceneSwitchTests : Stage
 {
-	readonly Issue5Scene s;
+	readonly SceneSwitchScene s;
 
-	public Issue5ScenesTests()
+	public SceneSwitchTests()
 	{
 		AdmobService.Reset();
-		s = new Issue5Scene();
+		s = new SceneSwitchScene();
 	}
 
 	void ToKitchen()
@@ -25,7 +25,7 @@ public class Issue5ScenesTests : Stage
 		int loaded = 0;
 		s.Loader.OnSceneLoaded += () => loaded++;
 		Tap(s.OnGui(s.KitchenButton.gameObject));
-		Assert.True(Issue5Scene.Playing("ToolBackButton"));
+		Assert.True(SceneSwitchScene.Playing("ToolBackButton"));
 		Assert.True(s.KitchenButton.anim.IsPlaying("buttonAnimNormal"));
 		Host.Run(0.6f);
 		Assert.Equal(SceneLoader.SceneList.Sikdang, s.Loader.currentScene);
@@ -71,15 +71,15 @@ public class Issue5ScenesTests : Stage
 		s.Gigu.OnToolDestroyed += () => destroyed++;
 		Tap(s.OnGame(s.PanButton));
 		Host.Step(2);
-		Assert.Equal(new[] { Issue5Scene.Pan }, Host.SceneRequests);
-		Assert.Equal(Issue5Scene.Pan, s.Gigu.currentScene);
+		Assert.Equal(new[] { SceneSwitchScene.Pan }, Host.SceneRequests);
+		Assert.Equal(SceneSwitchScene.Pan, s.Gigu.currentScene);
 		Assert.Equal(-1, s.Gigu.autoFoodImport);
 		Assert.Single(Host.Live<FryingPanController>());
 		Assert.True(s.Back.gameObject.activeSelf && s.Ui.trayRootButton.activeSelf);
 		Assert.Equal(1, loaded);
 
 		Tap(s.OnGui(s.Back.gameObject));
-		Assert.True(Issue5Scene.Playing("ToolBackButton"));
+		Assert.True(SceneSwitchScene.Playing("ToolBackButton"));
 		Host.Run(0.5f);
 		Assert.Equal("JuBang", s.Gigu.currentScene);
 		Assert.Empty(Host.Live<FryingPanController>());
@@ -103,7 +103,7 @@ public class Issue5ScenesTests : Stage
 		ToKitchen();
 		var plate = s.KitchenPlates()[1];
 		Drag(s.OnGame(plate), s.OnGame(s.PanButton));
-		Assert.True(Issue5Scene.Playing("PlateOnGigu"));
+		Assert.True(SceneSwitchScene.Playing("PlateOnGigu"));
 		Assert.True(plate.GetComponent<Animation>().IsPlaying("jubangcup"));
 		var eumsik = EumsikJojulja.Instance;
 		for (int i = 0; i < 100 && eumsik.tableLiquidFood.Count == 0; i++) Host.Step();
@@ -133,7 +133,7 @@ public class Issue5ScenesTests : Stage
 		s.Tool.isBackAllowed = false;
 		Tap(s.OnGui(s.Back.gameObject));
 		Host.Run(0.5f);
-		Assert.Equal(Issue5Scene.Pan, s.Gigu.currentScene);
+		Assert.Equal(SceneSwitchScene.Pan, s.Gigu.currentScene);
 		Assert.Single(Host.Live<FryingPanController>());
 		s.Tool.isBackAllowed = true;
 		Tap(s.OnGui(s.Back.gameObject));
@@ -170,8 +170,8 @@ public class Issue5ScenesTests : Stage
 		OpenPan();
 		Tap(s.OnGui(s.DecoButton.gameObject));
 		Host.Step(2);
-		Assert.Equal(new[] { Issue5Scene.Pan, Issue5Scene.Deco }, Host.SceneRequests);
-		Assert.Equal(Issue5Scene.Deco, s.Gigu.currentScene);
+		Assert.Equal(new[] { SceneSwitchScene.Pan, SceneSwitchScene.Deco }, Host.SceneRequests);
+		Assert.Equal(SceneSwitchScene.Deco, s.Gigu.currentScene);
 		Assert.Empty(Host.Live<FryingPanController>());
 		Assert.Equal(s.Tool, GiguJojulja.Instance);
 		Assert.Empty(Host.Errors);
@@ -212,7 +212,7 @@ public class Issue5ScenesTests : Stage
 		ToKitchen();
 		Serve(0);
 		Tap(s.OnGame(s.KitchenHint));
-		Assert.True(Issue5Scene.Playing("ToolBackButton"));
+		Assert.True(SceneSwitchScene.Playing("ToolBackButton"));
 		Host.Run(1.6f);
 		Assert.Equal(SceneLoader.SceneList.Jubang, s.Loader.currentScene);
 		Assert.Equal(0, AdmobService.InterstitialShows);
@@ -245,7 +245,7 @@ public class Issue5ScenesTests : Stage
 		ToKitchen();
 		Tap(s.OnGame(s.Lock));
 		Assert.True(s.Ui.isShopOpen && s.Ui.shop.activeSelf);
-		Assert.True(Issue5Scene.Playing("PlateOnGigu"));
+		Assert.True(SceneSwitchScene.Playing("PlateOnGigu"));
 		Tap(s.OnGame(s.PanButton));
 		Host.Step(2);
 		Assert.Empty(Host.SceneRequests);
@@ -284,7 +284,7 @@ public class Issue5ScenesTests : Stage
 		Host.Run(1.5f);
 		Assert.Equal("JuBang", s.Gigu.currentScene);
 		Assert.Empty(Host.Live<FryingPanController>());
-		Assert.Equal(new[] { Issue5Scene.Pan }, Host.SceneRequests);
+		Assert.Equal(new[] { SceneSwitchScene.Pan }, Host.SceneRequests);
 		Assert.True(AdmobJojulja.Instance != null);
 		Assert.Empty(Host.Errors);
 	}

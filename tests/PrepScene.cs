@@ -1,4 +1,4 @@
-// The host's part for issue 9: the kitchen and UI the tool stations open over (cameras, touch, sound, food, the
+// The host's part for the preparing stations: the kitchen and UI the tool stations open over (cameras, touch, sound, food, the
 // serving tray, the bottom tray) and the tool scenes GiguLoader loads. Scene objects are made inactive, given the
 // project's components and the fields a scene sets, then activated. Prefabs sit active under an inactive holder.
 using System;
@@ -7,7 +7,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class Issue9Scene
+public static class PrepScene
 {
 	public const int TrayLayer = 10, HolderLayer = 12;
 	// The camera looks 30 degrees down at the tool, whose centre is 0.5 in front of it.

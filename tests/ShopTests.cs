@@ -5,10 +5,10 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-/// <summary>Issue 6: save store, shop behind the parents' keypad, rewarded ads, sound (panels and share: Issue6PanelsTests.cs).</summary>
-public partial class Issue6ShopTests : Stage
+/// <summary>Save store, shop behind the parents' keypad, rewarded ads, sound (panels and share: PanelsTests.cs).</summary>
+public partial class ShopTests : Stage
 {
-	public Issue6ShopTests() { Services(); }
+	public ShopTests() { Services(); }
 	public override void Dispose() { Services(); base.Dispose(); }
 
 	// The outside services keep their state in statics: each test starts from their defaults.
@@ -22,16 +22,16 @@ public partial class Issue6ShopTests : Stage
 	}
 
 	/// <summary>The scene, with what an earlier session saved, then its first frames.</summary>
-	static Issue6Scene Scene(Action saved = null)
+	static ShopScene Scene(Action saved = null)
 	{
-		var s = Issue6Scene.Build();
+		var s = ShopScene.Build();
 		saved?.Invoke();
 		Host.Step(2);
 		return s;
 	}
 
-	static void TapOn(Issue6Scene s, string name) { Tap(ScreenOf(s.Cam, s[name].transform.position)); }
-	static void Type(Issue6Scene s, string digits) { foreach (char c in digits) TapOn(s, "Key" + c); }
+	static void TapOn(ShopScene s, string name) { Tap(ScreenOf(s.Cam, s[name].transform.position)); }
+	static void Type(ShopScene s, string digits) { foreach (char c in digits) TapOn(s, "Key" + c); }
 	static LocalDataController Store { get { return LocalDataController.Instance; } }
 
 	static LocalDataController NewStore()
@@ -213,8 +213,8 @@ public partial class Issue6ShopTests : Stage
 	}
 
 	// Sound: the recipe button plays ToolBackButton (two clips) on each press; the grade button stops all effects.
-	static IEnumerable<SoriJeryo> Effects(Issue6Scene s) { return s.Sound.GetComponentsInChildren<SoriJeryo>().Where(j => j.name == "Effect Source"); }
-	static SoriJeryo Latest(Issue6Scene s) { return Effects(s).OrderBy(j => j.PlayID).Last(); }
+	static IEnumerable<SoriJeryo> Effects(ShopScene s) { return s.Sound.GetComponentsInChildren<SoriJeryo>().Where(j => j.name == "Effect Source"); }
+	static SoriJeryo Latest(ShopScene s) { return Effects(s).OrderBy(j => j.PlayID).Last(); }
 
 	[Fact]
 	public void ButtonSoundPlaysOnAPooledEffectSourceAndStopAllEffectsSilencesIt()

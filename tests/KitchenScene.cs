@@ -1,11 +1,11 @@
-// The host's part for issue 7: what the game's one scene holds around the kitchen (Jubang) and the dining room
+// The host's part for the kitchen: what the game's one scene holds around the kitchen (Jubang) and the dining room
 // (Sikdang): cameras, touch, sound, GUI buttons, the fridge, the serving tray, the kitchen table with its trash bin and
 // tray tool button, the customer's mouth, and a tool scene ("Gigu") that GiguLoader loads on top.
 // The game camera stands at (0, 0.5, -1) looking along +z; the GUI camera stands apart at (10, 0, 0).
 using System.Linq;
 using UnityEngine;
 
-public class Issue7Scene
+public class KitchenScene
 {
 	public const int TrayLayer = 10, JTLayer = 12;
 	public readonly Camera Game, Gui;
@@ -38,7 +38,7 @@ public class Issue7Scene
 	readonly GameObject liquid;
 
 	/// <summary>beforeStart runs when every object is made, before the first frame (saved values, scene state).</summary>
-	public Issue7Scene(System.Action beforeStart = null)
+	public KitchenScene(System.Action beforeStart = null)
 	{
 		Host.layers["tool"] = 9; Host.layers["tray"] = TrayLayer; Host.layers["jubang"] = JTLayer;
 		Prefabs = Make("Prefabs").transform;

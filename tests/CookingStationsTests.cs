@@ -1,10 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static Issue8Scene;
+using static CookingScene;
 
-/// <summary>Issue 8: the tool stations, each from its Start and a touch on the scene as the tool scene holds it.</summary>
-public class Issue8StationsTests : Stage
+/// <summary>The cooking stations, each from its Start and a touch on the scene as the tool scene holds it.</summary>
+public class CookingStationsTests : Stage
 {
 	static Vector2 At(Component c) { return ScreenOf(Cam, c.transform.position); }
 	static bool Played(string clip) { return Host.Live<AudioSource>().Any(a => a.isPlaying && a.clip.name == clip); }

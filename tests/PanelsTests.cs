@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: the grade, recipe and congrats panels, and share.</summary>
-public partial class Issue6ShopTests
+/// <summary>The grade, recipe and congrats panels, and share.</summary>
+public partial class ShopTests
 {
 	[Fact]
 	public void GradePanelCountsTheSavedGradeAndTheGradeButtonOpensIt()

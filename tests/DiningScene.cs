@@ -1,4 +1,4 @@
-// The host's part for issue 11: what the game scene holds around the dining room (Sikdang) and the kitchen (Jubang).
+// The host's part for the dining room: what the game scene holds around the dining room (Sikdang) and the kitchen (Jubang).
 // The game camera looks along +z from (0, 0.3, -1) in the dining room and from (10, 0.3, -1) in the kitchen;
 // the GUI camera stands apart at x = 100. Prefabs hang under an inactive "Prefabs" object, so they stay out of play;
 // their serialized lists are empty lists, as Unity loads them.
@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>The model's idle clip: it poses the rig each frame before LateUpdate, as an animated skeleton is posed.</summary>
-public class Issue11IdleClip : MonoBehaviour
+public class IdleClip : MonoBehaviour
 {
 	public Transform[] Bones;
 	Quaternion[] rest;
@@ -14,7 +14,7 @@ public class Issue11IdleClip : MonoBehaviour
 	void Update() { for (int i = 0; i < Bones.Length; i++) Bones[i].localRotation = rest[i]; }
 }
 
-public class Issue11Scene
+public class DiningScene
 {
 	public static readonly Vector3 Mouth = new Vector3(0f, 0.32f, 0.1f);
 
@@ -58,7 +58,7 @@ public class Issue11Scene
 	}
 
 	/// <summary>Everything up to the first frames: Start has run everywhere and TouchSystem reads the mouse.</summary>
-	public Issue11Scene()
+	public DiningScene()
 	{
 		prefabs = Make("Prefabs").transform;
 		var mat = new Material((Shader)null);
@@ -211,7 +211,7 @@ public class Issue11Scene
 			n.NeckBone = neck; n.HeadBone = head; n.LeftEye = leftEye; n.RightEye = rightEye; n.DepthToCamera = 1f;
 			n.EyeLookCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
 		});
-		Boot.Add<Issue11IdleClip>(cust, p => p.Bones = new[] { neck, head, leftEye, rightEye });
+		Boot.Add<IdleClip>(cust, p => p.Bones = new[] { neck, head, leftEye, rightEye });
 		On(cust);
 		Model = cust.GetComponentInChildren<Animation>();
 		Host.Step(3);

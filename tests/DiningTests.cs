@@ -2,15 +2,15 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 11: the customer in the dining room eats, drinks, looks, is served and tastes the seasoning.</summary>
-public class Issue11DiningTests : Stage
+/// <summary>The customer in the dining room eats, drinks, looks, is served and tastes the seasoning.</summary>
+public class DiningTests : Stage
 {
-	readonly Issue11Scene s;
+	readonly DiningScene s;
 
-	public Issue11DiningTests()
+	public DiningTests()
 	{
 		AdmobService.Reset();
-		s = new Issue11Scene();
+		s = new DiningScene();
 	}
 
 	static void Drag(Vector2 from, Vector2 to, int steps = 8)
@@ -23,7 +23,7 @@ public class Issue11DiningTests : Stage
 	/// <summary>Lifts what lies there (the top item of a plate, a food on the table) and lets it go in the customer's mouth.</summary>
 	void Feed(Component from)
 	{
-		Drag(s.Screen(from.transform.position), s.Screen(Issue11Scene.Mouth));
+		Drag(s.Screen(from.transform.position), s.Screen(DiningScene.Mouth));
 		Release();
 	}
 
