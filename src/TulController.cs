@@ -146,8 +146,8 @@ public class TulController : Singleton<TulController> {
         // Only the lever's z angle is driven. x and y stay at their original values.
         Button.transform.localRotation = Quaternion.Euler(JjikgaeStickOriginRot.eulerAngles.x, JjikgaeStickOriginRot.eulerAngles.y, JjikgaeStickRot);
 
-        // This runs every frame while the lever's z angle is below 34 degrees, including the
-        // resting -20 degrees, which reads as 340. Each such frame starts another coroutine.
+        // This runs every frame while the lever's z angle is from 0 up to 34 degrees; the resting
+        // -20 degrees reads as 340 and does not count. Each such frame starts another coroutine.
         if (Button.transform.localRotation.eulerAngles.z < 34) {
             if(zubGiMixture.IsFilled()) {
                 // Back navigation is blocked once a filled mix starts.
