@@ -428,14 +428,13 @@ public class MeltingJojulja : Singleton<MeltingJojulja>
     {
         this.Bw.StartFilling();
         this.state = State.Melting;
-        bool isAdded = Singleton<EumsikJojulja>.Instance.tableLiquidFood.Contains(this.mxBowl.Instance);
         if (this.bowlCanGrp.Count > 0)
         {
             this.CopyFoodCookValue(this.mxBowl.Instance);
         }
         this.AddTexture();
         this.CopyTexture(this.mxBowl.Instance);
-        if (!isAdded)
+        if (!Singleton<EumsikJojulja>.Instance.tableLiquidFood.Contains(this.mxBowl.Instance))
         {
             Singleton<EumsikJojulja>.Instance.tableLiquidFood.Add(this.mxBowl.Instance);
         }
