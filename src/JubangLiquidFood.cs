@@ -212,4 +212,10 @@ public class JubangLiquidFood : MonoBehaviour
         Singleton<TouchSystem>.Instance.AddTouchDelegate(OnTouch, TouchWoosun.TRAY_ITEMS);
         yield return null;
     }
+
+    void OnDestroy()
+    {
+        if (Singleton<TouchSystem>.Instance != null)
+            Singleton<TouchSystem>.Instance.RemoveTouchDelegate(OnTouch);
+    }
 }

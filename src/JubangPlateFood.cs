@@ -185,4 +185,10 @@ public class JubangPlateFood : MonoBehaviour
         Singleton<TouchSystem>.Instance.AddTouchDelegate(OnTouch, TouchWoosun.TRAY_ITEMS);
         yield return null;
     }
+
+    void OnDestroy()
+    {
+        if (Singleton<TouchSystem>.Instance != null)
+            Singleton<TouchSystem>.Instance.RemoveTouchDelegate(OnTouch);
+    }
 }

@@ -45,10 +45,12 @@ public class DiningTests : Stage
 	{
 		var food = s.NewFood(s.Liked);
 		var plate = PlateWith(food);
+		var dishFood = plate.JpFoods[0];
 
 		Feed(plate);
 
 		Assert.Empty(plate.JpFoods);
+		Assert.False(TouchSystem.Instance.RemoveTouchDelegate(dishFood.OnTouch));
 		Assert.Null(food.Object);
 		Assert.DoesNotContain(food, s.Foods.tableFood);
 		Assert.Equal(JuingongJojulja.State.Like, s.Customer.state);
@@ -64,12 +66,14 @@ public class DiningTests : Stage
 		var plate = PlateWith(s.NewFood(s.Liked));
 		plate.AddLiquidFood(false, s.NewDrink(s.Disliked));
 		Host.Step(2);
+		var dishLiquid = plate.JpLiquidFoods[0];
 
 		Feed(plate);
 		Assert.Equal(JuingongJojulja.State.Like, s.Customer.state);
 		Feed(plate);
 
 		Assert.Empty(plate.JpLiquidFoods);
+		Assert.False(TouchSystem.Instance.RemoveTouchDelegate(dishLiquid.OnTouch));
 		Assert.Empty(s.Foods.tableLiquidFood);
 		Assert.Empty(Host.Live<LiquidFoodGameObjectSikdang>());
 		Assert.Equal(JuingongJojulja.State.Dislike, s.Customer.state);
