@@ -60,8 +60,8 @@ public class BottomTrayDecoItem : MonoBehaviour {
         orgScale = trans.localScale;
         curRot = trans.localRotation;
 
-        // Registers OnTouch under TouchWoosun.TRAY_ITEMS; this class has no OnDestroy, so the
-        // delegate and the two tray event handlers stay registered after the object is destroyed.
+        // Registers OnTouch under TouchWoosun.TRAY_ITEMS; OnDestroy removes it and the two tray
+        // event handlers.
         Singleton<TouchSystem>.Instance.AddTouchDelegate(new TouchSystem.OnTouchDelegate(OnTouch), TouchWoosun.TRAY_ITEMS);
 
         Singleton<BottomDecoSunbanJojulja>.Instance.OnBottomSunbanOpen += this.OnBottomSunbanOpen;
@@ -86,6 +86,16 @@ public class BottomTrayDecoItem : MonoBehaviour {
     }
     void OnBottomSunbanClosed()
     {
+    }
+    void OnDestroy()
+    {
+        if (Singleton<TouchSystem>.Instance != null)
+            Singleton<TouchSystem>.Instance.RemoveTouchDelegate(OnTouch);
+        if (Singleton<BottomDecoSunbanJojulja>.Instance != null)
+        {
+            Singleton<BottomDecoSunbanJojulja>.Instance.OnBottomSunbanOpen -= this.OnBottomSunbanOpen;
+            Singleton<BottomDecoSunbanJojulja>.Instance.OnBottomSunbanClosed -= this.OnBottomSunbanClosed;
+        }
     }
     void UpdatePossible()
     {

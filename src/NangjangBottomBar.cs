@@ -14,6 +14,12 @@ public class NangjangBottomBar : MonoBehaviour
 		Singleton<TouchSystem>.Instance.AddTouchDelegate(OnTouch, TouchWoosun.GUI);
 	}
 
+	private void OnDestroy()
+	{
+		if (Singleton<TouchSystem>.Instance != null)
+			Singleton<TouchSystem>.Instance.RemoveTouchDelegate(OnTouch);
+	}
+
 	public void OnTouch(System.Collections.Generic.List<MTouch> touches)
 	{
 		if (touch == null)

@@ -51,6 +51,10 @@ public class RecipeUI : MonoBehaviour {
 			// Unsubscribes so the back key stops reaching a destroyed button.
 			Singleton<AlvafenJojulja>.Instance.OnAndroidBackPressed -= OnRelease;
 		}
+		if(Singleton<TouchSystem>.Instance != null)
+		{
+			Singleton<TouchSystem>.Instance.RemoveTouchDelegate(OnTouch);
+		}
 	}
 
 	public event BackButtonHandler OnToolLoaded;
