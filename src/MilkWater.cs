@@ -169,6 +169,7 @@ public class MilkWater : Singleton<MilkWater>
     public void StartFilling()
     {
         Singleton<SoriJojulja>.Instance.PlayEffect(Singleton<AlvafenSoriJungsim>.Instance.FlowLiquid, 0.6f, -1);
+        isFillStart = true;
     }
 
     public void StopFilling()
