@@ -96,7 +96,7 @@ public class MoveToJuBang : Singleton<MoveToJuBang> {
     {
         MoveCameraDirectly(Singleton<GameCamera>.Instance.getCam(), sikDangCamera);
         isInJubang = false;
-        StartCoroutine(DelayCo());
+        StartCoroutine(DelayCo(SceneLoader.SceneList.Sikdang));
         FadeToClear();
     }
     /// <summary>
@@ -129,14 +129,14 @@ public class MoveToJuBang : Singleton<MoveToJuBang> {
     }
     /// <summary>
     /// The 0.5 s delay lets the hint animation and the click start before the GUI is reset and the
-    /// scene is swapped.
+    /// scene is swapped to the given one, the kitchen unless told.
     /// </summary>
-    IEnumerator DelayCo()
+    IEnumerator DelayCo(SceneLoader.SceneList scene = SceneLoader.SceneList.Jubang)
     {
         anim.Play("moveToJubangHint");
         yield return new WaitForSeconds(0.5f);
         Singleton<GuiJojulja>.Instance.Init();
-        SceneLoader.Instance.LoadScene(SceneLoader.SceneList.Jubang);
+        SceneLoader.Instance.LoadScene(scene);
         yield return null;
 
     }
