@@ -134,8 +134,8 @@ public class SoriJojulja :Singleton<SoriJojulja>{
 	}
 
 	public SoriJeryo PlayLoop(SoriBanbok loop, SoriJeryo currentSource) {
-		// This overload returns null whenever a listener is set.
-		if (loop == null || listener != null)
+		// No position to check against the listener, so it plays whether one is set or not.
+		if (loop == null)
 			return null;
 
 		// A new pooled source is taken only when the caller's source is missing, finished or
